@@ -1,0 +1,17 @@
+using Rewired;
+using UnityEngine;
+
+public class MG_CodeCrack : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}
