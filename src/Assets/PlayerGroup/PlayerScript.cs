@@ -168,7 +168,7 @@ public class PlayerScript : MonoBehaviour
         _vel.y = yVel;
     }
 
-    public void MoveToPosition(Vector3 pos, bool UnFreezeControlWhenReached, System.Action performOnFinish = null)
+    public void MoveToPosition(Vector3 pos, bool UnFreezeControlWhenReached = false, System.Action performOnFinish = null)
     {
         if (_moveCor != null)
         {

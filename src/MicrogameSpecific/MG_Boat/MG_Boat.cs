@@ -30,7 +30,7 @@ public class MG_Boat : MonoBehaviour
 
     void GetNotes()
     {
-        List<RhythmSection.Beat> beats = RhythmSection.Instance.GetFilteredBeats(RhythmSection.BeatType.AnyNotEmpty);
+        List<RhythmSection.Beat> beats = new List<RhythmSection.Beat>(RhythmSection.Instance.GetFilteredBeats(RhythmSection.BeatType.AnyNotEmpty));
         
     }
 

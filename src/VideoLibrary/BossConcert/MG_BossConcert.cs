@@ -23,7 +23,7 @@ public class MG_BossConcert : MonoBehaviour
     private void InitCameraLightsMarkers()
     {
         
-        List<RhythmSection.Beat> beats = _rhythmSection.GetFilteredBeats(RhythmSection.BeatType.Empty);
+        List<RhythmSection.Beat> beats = new List<RhythmSection.Beat>(_rhythmSection.GetFilteredBeats(RhythmSection.BeatType.Empty));
         foreach (var beat in beats)
         {
             if (beat.emptyName.StartsWith("light"))

@@ -76,7 +76,7 @@ public class UICursorScript : MonoBehaviour
     {
         if(_menu && _menu.IsActivated())
 		{
-        	transform.position = Vector3.Lerp(transform.position, _menu.GetCurrentSelected().CursorPivot.transform.position, _speed * Time.deltaTime);
+        	transform.position = Vector3.Lerp(transform.position, ((MenuButtonScript)_menu.GetCurrentSelected()).CursorPivot.transform.position, _speed * Time.deltaTime);
 		}
 
         if (_group)

@@ -68,7 +68,7 @@ namespace Melnero.MicroGames
             return FileBasedPrefs.GetInt(name + "_" + state.ToString() + "Count", 0);
         }
 
-        internal void SetStateCount(MicrogameController.GameState state, int value)
+        internal void SetStateCount(MicrogameController.GameState state, int value = 1)
         {
             string str = name + "_" + state.ToString() + "Count";
             int pastValue = GetStateCount(state);

@@ -1,6 +1,5 @@
 using Melnero.MicroGames;
 using MyBox;
-using Threeminute.Audio;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,0 +1,9 @@
+// What choosing a dialogue option does.
+public enum DialogueOptionType
+{
+    NONE,
+    Event,
+    Dialogue,
+    ExternalDialogue,
+    Warp,
+}

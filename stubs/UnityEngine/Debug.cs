@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine's Debug (Unity is not available here): messages print to the console.
+using System;
+
+namespace UnityEngine
+{
+    public class Debug
+    {
+        public static bool isDebugBuild => false;
+
+        public static void Log(object message)
+        {
+            Console.WriteLine(message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.Error.WriteLine("Warning: " + message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine("Error: " + message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Console.Error.WriteLine("Exception: " + exception);
+        }
+    }
+}
