@@ -111,6 +111,15 @@ namespace TMPro
             }
         }
 
+        // A focused field takes the keyboard: Return submits it.
+        private void Update()
+        {
+            if (_focused && Input.GetKeyDown(KeyCode.Return))
+            {
+                Submit();
+            }
+        }
+
         public void Submit()
         {
             m_OnSubmit.Invoke(m_Text);
