@@ -1,6 +1,5 @@
 using GamePlayer;
 using Melnero.MicroGames;
-using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -8,32 +7,17 @@ using GameState = MicrogameController.GameState;
 
 public class MicrogameCoreTests
 {
-    private static Rewired.Player Player => ReInput.players.GetPlayer(0);
-
-    private static MicroGame Play(MicroGame game)
-    {
-        MicrogameController.PlayMicroGame(game, new GameObject("Caller").AddComponent<CameraTarget>());
-        Assert.True(Host.RunUntil(() => MicrogameController.Instance && MicrogameController.Instance.IsGameBusy(), 1));
-        return game;
-    }
-
-    private static void Start()
-    {
-        Host.Reset();
-        Scenes.Register();
-        Scenes.CameraRig();
-    }
+    private static Rewired.Player Player => Game.Player;
 
     [Fact]
     public void IntroAlarmIsWonWhenTheHandReachesTheClock()
     {
-        Start();
-        MicroGame game = Play(Microgames.IntroAlarm());
+        Game.Start();
+        MicroGame game = Game.Play(Microgames.IntroAlarm());
         Player.SetAxis("Move Horizontal", 1);
         Player.SetAxis("Move Vertical", 1);
 
-        Assert.True(Host.RunUntil(() => !MicrogameController.Instance.IsGameBusy(), 4));
-        Assert.Equal(GameState.Won, MicrogameController.LastGameState);
+        Assert.Equal(GameState.Won, Game.RunUntilOver(4));
         Assert.Equal(1, FileBasedPrefs.GetInt("IntroAlarm_WonCount"));
         Assert.Equal(1, FileBasedPrefs.GetInt("IntroAlarm_PlayCount"));
         Assert.Empty(Host.Errors);
@@ -42,13 +26,12 @@ public class MicrogameCoreTests
     [Fact]
     public void AMicrogameLeftAloneIsLostAtTimeOut()
     {
-        Start();
-        MicroGame game = Play(Microgames.IntroAlarm());
+        Game.Start();
+        MicroGame game = Game.Play(Microgames.IntroAlarm());
 
         Host.Run(4);
         Assert.True(MicrogameController.Instance.IsGameBusy());
-        Assert.True(Host.RunUntil(() => !MicrogameController.Instance.IsGameBusy(), 2));
-        Assert.Equal(GameState.Lost, MicrogameController.LastGameState);
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(2));
         Assert.Equal(1, FileBasedPrefs.GetInt("IntroAlarm_LostCount"));
         Assert.Equal(0, FileBasedPrefs.GetInt("IntroAlarm_WonCount"));
     }
@@ -56,10 +39,10 @@ public class MicrogameCoreTests
     [Fact]
     public void HealthRunsOutAfterThreeHits()
     {
-        Start();
+        Game.Start();
         MicroGame alarm = Microgames.IntroAlarm();
         alarm.UsesHealth = true;
-        Play(alarm);
+        Game.Play(alarm);
         MicrogameController controller = MicrogameController.Instance;
 
         controller.RemoveHealth();

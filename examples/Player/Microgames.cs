@@ -1,5 +1,4 @@
-using System;
-using System.Collections.Generic;
+using System.Reflection;
 using Melnero.MicroGames;
 using UnityEngine;
 
@@ -8,12 +7,17 @@ namespace GamePlayer
     // Each microgame's prefab and MicroGame asset, as the game's asset files would hold them.
     public static partial class Microgames
     {
-        private static readonly List<Func<MicroGame>> All = new List<Func<MicroGame>> { IntroAlarm };
-
-        // Adds every microgame under Resources "Microgames", where the microgame tester finds them.
+        // Adds every microgame (each public builder here and in the other parts of this class)
+        // under Resources "Microgames", where the microgame tester finds them.
         public static void AddAll()
         {
-            All.ForEach(build => build());
+            foreach (MethodInfo builder in typeof(Microgames).GetMethods(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (builder.ReturnType == typeof(MicroGame) && builder.GetParameters().Length == 0)
+                {
+                    builder.Invoke(null, null);
+                }
+            }
         }
 
         // The intro's tape: move the hand onto the ringing alarm clock.

@@ -1,4 +1,5 @@
-using Melnero.MicroGames;
+using System;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -6,17 +7,34 @@ using UnityEngine.UI;
 
 namespace GamePlayer
 {
+    // Marks a builder of the scene the game loads under that name.
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class SceneAttribute : Attribute
+    {
+        public SceneAttribute(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+    }
+
     // The scenes the game loads by name, built in code when SceneManager loads that name.
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string Intro = "Intro";
         public const string MicrogameTest = "MicrogameTest";
 
         public static void Register()
         {
-            Host.SceneBuilders[MicrogameController.SceneName] = MicroGameScene;
-            Host.SceneBuilders[Intro] = IntroScene;
-            Host.SceneBuilders[MicrogameTest] = MicrogameTestScene;
+            foreach (MethodInfo builder in typeof(Scenes).GetMethods(BindingFlags.Public | BindingFlags.Static))
+            {
+                SceneAttribute scene = builder.GetCustomAttribute<SceneAttribute>();
+                if (scene != null)
+                {
+                    Host.SceneBuilders[scene.Name] = (Action)builder.CreateDelegate(typeof(Action));
+                }
+            }
         }
 
         // The main camera rig: one for the whole run (it keeps itself across loads).
@@ -44,6 +62,7 @@ namespace GamePlayer
         }
 
         // The scene every microgame is played in: controller, timer, cursor, screen, return button, dialogue and camera.
+        [Scene(MicrogameController.SceneName)]
         public static void MicroGameScene()
         {
             GameObject root = Build.Object("MicrogameController");
@@ -166,6 +185,7 @@ namespace GamePlayer
         }
 
         // The intro: a TV falls in the dark; orbit and zoom in with the Move axes to play its tape (the alarm clock).
+        [Scene(Intro)]
         public static void IntroScene()
         {
             CameraRig();
@@ -211,6 +231,7 @@ namespace GamePlayer
         }
 
         // The game's own microgame tester: type part of a microgame's name, Return plays it.
+        [Scene(MicrogameTest)]
         public static void MicrogameTestScene()
         {
             CameraRig();
