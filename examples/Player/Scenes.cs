@@ -47,6 +47,7 @@ namespace GamePlayer
             GameObject rig = Build.Object("MainCameraRig");
             Camera camera = Build.Object("Main Camera", rig.transform).AddComponent<Camera>();
             camera.gameObject.tag = "MainCamera";
+            camera.gameObject.AddComponent<ScreenTransitionImageEffect>();
             GameInfo gameInfo = ScriptableObject.CreateInstance<GameInfo>();
             gameInfo.name = "GameInfo";
             Build.FillSerialized(gameInfo);
@@ -160,6 +161,21 @@ namespace GamePlayer
                 settings.SetValue(Build.New(settingsType, ("actor", actors[i]), ("color", Color.white), ("sound", "talk")), i);
             }
             GameObject portrait = Build.Object("Portrait", box.transform);
+            GameObject letter = Host.Prefab("Letter", root =>
+            {
+                Build.Add<LetterScript>(root,
+                    ("_text", root.AddComponent<TextMeshProUGUI>()),
+                    ("_rect", Build.Object("Rect", root.transform).AddComponent<RectTransform>()),
+                    ("_squish", root.AddComponent<Squishy3D>()),
+                    ("_bounce", root.AddComponent<BouncerScript>()),
+                    ("_shake", root.AddComponent<ShakeScript>()));
+            });
+            GameObject option = Host.Prefab("Option", root =>
+            {
+                MenuButtonScript button = Build.Add<MenuButtonScript>(root, ("_text", root.AddComponent<TextMeshProUGUI>()));
+                Build.Get<UnityEngine.Events.UnityEvent>(button, "_onSelected").AddPersistentListener(root.AddComponent<DialogueOptionScript>().OnSelect);
+            });
+            GameObject options = Build.Object("Options", box.transform);
             return Build.Add<DialogueScript>(box,
                 ("_isMicroGameDialogue", isMicroGameDialogue),
                 ("_appearSpeed", 10f),
@@ -181,6 +197,9 @@ namespace GamePlayer
                 ("_paperBall", Build.Object("Paper Ball", box.transform)),
                 ("_portraitSway", portrait.AddComponent<SwayScript>()),
                 ("_buttonPrompt", Build.Object("Button Prompt", box.transform)),
+                ("_letterPrefab", letter),
+                ("_optionPrefab", option),
+                ("_optionsMenu", Build.Add<MenuControllerScript>(options, ("_axisDir", -1), ("_showMenuFadeSpeed", 10f), ("_group", options.AddComponent<CanvasGroup>()))),
                 ("_snd", snd));
         }
 

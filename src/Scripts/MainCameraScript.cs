@@ -25,7 +25,6 @@ public class MainCameraScript : MonoBehaviour
     public bool Paused { get; set; }
     public bool CanPauseWithButton { get; set; }
     public bool ShowingMicroGameDuringGameplay { get; private set; }
-    public float TransitionValue { get; private set; }
 
     private CameraTarget _target;
     private float _positionSpeed;
@@ -102,18 +101,23 @@ public class MainCameraScript : MonoBehaviour
 
     public Coroutine DoTransition(float speed, float from = 0, float to = 1, float threshold = 0.01f, bool transitionBack = true, Texture2D mask = null)
     {
-        return StartCoroutine(TransitionCor(speed, from, to, threshold, transitionBack));
+        ScreenTransitionImageEffect transition = Camera.GetComponent<ScreenTransitionImageEffect>();
+        if (mask)
+        {
+            transition.maskTexture = mask;
+        }
+        return StartCoroutine(TransitionCor(transition, speed, from, to, threshold, transitionBack));
     }
 
-    private IEnumerator TransitionCor(float speed, float from, float to, float threshold, bool transitionBack)
+    private IEnumerator TransitionCor(ScreenTransitionImageEffect transition, float speed, float from, float to, float threshold, bool transitionBack)
     {
-        TransitionValue = from;
-        while (Mathf.Abs(TransitionValue - to) > threshold)
+        transition.maskValue = from;
+        while (Mathf.Abs(transition.maskValue - to) > threshold)
         {
-            TransitionValue = Mathf.Lerp(TransitionValue, to, speed * Time.unscaledDeltaTime);
+            transition.maskValue = Mathf.Lerp(transition.maskValue, to, speed * Time.unscaledDeltaTime);
             yield return null;
         }
-        TransitionValue = transitionBack ? from : to;
+        transition.maskValue = transitionBack ? from : to;
     }
 
     public void LoadLevelWithDefaultExitTransition(string sceneName, object unused = null, float delay = 0, Texture2D mask = null, float speed = 1)

@@ -89,11 +89,9 @@ namespace UnityEngine
             s_UnscaledTime += UnscaledFrameDelta;
         }
 
+        // The clock itself runs on, as Unity's does for the whole process: the game keeps times in statics.
         internal static void ResetClock()
         {
-            s_Time = 0;
-            s_UnscaledTime = 0;
-            s_FrameCount = 0;
             s_InFixedTimeStep = false;
             s_TimeScale = 1f;
             s_FixedDeltaTime = 0.02f;

@@ -1,0 +1,144 @@
+using UnityEngine;
+
+namespace GamePlayer
+{
+    // The story world's common parts: the party, the world's dialogue box, the interact prompt, NPCs, warps.
+    public static partial class Scenes
+    {
+        public const string Basement = "Basement";
+
+        // The world's hub: the party, an NPC to talk to, a poster, a story flag, a camera zone and the stairs out.
+        [Scene(Basement)]
+        public static void BasementScene()
+        {
+            CameraRig();
+            GameObject floor = Build.Object("Floor", null, 0, -0.5f, 0);
+            floor.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
+            WorldUI(null);
+            PlayerGroup(null, Vector3.zero);
+            Build.Target("Camera Start", null, 0, 4, -8);
+
+            DialogueChunk tape = Chunk("Try this tape.");
+            tape.extraOptions.doMicrogameAfterText = Microgames.IntroAlarm();
+            tape.extraOptions.bgmVolume = 0.5f;
+            tape.extraOptions.dialogueOnWin = Build.Child<ExtraDialogue>(null, "On Win", ("Dialogue", Chunks(Chunk("You woke up!"))));
+            tape.extraOptions.dialogueOnLose = Build.Child<ExtraDialogue>(null, "On Lose", ("Dialogue", Chunks(Chunk("Still asleep."))));
+            DialogueChunk ask = Chunk("Want to play a tape?");
+            ask.dialogueOptions = (DialogueOptionCollection)Build.New(typeof(DialogueOptionCollection));
+            ask.dialogueOptions.Value = new[]
+            {
+                (DialogueOption)Build.New(typeof(DialogueOption), ("name", "Yes"), ("type", DialogueOptionType.Dialogue), ("dialogue", Chunks(tape))),
+                (DialogueOption)Build.New(typeof(DialogueOption), ("name", "No"), ("type", DialogueOptionType.NONE)),
+            };
+            Interactable("Skeleton", null, new Vector3(0, 0, 3),
+                ("_dialogue", Chunks(Chunk("Hello."), ask)),
+                ("_secondDialogue", Chunks(Chunk("Hello again."))));
+        }
+
+        // The party: the player (Midi) and one follower trailing it.
+        public static PlayerGroupScript PlayerGroup(Transform parent, Vector3 position)
+        {
+            GameObject group = Build.Object("PlayerGroup", parent, position.x, position.y, position.z);
+            GameObject player = Build.Object("Player", group.transform);
+            CapsuleCollider capsule = player.AddComponent<CapsuleCollider>();
+            capsule.radius = 0.3f;
+            SphereCollider groundCheck = player.AddComponent<SphereCollider>();
+            groundCheck.isTrigger = true;
+            groundCheck.radius = 0.2f;
+            Rigidbody body = player.AddComponent<Rigidbody>();
+            SkelebroRigScript playerRig = Rig(player.transform, Actor.Midi);
+            PlayerScript playerScript = Build.Add<PlayerScript>(player,
+                ("Rig", playerRig),
+                ("_speed", 60f),
+                ("_dampen", 10f),
+                ("_frictionVelCutoff", 0.1f),
+                ("_maxYVel", 5f),
+                ("_runSpeed", 120f),
+                ("_runDampen", 10f),
+                ("_rb", body),
+                ("_groundCheckCol", groundCheck),
+                ("_groundLayer", (LayerMask)1),
+                ("_col", capsule),
+                ("_frictionMat", new PhysicMaterial()),
+                ("_snd", Sounds(player.transform, "step")));
+
+            GameObject follower = Build.Object("Follower", group.transform, -1, 0, 0);
+            SkelebroRigScript followerRig = Rig(follower.transform, Actor.NONE);
+            FollowerScript followerScript = Build.Add<FollowerScript>(follower,
+                ("_runSpeed", 8f),
+                ("_followSpeed", 5f),
+                ("_followDistance", 10),
+                ("_minDisFromPlayer", 0.2f),
+                ("_pushBackAmount", 0.5f),
+                ("_maxZDifferenceForPushBack", 1f),
+                ("_targetDistanceCutoff", 0.1f),
+                ("_target", player.transform),
+                ("_pushBackPivot", Build.Object("Push Back", follower.transform).transform),
+                ("Rig", followerRig));
+
+            return Build.Add<PlayerGroupScript>(group,
+                ("Followers", new[] { followerScript }),
+                ("Player", playerScript),
+                ("Rigs", new[] { playerRig, followerRig }));
+        }
+
+        private static SkelebroRigScript Rig(Transform parent, Actor skelebro)
+        {
+            GameObject rig = Build.Object("Rig", parent);
+            Transform body = Build.Object("Body", rig.transform).transform;
+            return Build.Add<SkelebroRigScript>(rig,
+                ("Skelebro", skelebro),
+                ("Squish", body.gameObject.AddComponent<Squishy3D>()),
+                ("_body", body),
+                ("_sway", body.gameObject.AddComponent<SwayScript>()),
+                ("_animation", Build.Add<AnimatedScript>(body.gameObject, ("_rend", Build.Renderer(body.gameObject)))),
+                ("_headSquish", Build.Child<Squishy3D>(body, "Head")));
+        }
+
+        private static SoundManagerScript Sounds(Transform parent, params string[] names)
+        {
+            return Build.Sounds(parent, names);
+        }
+
+        // The world's dialogue box and the interact prompt over things in the world.
+        public static DialogueScript WorldUI(Transform parent)
+        {
+            GameObject ui = Build.Object("World UI", parent);
+            SoundManagerScript snd = Sounds(ui.transform, "appear", "disappear", "skip", "paper", "talk", "bleep_notalk", "pop up", "pop down", "interact");
+            Build.Add<InteractBoxUIScript>(Build.Object("Interact Box", ui.transform),
+                ("_boxSize", new Vector2(100, 50)),
+                ("_rect", Build.Object("Rect", ui.transform).AddComponent<RectTransform>()),
+                ("_pivot", Build.Object("Pivot", ui.transform).AddComponent<RectTransform>()),
+                ("_group", Build.Child<CanvasGroup>(ui.transform, "Group")),
+                ("_dialogueBoxTarget", Build.Object("Dialogue Box Target", ui.transform).AddComponent<RectTransform>()),
+                ("_squish", Build.Child<Squishy3D>(ui.transform, "Squish")),
+                ("_flash", Build.Child<UnityEngine.UI.Image>(ui.transform, "Flash")),
+                ("_bg", Build.Child<UnityEngine.UI.Image>(ui.transform, "Background")),
+                ("_canvas", Build.Child<Canvas>(ui.transform, "Canvas")),
+                ("_snd", snd));
+            return Dialogue(ui.transform, false, snd);
+        }
+
+        // Something in the world that the player uses with Confirm when near: its dialogue, its event or its warp.
+        public static InteractableScript Interactable(string name, Transform parent, Vector3 position, params (string field, object value)[] fields)
+        {
+            GameObject thing = Build.Object(name, parent, position.x, position.y, position.z);
+            BoxCollider area = thing.AddComponent<BoxCollider>();
+            area.isTrigger = true;
+            area.size = new Vector3(2, 2, 2);
+            return Build.Add<InteractableScript>(thing, fields);
+        }
+
+        public static DialogueChunkCollection Chunks(params DialogueChunk[] chunks)
+        {
+            DialogueChunkCollection collection = (DialogueChunkCollection)Build.New(typeof(DialogueChunkCollection));
+            collection.Value = chunks;
+            return collection;
+        }
+
+        public static DialogueChunk Chunk(string text, string title = "")
+        {
+            return (DialogueChunk)Build.New(typeof(DialogueChunk), ("text", text), ("customTitle", title));
+        }
+    }
+}
