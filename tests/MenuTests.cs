@@ -1,13 +1,176 @@
-using System.Reflection;
+using GamePlayer;
 using Rewired;
+using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MenuTests
 {
-    private static void Set(object target, string field, object value)
+    private static Rewired.Player Player => Game.Player;
+
+    // Loads the title, skips its cards with Start, and opens the main menu with Start once the logo has landed.
+    private static MenuControllerScript MainMenu()
     {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        SceneManager.LoadScene(Scenes.TitleScreen);
+        Player.Press("Start");
+        Host.Run(3);
+        Player.Press("Start");
+        Host.Run(0.5f);
+        return Build.Get<MenuControllerScript>(Object.FindObjectOfType<TitleScreenScript>(), "_mainMenu");
+    }
+
+    private static void Move(string axis, float value)
+    {
+        Player.SetAxis(axis, value);
+        Host.Step();
+        Player.SetAxis(axis, 0);
+        Host.Step();
+    }
+
+    private static void Select(string action = "ConfirmNoMouse")
+    {
+        Player.Press(action);
+        Host.Run(0.5f);
+    }
+
+    private static bool Loads(string scene)
+    {
+        return Host.RunUntil(() => SceneManager.GetActiveScene().name == scene, 3);
+    }
+
+    [Fact]
+    public void StartSkipsTheCardsAndThenOpensTheMainMenu()
+    {
+        Game.Start();
+        SceneManager.LoadScene(Scenes.TitleScreen);
+        Host.Run(1.5f);
+        TitleScreenScript title = Object.FindObjectOfType<TitleScreenScript>();
+        Assert.Equal("NIGHTOWL PUBLISHING", Build.Get<TextMeshProUGUI>(title, "_titleText").text);
+        Player.Press("Start");
+        Host.Run(3);
+        Assert.False(Build.Get<GameObject>(title, "_skipParent").activeSelf);
+        Assert.False(Build.Get<MenuControllerScript>(title, "_mainMenu").CanControl);
+        Player.Press("Start");
+        Host.Run(0.5f);
+        Assert.True(Build.Get<MenuControllerScript>(title, "_mainMenu").CanControl);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void NewGameOnAnEmptySaveLoadsInitialMicroGamesAndKeepsTheSettings()
+    {
+        Game.Start();
+        FileBasedPrefs.SetInt("MouseSensitivity", 50);
+        Assert.Equal("NEW GAME", MainMenu().GetCurrentSelected().name);
+        Player.Press("ConfirmNoMouse");
+        Assert.True(Loads("InitialMicroGames"));
+        Assert.Equal(50, FileBasedPrefs.GetInt("MouseSensitivity"));
+        Assert.Equal("true", FileBasedPrefs.GetString("HasPlayedIntro"));
+        Assert.Equal(1, FileBasedPrefs.GetInt("IntroAlarm_WonCount"));
+    }
+
+    [Fact]
+    public void ContinueNeedsASaveAndLoadsContinueFromScene()
+    {
+        Game.Start();
+        MenuControllerScript menu = MainMenu();
+        Move("Move Vertical", 1);
+        Assert.Equal("NEW GAME", menu.GetCurrentSelected().name);
+        Assert.False(GameObject.Find("CONTINUE").GetComponent<MenuButtonScript>().IsButtonSelectable);
+
+        FileBasedPrefs.SetString("LastPlayedCollection", "basement");
+        FileBasedPrefs.SetString("ContinueFromScene", "MapScreen");
+        Assert.Equal("CONTINUE", MainMenu().GetCurrentSelected().name);
+        Player.Press("ConfirmNoMouse");
+        Assert.True(Loads("MapScreen"));
+    }
+
+    [Fact]
+    public void NewGameWithASaveAsksFirstThenWipesIt()
+    {
+        Game.Start();
+        FileBasedPrefs.SetString("LastPlayedCollection", "basement");
+        MenuControllerScript menu = MainMenu();
+        Move("Move Vertical", -1);
+        Select();
+        Assert.False(menu.CanControl);
+        Assert.Equal("basement", FileBasedPrefs.GetString("LastPlayedCollection"));
+        Assert.Equal("NO", GameObject.Find("Erase Save").GetComponent<MenuControllerScript>().GetCurrentSelected().name);
+
+        Move("Move Vertical", -1);
+        Player.Press("ConfirmNoMouse");
+        Assert.True(Loads("InitialMicroGames"));
+        Assert.False(FileBasedPrefs.HasKey("LastPlayedCollection"));
+    }
+
+    [Fact]
+    public void ASliderMovedWithMoveHorizontalIsSavedAndReadBack()
+    {
+        Game.Start();
+        MainMenu();
+        Move("Move Vertical", -1);
+        Select();
+        Move("Move Horizontal", 1);
+        Assert.Equal(110, FileBasedPrefs.GetInt("MouseSensitivity"));
+        Move("Move Horizontal", -1);
+        Move("Move Horizontal", -1);
+        Assert.Equal(90f, MainCameraScript.Instance.GetSliderRawValue("MouseSensitivity"));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheResolutionDropdownIsSavedAsResolutionAndBackReturnsToTheMainMenu()
+    {
+        Game.Start();
+        MenuControllerScript menu = MainMenu();
+        Move("Move Vertical", -1);
+        Select();
+        Move("Move Vertical", -1);
+        Select();
+        Move("Move Vertical", -1);
+        Select("Confirm");
+        Assert.Equal("1280 x 720", FileBasedPrefs.GetString("Resolution"));
+        Move("Move Vertical", -1);
+        Select();
+        Assert.True(menu.CanControl);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheDebugKeysWorkOnlyInADebugBuild()
+    {
+        Game.Start();
+        FileBasedPrefs.SetString("LastPlayedCollection", "basement");
+        SceneManager.LoadScene(Scenes.TitleScreen);
+        Input.Press(KeyCode.R);
+        Input.Press(KeyCode.M);
+        Host.Run(0.1f);
+        Assert.True(FileBasedPrefs.HasKey("LastPlayedCollection"));
+        Assert.Equal(Scenes.TitleScreen, SceneManager.GetActiveScene().name);
+
+        Debug.isDebugBuild = true;
+        Input.Press(KeyCode.R);
+        Host.Step();
+        Assert.False(FileBasedPrefs.HasKey("LastPlayedCollection"));
+        Input.Press(KeyCode.M);
+        Assert.True(Loads("MapScreen"));
+    }
+
+    [Fact]
+    public void ThePromptsFollowTheLastControllerUsed()
+    {
+        Game.Start();
+        SceneManager.LoadScene(Scenes.TitleScreen);
+        Host.Step();
+        GamePadSelector prompts = Object.FindObjectOfType<GamePadSelector>();
+        GameObject gamepad = Build.Get<GameObject>(prompts, "_gamepadConnected");
+        GameObject keyboard = Build.Get<GameObject>(prompts, "_noGamepadConnected");
+        Assert.False(gamepad.activeSelf);
+        ReInput.controllers.SetLastController(ControllerType.Joystick);
+        Host.Step();
+        Assert.True(gamepad.activeSelf);
+        Assert.False(keyboard.activeSelf);
     }
 
     [Fact]
@@ -29,10 +192,10 @@ public class MenuTests
             left.transform.SetParent(buttons);
             left.SetActive(false);
             var script = controls.AddComponent<ControlsScript>();
-            Set(script, "_buttonParent", buttons);
-            Set(script, "animation", AnimationCurve.Linear(0, 0, 1, 1));
+            Build.Set(script, "_buttonParent", buttons);
+            Build.Set(script, "animation", AnimationCurve.Linear(0, 0, 1, 1));
         });
-        Player player = ReInput.players.GetPlayer(0);
+        Rewired.Player player = Game.Player;
         Host.Step();
 
         player.Press("Start");

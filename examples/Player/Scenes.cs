@@ -53,6 +53,7 @@ namespace GamePlayer
             GameObject gameOver = Build.Object("GameOverScreen", rig.transform);
             gameOver.SetActive(false);
             Build.Child<BGMCrossFadeScript>(rig.transform, "BGM");
+            Settings(rig.transform);
             return Build.Add<MainCameraScript>(rig,
                 ("Camera", camera),
                 ("ScreenShake", Build.Add<ShakeScript>(camera.gameObject)),

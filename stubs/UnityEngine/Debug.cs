@@ -5,7 +5,13 @@ namespace UnityEngine
 {
     public class Debug
     {
-        public static bool isDebugBuild => false;
+        // Host handle: false (a release build) unless the host sets it; Host.Reset clears it.
+        public static bool isDebugBuild { get; set; }
+
+        internal static void ResetState()
+        {
+            isDebugBuild = false;
+        }
 
         public static void Log(object message)
         {

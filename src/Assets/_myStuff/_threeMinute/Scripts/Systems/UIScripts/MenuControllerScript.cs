@@ -96,7 +96,7 @@ public class MenuControllerScript : MonoBehaviour
             MoveOption(1);
         }
 
-        selectedOption.OnHover();
+        _currentSelection.OnHover();
 
         _showGroup = true;
 
