@@ -96,4 +96,22 @@ public class WorldTests
         Assert.True(Host.RunUntil(() => Shown == "Still asleep.", 10));
         Assert.Equal(MicrogameController.GameState.Lost, MicrogameController.LastGameState);
     }
+
+    [Fact]
+    public void AWarpLoadsItsSceneAndThePartyArrivesAtTheMatchingPoint()
+    {
+        Basement();
+        int loads = 0;
+        SceneManager.sceneLoaded += (scene, mode) => loads++;
+        Game.Player.SetAxis("Move Vertical", -1);
+        Assert.True(Host.RunUntil(() => InteractBoxUIScript.Instance.Target, 2));
+        Game.Player.SetAxis("Move Vertical", 0);
+        Press("Confirm", 3);
+
+        Assert.Equal(1, loads);
+        Assert.Equal("-1", MainCameraScript.LastWarpMessage);
+        Assert.True(Host.RunUntil(() => !PlayerScript.Instance.IsMovingToTarget(), 3));
+        Assert.True(Vector3.Distance(new Vector3(6, 0, 2), PlayerScript.Instance.transform.position) < 0.5f);
+        Assert.Empty(Host.Errors);
+    }
 }

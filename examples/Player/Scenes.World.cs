@@ -15,8 +15,16 @@ namespace GamePlayer
             GameObject floor = Build.Object("Floor", null, 0, -0.5f, 0);
             floor.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
             WorldUI(null);
-            PlayerGroup(null, Vector3.zero);
+            PlayerGroupScript party = PlayerGroup(null, Vector3.zero);
             Build.Target("Camera Start", null, 0, 4, -8);
+
+            Interactable("Stairs", null, new Vector3(0, 0, -3),
+                ("_type", System.Enum.ToObject(typeof(InteractableScript).GetNestedType("InteractType", System.Reflection.BindingFlags.NonPublic), 2)),
+                ("_warp", Build.New(typeof(WarpSettings), ("sceneName", Basement), ("warpMessage", "FromStairs"))));
+            Build.Add<WarpScript>(Build.Object("Arrival From Stairs", null, 6, 0, 0),
+                ("_warpMessage", "FromStairs"),
+                ("_playerGroup", party.gameObject),
+                ("_playerTarget", Build.Object("Arrival Target", null, 6, 0, 2).transform));
 
             DialogueChunk tape = Chunk("Try this tape.");
             tape.extraOptions.doMicrogameAfterText = Microgames.IntroAlarm();
@@ -42,6 +50,7 @@ namespace GamePlayer
             GameObject player = Build.Object("Player", group.transform);
             CapsuleCollider capsule = player.AddComponent<CapsuleCollider>();
             capsule.radius = 0.3f;
+            capsule.center = Vector3.up;
             SphereCollider groundCheck = player.AddComponent<SphereCollider>();
             groundCheck.isTrigger = true;
             groundCheck.radius = 0.2f;
