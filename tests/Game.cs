@@ -1,3 +1,4 @@
+using System;
 using GamePlayer;
 using Melnero.MicroGames;
 using Rewired;
@@ -33,5 +34,54 @@ public static class Game
         Host.RunUntil(() => !Controller.IsGameBusy(), maxSeconds);
         Assert.Empty(Host.Errors);
         return Controller.CurrentGameState;
+    }
+
+    // Moves the cursor as a mouse does (the "Mouse Horizontal"/"Mouse Vertical" axes) onto the target's position, following it.
+    public static void MoveCursorTo(Func<Vector3> target, float maxSeconds = 3)
+    {
+        Transform cursor = Controller.Cursor.transform;
+        bool reached = Host.RunUntil(() =>
+        {
+            Vector2 delta = Vector2.ClampMagnitude(target() - cursor.position, 0.25f);
+            Player.SetAxis("Mouse Horizontal", delta.x);
+            Player.SetAxis("Mouse Vertical", delta.y);
+            return delta.magnitude < 0.02f;
+        }, maxSeconds);
+        Player.SetAxis("Mouse Horizontal", 0);
+        Player.SetAxis("Mouse Vertical", 0);
+        Assert.True(reached, "the cursor did not reach " + target());
+    }
+
+    public static void MoveCursorTo(Component target) => MoveCursorTo(() => target.transform.position);
+
+    public static void MoveCursorTo(float x, float y) => MoveCursorTo(() => new Vector3(x, y));
+
+    // Moves onto the target and clicks (down, then up the next frame).
+    public static void Click(Component target)
+    {
+        MoveCursorTo(target);
+        Player.Press("Mouse Click");
+        Host.Run(0.04f);
+    }
+
+    // Holds the click on the target, moves through the points (x, y, x, y, ...) and lets go.
+    public static void Drag(Component target, params float[] points)
+    {
+        MoveCursorTo(target);
+        Hold(points);
+    }
+
+    // Holds the click where the cursor is, moves through the points, rests and lets go.
+    public static void Hold(params float[] points)
+    {
+        Player.SetAxis("Mouse Click", 1);
+        Host.Step();
+        for (int i = 0; i < points.Length; i += 2)
+        {
+            MoveCursorTo(points[i], points[i + 1]);
+        }
+        Host.Run(0.3f);
+        Player.SetAxis("Mouse Click", 0);
+        Host.Run(0.04f);
     }
 }
