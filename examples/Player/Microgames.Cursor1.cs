@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using Melnero.MicroGames;
 using TMPro;
@@ -30,8 +31,8 @@ namespace GamePlayer
                 MG_Burger game = Build.Add<MG_Burger>(root,
                     ("_minBurgerSize", 1),
                     ("_maxBurgerSize", 3),
-                    ("_burgerPieceSprite", new System.Collections.Generic.List<Sprite>(sprites)),
-                    ("_specificIngredientOffset", new System.Collections.Generic.List<float> { 0.4f, 0.4f, 0.3f, 0.4f, 0.3f }),
+                    ("_burgerPieceSprite", new List<Sprite>(sprites)),
+                    ("_specificIngredientOffset", new List<float> { 0.4f, 0.4f, 0.3f, 0.4f, 0.3f }),
                     ("_previewLocation", Build.Object("Preview", clipboard.transform, 0, -1.5f).transform),
                     ("_previewSpriteGO", Host.Prefab("Preview Piece", p => Build.Renderer(p))),
                     ("_ingredientOffset", 0.4f),
@@ -65,14 +66,14 @@ namespace GamePlayer
                 GameObject board = Build.Object("Floor", root.transform, -4, -2.5f);
                 board.AddComponent<SpriteRenderer>().sprite = Paintable(160, 100, 20, Color.clear);
                 float[] outline = { -1.5f, -1, 1.5f, -1, 1.5f, 1, -1.5f, 1, -1.5f, -1 };
-                System.Collections.Generic.List<Transform> points = new System.Collections.Generic.List<Transform>();
+                List<Transform> points = new List<Transform>();
                 GameObject body = Build.Object("Outline", root.transform);
                 for (int i = 0; i + 2 < outline.Length; i += 2)
                 {
-                    for (float t = 0; t < 1; t += 1 / 6f)
+                    for (int k = 0; k < 6; k++)
                     {
                         points.Add(Build.Object("Point", body.transform,
-                            Mathf.Lerp(outline[i], outline[i + 2], t), Mathf.Lerp(outline[i + 1], outline[i + 3], t)).transform);
+                            Mathf.Lerp(outline[i], outline[i + 2], k / 6f), Mathf.Lerp(outline[i + 1], outline[i + 3], k / 6f)).transform);
                     }
                 }
                 GameObject hand = Build.Object("Hand", body.transform, 2, 0);
@@ -166,7 +167,7 @@ namespace GamePlayer
                         ("_cursorObject", hit),
                         ("_scaleSpeed", 5f));
                     Build.Add<CursorObject>(hit)._onClickDown.AddPersistentListener(piece.DifferenceFound);
-                    Build.Get<System.Collections.Generic.List<DifferencePiece>>(game, "_differences").Add(piece);
+                    Build.Get<List<DifferencePiece>>(game, "_differences").Add(piece);
                 }
             });
             return Build.MicroGame("Differences", prefab, game =>
@@ -206,7 +207,7 @@ namespace GamePlayer
                     CursorObject cursorObject = Build.Add<CursorObject>(block, ("CanDragAndDrop", true));
                     cursorObject._onClickDown.AddPersistentListener(number.MoveWithMouse);
                     cursorObject._onClickUp.AddPersistentListener(number.Dropped);
-                    Build.Get<System.Collections.Generic.List<GameObject>>(game, "_blocks").Add(block);
+                    Build.Get<List<GameObject>>(game, "_blocks").Add(block);
                 }
             });
             return Build.MicroGame("Equation", prefab, game =>
@@ -275,7 +276,7 @@ namespace GamePlayer
                     cursorObject._onClickDown.AddPersistentListener(cursorObject.SetClickableSimpleFalse);
                 });
                 Build.Add<MG_ForestPapers>(root,
-                    ("_treeSpawnPositions", new System.Collections.Generic.List<Transform>
+                    ("_treeSpawnPositions", new List<Transform>
                     {
                         Build.Object("Left Edge", root.transform, -10, 0).transform,
                         Build.Object("Right Edge", root.transform, 10, 0).transform,
@@ -283,7 +284,7 @@ namespace GamePlayer
                     ("_snd", Build.Sounds(root.transform, "tree", "page")),
                     ("_trunksToClear", 3),
                     ("_trunkPrefab", trunk),
-                    ("_noteDesigns", new System.Collections.Generic.List<Sprite> { Build.Sprite(), Build.Sprite(), Build.Sprite() }));
+                    ("_noteDesigns", new List<Sprite> { Build.Sprite(), Build.Sprite(), Build.Sprite() }));
             });
             return Build.MicroGame("ForestPapers", prefab, game =>
             {
