@@ -1,0 +1,101 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using Melnero.MicroGames;
+using UnityEngine;
+using UnityEngine.Events;
+using static KeyCombo.ComboKey;
+
+namespace GamePlayer
+{
+    // The key microgames: key combos (KeyCombo of KeyCaps) and code entry (KeyCapInputDisplay).
+    public static partial class Microgames
+    {
+        // Shut the door on the monster: type the door's key combo.
+        public static MicroGame CloseDoor()
+        {
+            GameObject prefab = Host.Prefab("CloseDoor", root =>
+            {
+                GameObject monster = Build.Object("Monster", root.transform, 0, 0, 1);
+                monster.transform.localScale = Vector3.one * 0.5f;
+                Build.Renderer(monster);
+                GameObject door = Build.Object("Door Pivot", root.transform, -2, 0);
+                door.transform.rotation = Quaternion.Euler(0, 70, 0);
+                Build.Renderer(Build.Object("Door", door.transform, 2, 0));
+                SpriteRenderer lockSprite = Build.Renderer(Build.Object("Lock", root.transform));
+                lockSprite.enabled = false;
+                MG_CloseDoor game = Build.Add<MG_CloseDoor>(root,
+                    ("_monsterTransform", monster.transform),
+                    ("_doorPivot", door.transform),
+                    ("_doorShutSpeed", 20f),
+                    ("_monsterScaleSpeed", 0.3f),
+                    ("_locksprite", lockSprite));
+                KeyCombo combo = KeyComboOn(Build.Object("Combo", root.transform, 0, -3), D, F, J, K);
+                Build.Get<UnityEvent>(combo, "_onCompleted").AddPersistentListener(game.Win);
+                Build.Get<UnityEvent>(combo, "_onMistake").AddPersistentListener(game.Loss);
+            });
+            return Build.MicroGame("CloseDoor", prefab, game =>
+            {
+                game.Action = "SHUT IT!";
+                game.WinText = "LOCKED";
+                game.LoseText = "IT GOT IN";
+                game.Time = 5;
+                game.UsesHealth = true;
+            });
+        }
+
+        // A key cap: a single key (pressed on its own) or, made from the key prefab, one key of a combo.
+        private static KeyCap KeyCapOn(GameObject cap, KeyCombo.ComboKey key, bool canPress = true)
+        {
+            Sprite[] sprites = Enumerable.Repeat(Build.Sprite(), 10).ToArray();
+            GameObject highlight = Build.Object("Highlight", cap.transform);
+            highlight.SetActive(false);
+            return Build.Add<KeyCap>(cap,
+                ("Key", key),
+                ("CanPress", canPress),
+                ("_pressColor", Color.grey),
+                ("_sprites", sprites),
+                ("_consoleSprites", sprites.ToArray()),
+                ("_rend", Build.Renderer(cap)),
+                ("_highlight", highlight),
+                ("_shake", cap.AddComponent<ShakeScript>()),
+                ("_squish", cap.AddComponent<Squishy3D>()));
+        }
+
+        private static KeyCombo KeyComboOn(GameObject combo, params KeyCombo.ComboKey[] keys)
+        {
+            return Build.Add<KeyCombo>(combo,
+                ("_combo", keys),
+                ("_keyPrefab", Host.Prefab("Key Cap", cap => KeyCapOn(cap, D))),
+                ("_keyContainer", Build.Object("container", combo.transform).transform),
+                ("KeyOffset", 1.2f),
+                ("SpriteMaterial", new Material(Shader.Find("Sprites/Default"))),
+                ("DefaultColor", Color.white),
+                ("ReadyHighlightColor", Color.yellow));
+        }
+
+        // The code-entry field: one slot per key; a full field goes to onComplete.
+        private static KeyCapInputDisplay KeyInputOn(GameObject display, int length, UnityAction<KeyCombo.ComboKey[]> onComplete)
+        {
+            SpriteRenderer[] slots = Enumerable.Range(0, length).Select(i => Build.Renderer(Build.Object("Slot " + i, display.transform, i))).ToArray();
+            Sprite[] sprites = Enumerable.Repeat(Build.Sprite(), 10).ToArray();
+            KeyCapInputDisplay input = Build.Add<KeyCapInputDisplay>(display,
+                ("_inputRends", slots),
+                ("_keySprites", sprites),
+                ("_consoleKeySprites", sprites));
+            Build.Get<ComboKeyArrayEvent>(input, "_onCompleteField").AddPersistentListener(onComplete);
+            return input;
+        }
+
+        // A TransformLerper with a "pos" node at (x, y) beside its own start ("default").
+        private static TransformLerper KeyLerperOn(GameObject mover, float x, float y)
+        {
+            TransformLerper lerper = Build.Add<TransformLerper>(mover, ("_defaultLerpSpeed", 10f));
+            Transform pos = Build.Object(mover.name + "_pos", mover.transform.parent, x, y).transform;
+            Type node = typeof(TransformLerper).GetNestedType("TransformLerpNode", BindingFlags.NonPublic);
+            Build.Get<IList>(lerper, "_nodes").Add(Activator.CreateInstance(node, "pos", pos, 10f));
+            return lerper;
+        }
+    }
+}
