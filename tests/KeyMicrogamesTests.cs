@@ -33,4 +33,25 @@ public class KeyMicrogamesTests
         Press("T");
         Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
     }
+
+    [Fact]
+    public void ZombieTypingIsWonWhenEveryZombieIsShot()
+    {
+        Game.Start();
+        Game.Play(Microgames.ZombieTyping());
+        Press("D", "R");
+        Host.Run(0.3f);
+        Assert.Equal(GameState.Active, Game.Controller.CurrentGameState);
+        Press("F", "T");
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
+
+    [Fact]
+    public void ZombieTypingIsLostWhenTheVaseIsShot()
+    {
+        Game.Start();
+        Game.Play(Microgames.ZombieTyping());
+        Press("G");
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
+    }
 }

@@ -45,6 +45,47 @@ namespace GamePlayer
             });
         }
 
+        // Shoot the zombies by typing the combo over each; shooting the vase loses.
+        public static MicroGame ZombieTyping()
+        {
+            GameObject prefab = Host.Prefab("ZombieTyping", root =>
+            {
+                GameObject flash = Build.Object("Flash", root.transform, 0, -3);
+                flash.SetActive(false);
+                Build.Add<MG_ZombieTyping>(root,
+                    ("_spawnPoints", Enumerable.Range(-1, 3).Select(i => Build.Object("Spawn", root.transform, i * 4).transform).ToList()),
+                    ("_zombiePrefabs", new[] { ZombieOrVase("Zombie 1", false, D, R), ZombieOrVase("Zombie 2", false, F, T) }.ToList()),
+                    ("_vasePrefabs", new[] { ZombieOrVase("Vase", true, G, Y) }.ToList()),
+                    ("_maxZombies", 2),
+                    ("_gunSquish", Build.Object("Gun", root.transform, 0, -4).AddComponent<Squishy3D>()),
+                    ("_flash", flash));
+            });
+            return Build.MicroGame("ZombieTyping", prefab, game =>
+            {
+                game.Action = "SHOOT ZOMBIES!";
+                game.WinText = "ALL DEAD";
+                game.LoseText = "NOT THE VASE";
+                game.Time = 5;
+                game.UsesHealth = true;
+            });
+        }
+
+        private static GameObject ZombieOrVase(string name, bool vase, params KeyCombo.ComboKey[] keys)
+        {
+            return Host.Prefab(name, root =>
+            {
+                MG_ZombieTyping_Zombie target = Build.Add<MG_ZombieTyping_Zombie>(root,
+                    ("_zombieSprite", Build.Renderer(root)),
+                    ("_squish", root.AddComponent<Squishy3D>()));
+                KeyCombo combo = KeyComboOn(Build.Object("Combo", root.transform, 0, 1.5f), keys);
+                Build.Get<UnityEvent>(combo, "_onCorrectInput").AddPersistentListener(vase ? target.HitVase : target.HitZombie);
+                if (!vase)
+                {
+                    Build.Get<UnityEvent>(combo, "_onCompleted").AddPersistentListener(target.KillZombie);
+                }
+            });
+        }
+
         // A key cap: a single key (pressed on its own) or, made from the key prefab, one key of a combo.
         private static KeyCap KeyCapOn(GameObject cap, KeyCombo.ComboKey key, bool canPress = true)
         {
