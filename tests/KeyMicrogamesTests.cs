@@ -1,4 +1,5 @@
 using GamePlayer;
+using Melnero.MicroGames;
 using UnityEngine;
 using Xunit;
 using GameState = MicrogameController.GameState;
@@ -52,6 +53,32 @@ public class KeyMicrogamesTests
         Game.Start();
         Game.Play(Microgames.ZombieTyping());
         Press("G");
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
+    }
+
+    [Fact]
+    public void MainframeIsWonByKeepingTheBarBetweenTheCables()
+    {
+        Game.Start();
+        Game.Play(Microgames.Mainframe());
+        Transform root = Game.Controller.CurrentMicroGameObject.transform;
+        float middle = (root.Find("Min Cable").position.x + root.Find("Max Cable").position.x) / 2;
+        while (Game.Controller.IsGameBusy())
+        {
+            if (root.Find("Progress Bar").position.x < middle) Press("J");
+            else Host.Run(0.1f);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0));
+    }
+
+    [Fact]
+    public void MainframeIsLostWhenTheBarIsPushedPastTheCablesEvenAfterAWin()
+    {
+        Game.Start();
+        MicroGame game = Microgames.Mainframe();
+        game.IsTimeTrial = true;
+        Game.Play(game);
+        while (Game.Controller.IsGameBusy()) Press("J");
         Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
     }
 }

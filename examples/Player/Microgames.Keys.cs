@@ -86,6 +86,36 @@ namespace GamePlayer
             });
         }
 
+        // Mash the key to keep the progress bar between the two cables until the time is up.
+        public static MicroGame Mainframe()
+        {
+            GameObject prefab = Host.Prefab("Mainframe", root =>
+            {
+                GameObject bar = Build.Object("Progress Bar", root.transform, -3, 0);
+                Build.Renderer(bar);
+                MG_Mainframe game = Build.Add<MG_Mainframe>(root,
+                    ("_progressBarTransform", bar.transform),
+                    ("_progressBarMin", -3f),
+                    ("_progressBarMax", 3f),
+                    ("_progressBarMoveSpeed", 15f),
+                    ("_hitIncreaseRange", new Vector2(0.08f, 0.12f)),
+                    ("_minSafeZoneRange", new Vector2(0.35f, 0.45f)),
+                    ("_maxSafeZoneRange", new Vector2(0.65f, 0.75f)),
+                    ("_minCableTransform", Build.Object("Min Cable", root.transform, 0, -1).transform),
+                    ("_maxCableTransform", Build.Object("Max Cable", root.transform, 0, -1).transform),
+                    ("_progressBarDecreaseSpeed", 0.5f));
+                KeyCap key = KeyCapOn(Build.Object("Key", root.transform, 0, -3), J);
+                Build.Get<UnityEvent>(key, "_onPress").AddPersistentListener(game.HitKey);
+            });
+            return Build.MicroGame("Mainframe", prefab, game =>
+            {
+                game.Action = "HOLD IT STEADY!";
+                game.WinText = "HACKED";
+                game.LoseText = "DISCONNECTED";
+                game.Time = 5;
+            });
+        }
+
         // A key cap: a single key (pressed on its own) or, made from the key prefab, one key of a combo.
         private static KeyCap KeyCapOn(GameObject cap, KeyCombo.ComboKey key, bool canPress = true)
         {

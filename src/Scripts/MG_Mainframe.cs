@@ -30,6 +30,7 @@ public class MG_Mainframe : MonoBehaviour
 
     void Start()
     {
+        MicrogameController.Instance.CurrentMicroGame.IsTimeTrial = false;
         _hitIncrease = Random.Range(_hitIncreaseRange.x, _hitIncreaseRange.y);
         _minSafeZone = Random.Range(_minSafeZoneRange.x, _minSafeZoneRange.y);
         _maxSafeZone = Random.Range(_maxSafeZoneRange.x, _maxSafeZoneRange.y);
