@@ -1,3 +1,4 @@
+using System.Linq;
 using GamePlayer;
 using Melnero.MicroGames;
 using UnityEngine;
@@ -79,6 +80,31 @@ public class KeyMicrogamesTests
         game.IsTimeTrial = true;
         Game.Play(game);
         while (Game.Controller.IsGameBusy()) Press("J");
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
+    }
+
+    // The keys the shown level's cables lead to, in plug order, as the player reads them.
+    private static string[] CableKeys()
+    {
+        object level = Build.Get<object>(Game.Controller.CurrentMicroGameObject.GetComponent<MG_Cables>(), "_currentLevel");
+        return Build.Get<KeyCap[]>(level, "_solution").Select(key => key.Key.ToString()).ToArray();
+    }
+
+    [Fact]
+    public void CablesIsWonByTypingTheKeysTheCablesLeadTo()
+    {
+        Game.Start();
+        Game.Play(Microgames.Cables());
+        Press(CableKeys());
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0));
+    }
+
+    [Fact]
+    public void CablesIsLostByTypingTheKeysInTheWrongOrder()
+    {
+        Game.Start();
+        Game.Play(Microgames.Cables());
+        Press(CableKeys().Reverse().ToArray());
         Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
     }
 }

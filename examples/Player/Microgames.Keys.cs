@@ -116,6 +116,33 @@ namespace GamePlayer
             });
         }
 
+        // Follow the three cables from their plugs to the keys they end on and type those keys in plug order.
+        public static MicroGame Cables()
+        {
+            KeyCombo.ComboKey[][] solutions = { new[] { D, F, G }, new[] { J, R, H }, new[] { U, K, T } };
+            GameObject prefab = Host.Prefab("Cables", root =>
+            {
+                Type levelType = typeof(MG_Cables).GetNestedType("CablesLevel", BindingFlags.NonPublic);
+                Array levels = Array.CreateInstance(levelType, solutions.Length);
+                for (int i = 0; i < solutions.Length; i++)
+                {
+                    GameObject level = Build.Object("Level " + i, root.transform);
+                    Build.Renderer(Build.Object("Cables", level.transform));
+                    KeyCap[] keys = solutions[i].Select((key, j) => KeyCapOn(Build.Object("Key", level.transform, 3, (i + j) % 3 - 1), key)).ToArray();
+                    levels.SetValue(Build.New(levelType, ("_solution", keys), ("levelObject", level)), i);
+                }
+                MG_Cables game = Build.Add<MG_Cables>(root, ("_levels", levels));
+                KeyInputOn(Build.Object("Input", root.transform, -1, -3), 3, game.OnCompleteInput);
+            });
+            return Build.MicroGame("Cables", prefab, game =>
+            {
+                game.Action = "FOLLOW THE CABLES!";
+                game.WinText = "CONNECTED";
+                game.LoseText = "WRONG WIRES";
+                game.Time = 5;
+            });
+        }
+
         // A key cap: a single key (pressed on its own) or, made from the key prefab, one key of a combo.
         private static KeyCap KeyCapOn(GameObject cap, KeyCombo.ComboKey key, bool canPress = true)
         {
