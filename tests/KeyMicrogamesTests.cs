@@ -107,4 +107,28 @@ public class KeyMicrogamesTests
         Press(CableKeys().Reverse().ToArray());
         Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
     }
+
+    [Fact]
+    public void NuclearCodeIsWonByTypingTheCodeAndBombingTheCity()
+    {
+        Game.Start();
+        Game.Play(Microgames.NuclearCode());
+        MG_NuclearCode game = Game.Controller.CurrentMicroGameObject.GetComponent<MG_NuclearCode>();
+        Press("D", "U", "H");
+        Host.Run(0.3f);
+        Transform city = Build.Get<Transform>(game, "_city"), aim = Build.Get<Transform>(game, "_aimPos");
+        Assert.True(Host.RunUntil(() => Mathf.Abs(city.position.x - aim.position.x) < 0.3f, 2));
+        Press("K");
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1.5f));
+    }
+
+    [Fact]
+    public void NuclearCodeIsLostOnAWrongCode()
+    {
+        Game.Start();
+        Game.Play(Microgames.NuclearCode());
+        Press("D", "U", "R");
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
+        Assert.Equal("WRONG CODE", Build.Get<TMPro.TextMeshProUGUI>(Game.Controller, "_text").text);
+    }
 }

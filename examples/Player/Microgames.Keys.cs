@@ -143,6 +143,54 @@ namespace GamePlayer
             });
         }
 
+        // Type the code on the card, then press the launch key so that the bomb lands on the swinging city.
+        public static MicroGame NuclearCode()
+        {
+            GameObject prefab = Host.Prefab("NuclearCode", root =>
+            {
+                GameObject outside = Build.Object("Outside Pivot", root.transform);
+                GameObject city = Build.Object("City", outside.transform, 0, 2);
+                Build.Renderer(city);
+                GameObject aim = Build.Object("Aim", root.transform, 0, 2);
+                GameObject bomb = Build.Object("Bomb", aim.transform);
+                Build.Renderer(bomb);
+                bomb.SetActive(false);
+                GameObject explosion = Build.Object("Explosion", aim.transform);
+                explosion.SetActive(false);
+                GameObject hand = Build.Object("Hand", root.transform, -4, -8);
+                hand.AddComponent<Squishy3D>();
+                KeyCap[] code = new[] { D, U, H }.Select((key, i) => KeyCapOn(Build.Object("Code Key", hand.transform, i - 1), key, false)).ToArray();
+                GameObject display = Build.Object("Display", root.transform, 0, -2);
+                GameObject button = Build.Object("Button", root.transform, 4, -8);
+                KeyCap buttonKey = KeyCapOn(Build.Object("Launch Key", button.transform), K, false);
+                MG_NuclearCode game = Build.Add<MG_NuclearCode>(root,
+                    ("_snd", Build.Sounds(root.transform, "bomb", "explosion")),
+                    ("_blastDistance", 1.5f),
+                    ("_aimSpeed", Mathf.PI),
+                    ("_aimWidth", 3f),
+                    ("_hand", KeyLerperOn(hand, -4, -2)),
+                    ("_display", KeyLerperOn(display, -4, -4)),
+                    ("_button", KeyLerperOn(button, 4, -2)),
+                    ("_code", code),
+                    ("_buttonKey", buttonKey),
+                    ("_wrongShake", display.AddComponent<ShakeScript>()),
+                    ("_bomb", bomb.transform),
+                    ("_explosion", explosion),
+                    ("_city", city.transform),
+                    ("_aimPos", aim.transform),
+                    ("_outsidePivot", outside.transform));
+                KeyInputOn(display, 3, game.CodeCompleted);
+                Build.Get<UnityEvent>(buttonKey, "_onPress").AddPersistentListener(game.OnButtonPress);
+            });
+            return Build.MicroGame("NuclearCode", prefab, game =>
+            {
+                game.Action = "LAUNCH!";
+                game.WinText = "BOOM";
+                game.LoseText = "MISSED";
+                game.Time = 7;
+            });
+        }
+
         // A key cap: a single key (pressed on its own) or, made from the key prefab, one key of a combo.
         private static KeyCap KeyCapOn(GameObject cap, KeyCombo.ComboKey key, bool canPress = true)
         {
