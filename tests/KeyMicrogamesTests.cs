@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using GamePlayer;
 using Melnero.MicroGames;
@@ -130,5 +131,32 @@ public class KeyMicrogamesTests
         Press("D", "U", "R");
         Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
         Assert.Equal("WRONG CODE", Build.Get<TMPro.TextMeshProUGUI>(Game.Controller, "_text").text);
+    }
+
+    // The keypad keys at the places of the post-its' digits, in the digits' order, as the player reads them.
+    private static string[] SafeCode()
+    {
+        MG_CrackCode game = Game.Controller.CurrentMicroGameObject.GetComponent<MG_CrackCode>();
+        List<Transform> postIts = Build.Get<List<Transform>>(game, "_postItLocations"), places = Build.Get<List<Transform>>(game, "_buttonLocations");
+        return Build.Get<List<Sprite>>(game, "_numberSprites")
+            .Select(digit => places[postIts.FindIndex(postIt => postIt.GetComponent<SpriteRenderer>().sprite == digit)].GetComponentInChildren<KeyCap>().Key.ToString()).ToArray();
+    }
+
+    [Fact]
+    public void CrackCodeIsWonByPressingTheKeysWhereThePostItsSit()
+    {
+        Game.Start();
+        Game.Play(Microgames.CrackCode());
+        Press(SafeCode());
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0));
+    }
+
+    [Fact]
+    public void CrackCodeIsLostOnAWrongPassword()
+    {
+        Game.Start();
+        Game.Play(Microgames.CrackCode());
+        Press(SafeCode().Reverse().ToArray());
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
     }
 }

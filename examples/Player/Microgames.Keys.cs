@@ -191,6 +191,33 @@ namespace GamePlayer
             });
         }
 
+        // Crack the safe: the post-its' digits sit on a 3x3 grid; press the keypad keys at the same places, in the digits' order.
+        public static MicroGame CrackCode()
+        {
+            GameObject prefab = Host.Prefab("CrackCode", root =>
+            {
+                GameObject phone = Build.Object("Phone", root.transform, -4, -1);
+                GameObject safe = Build.Object("Safe", root.transform, 3, 0);
+                Build.Renderer(safe);
+                MG_CrackCode game = Build.Add<MG_CrackCode>(root,
+                    ("_postItLocations", Enumerable.Range(0, 9).Select(i => Build.Object("Post-it", phone.transform, i % 3 - 1, 1 - i / 3).AddComponent<SpriteRenderer>().transform).ToList()),
+                    ("_numberSprites", Enumerable.Range(0, 3).Select(i => Build.Sprite()).ToList()),
+                    ("_buttonPrefab", Host.Prefab("Safe Button", button => KeyCapOn(Build.Object("Key", button.transform), D))),
+                    ("_buttonLocations", Enumerable.Range(0, 9).Select(i => Build.Object("Button Place", safe.transform, i % 3 - 1, 1 - i / 3).transform).ToList()),
+                    ("_phoneShake", phone.AddComponent<ShakeScript>()),
+                    ("_phoneLerper", KeyLerperOn(phone, -4, -8, "dest")),
+                    ("_safeSquish", safe.AddComponent<Squishy3D>()));
+                KeyInputOn(Build.Object("Input", safe.transform, -1, -2), 3, game.CheckPassword);
+            });
+            return Build.MicroGame("CrackCode", prefab, game =>
+            {
+                game.Action = "CRACK IT!";
+                game.WinText = "CRACKED";
+                game.LoseText = "LOCKED OUT";
+                game.Time = 6;
+            });
+        }
+
         // A key cap: a single key (pressed on its own) or, made from the key prefab, one key of a combo.
         private static KeyCap KeyCapOn(GameObject cap, KeyCombo.ComboKey key, bool canPress = true)
         {
@@ -234,13 +261,13 @@ namespace GamePlayer
             return input;
         }
 
-        // A TransformLerper with a "pos" node at (x, y) beside its own start ("default").
-        private static TransformLerper KeyLerperOn(GameObject mover, float x, float y)
+        // A TransformLerper with a node (default "pos") at (x, y) beside its own start ("default").
+        private static TransformLerper KeyLerperOn(GameObject mover, float x, float y, string nodeName = "pos")
         {
             TransformLerper lerper = Build.Add<TransformLerper>(mover, ("_defaultLerpSpeed", 10f));
-            Transform pos = Build.Object(mover.name + "_pos", mover.transform.parent, x, y).transform;
+            Transform pos = Build.Object(mover.name + "_" + nodeName, mover.transform.parent, x, y).transform;
             Type node = typeof(TransformLerper).GetNestedType("TransformLerpNode", BindingFlags.NonPublic);
-            Build.Get<IList>(lerper, "_nodes").Add(Activator.CreateInstance(node, "pos", pos, 10f));
+            Build.Get<IList>(lerper, "_nodes").Add(Activator.CreateInstance(node, nodeName, pos, 10f));
             return lerper;
         }
     }
