@@ -62,6 +62,7 @@ public class KeyMicrogamesTests
     public void MainframeIsWonByKeepingTheBarBetweenTheCables()
     {
         Game.Start();
+        Random.InitState(1);
         Game.Play(Microgames.Mainframe());
         Transform root = Game.Controller.CurrentMicroGameObject.transform;
         float middle = (root.Find("Min Cable").position.x + root.Find("Max Cable").position.x) / 2;
@@ -78,7 +79,7 @@ public class KeyMicrogamesTests
     {
         Game.Start();
         MicroGame game = Microgames.Mainframe();
-        game.IsTimeTrial = true;
+        game.IsTimeTrial = true; // as a win earlier in the session leaves the asset
         Game.Play(game);
         while (Game.Controller.IsGameBusy()) Press("J");
         Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
