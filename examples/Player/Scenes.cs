@@ -50,6 +50,7 @@ namespace GamePlayer
             GameInfo gameInfo = ScriptableObject.CreateInstance<GameInfo>();
             gameInfo.name = "GameInfo";
             Build.FillSerialized(gameInfo);
+            gameInfo._microGameCollections = Collections();
             GameObject gameOver = Build.Object("GameOverScreen", rig.transform);
             gameOver.SetActive(false);
             Build.Child<BGMCrossFadeScript>(rig.transform, "BGM");

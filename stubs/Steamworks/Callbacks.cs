@@ -1,8 +1,13 @@
-// Stand-in for Steamworks.NET's callbacks and their result structs (Steam is not available here); nothing is ever dispatched.
+// Stand-in for Steamworks.NET's callbacks and their result structs (Steam is not available here); only the host dispatches them.
+using System.Collections.Generic;
+
 namespace Steamworks
 {
     public abstract class Callback
     {
+        internal static readonly List<Callback> s_Registered = new List<Callback>();
+
+        internal abstract void Dispatch(object param);
     }
 
     public sealed class Callback<T> : Callback where T : struct
@@ -18,7 +23,17 @@ namespace Steamworks
 
         public static Callback<T> Create(DispatchDelegate func)
         {
-            return new Callback<T>(func);
+            Callback<T> callback = new Callback<T>(func);
+            s_Registered.Add(callback);
+            return callback;
+        }
+
+        internal override void Dispatch(object param)
+        {
+            if (param is T value)
+            {
+                _func(value);
+            }
         }
     }
 

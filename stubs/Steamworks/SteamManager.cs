@@ -12,8 +12,18 @@ public class SteamManager : MonoBehaviour
         Steamworks.SteamFriends.PersonaName = personaName;
     }
 
+    // Host handle (stand-in only): the player opens or closes the Steam overlay.
+    public static void HostOverlay(bool active)
+    {
+        foreach (Steamworks.Callback callback in Steamworks.Callback.s_Registered.ToArray())
+        {
+            callback.Dispatch(new Steamworks.GameOverlayActivated_t { m_bActive = (byte)(active ? 1 : 0) });
+        }
+    }
+
     internal static void ResetState()
     {
+        Steamworks.Callback.s_Registered.Clear();
         Steamworks.SteamUserStats.ResetState();
     }
 }
