@@ -79,7 +79,7 @@ public class GauntletTests
         Assert.True(Host.RunUntil(() => Time.timeScale == 1.3f, 2));
         Assert.DoesNotContain(PlayUntilScore("9/9", 30), x => x.IsBoss);
 
-        Assert.True(Host.RunUntil(() => Text("Text") == "BOSS STAGE", 2));
+        Assert.True(Host.RunUntil(() => Text("Speed Up Text") == "BOSS STAGE", 2));
         Assert.Equal(1, Time.timeScale);
         Assert.True(Host.RunUntil(() => Text("Title") == "ALL TAPES\nCLEARED", 15));
         Assert.True(Game.Controller.CurrentMicroGame.IsBoss);

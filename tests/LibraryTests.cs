@@ -65,7 +65,6 @@ public class LibraryTests
             return tape;
         }).ToList();
         FileBasedPrefs.SetString("LastPlayedCollection", "basement");
-        FileBasedPrefs.SetString("ContinueFromScene", Scenes.Gauntlet);
         FileBasedPrefs.SetInt("A_LostCount", 3);
         FileBasedPrefs.SetInt("C_LostCount", 2);
         FileBasedPrefs.SetInt("D_LostCount", 1);

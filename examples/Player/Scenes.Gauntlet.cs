@@ -101,7 +101,7 @@ namespace GamePlayer
                 ("_winScreenMenu", winMenu),
                 ("_medals", medals.Take(3).ToArray()),
                 ("_perfectSplash", medals[3]),
-                ("_speedUpText", Build.Child<TextMeshProUGUI>(speedUp.transform, "Text")),
+                ("_speedUpText", Build.Child<TextMeshProUGUI>(speedUp.transform, "Speed Up Text")),
                 ("_speedUpGroup", speedUp.AddComponent<CanvasGroup>()),
                 ("_speedUpVolume", speedUp.AddComponent<PostProcessVolume>()),
                 ("_speedUpSway", speedUp.AddComponent<SwayScript>()),
@@ -346,7 +346,7 @@ namespace GamePlayer
                 ("_skipText", Shown(credits.transform, "PRESS START TO SKIP")),
                 ("_thanksForPlaying", Shown(credits.transform, "THANKS FOR PLAYING")),
                 ("_snd", Build.Sounds(credits.transform, "projector music", "credits music")),
-                ("CreditsSpeed", 0.05f),
+                ("CreditsSpeed", 0.02f),
                 ("_creditsOnStart", true));
         }
 

@@ -43,7 +43,7 @@ public class KillScreenScript : MonoBehaviour
     {
         MainCameraScript.Instance.MoveToTarget(_exitTarget, .5f,.5f);
         
-        MainCameraScript.Instance.LoadLevelWithDefaultExitTransition(FileBasedPrefs.GetString("ContinueFromScene"));
+        MainCameraScript.Instance.LoadLevelWithDefaultExitTransition(FileBasedPrefs.GetString("ContinueFromScene", "InitialMicroGames"));
     }
 
     public void ExitDialogue()
