@@ -1,0 +1,45 @@
+using GamePlayer;
+using UnityEngine;
+using Xunit;
+using GameState = MicrogameController.GameState;
+
+public class RhythmMicrogamesTests
+{
+    private static Rewired.Player Player => Game.Player;
+
+    // Presses each drum when the track reaches its beat.
+    private static void Drum(params (string drum, float at)[] hits)
+    {
+        AudioSource track = Build.Get<AudioSource>(RhythmSection.Instance, "_track");
+        foreach ((string drum, float at) in hits)
+        {
+            Assert.True(Host.RunUntil(() => track.isPlaying && track.time >= at, 5));
+            Player.Press(drum);
+        }
+    }
+
+    private static void Survive(float maxSeconds)
+    {
+        Assert.Equal(GameState.Won, Game.RunUntilOver(maxSeconds));
+        Assert.Equal(3, Game.Controller.GetHealth());
+    }
+
+    [Fact]
+    public void BoatIsWonByGrabbingEachBoatOnItsBeat()
+    {
+        Game.Start();
+        Game.Play(Microgames.Boat());
+        Drum(("Drum Left", 0.5f), ("Drum Right", 1f), ("Drum Left", 1.5f));
+        Survive(5);
+    }
+
+    [Fact]
+    public void ARhythmMicrogameIsLostWhenMissedNotesTakeAllHealth()
+    {
+        Game.Start();
+        Game.Play(Microgames.Boat());
+
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(5));
+        Assert.Equal(0, Game.Controller.GetHealth());
+    }
+}
