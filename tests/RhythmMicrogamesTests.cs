@@ -42,4 +42,17 @@ public class RhythmMicrogamesTests
         Assert.Equal(GameState.Lost, Game.RunUntilOver(5));
         Assert.Equal(0, Game.Controller.GetHealth());
     }
+
+    [Fact]
+    public void BossConcertRunsItsCameraAndLightCuesOnTheSong()
+    {
+        Game.Start();
+        Game.Play(Microgames.BossConcert());
+        Transform concert = Game.Controller.CurrentMicroGameObject.transform;
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(4));
+        Assert.True(concert.Find("red").gameObject.activeSelf);
+        Assert.False(concert.Find("blue").gameObject.activeSelf);
+        Assert.True(Vector3.Distance(concert.Find("stage").position, concert.Find("Concert Camera").position) < 0.1f);
+    }
 }

@@ -12,14 +12,20 @@ namespace GamePlayer
         // "TYPE SECONDS" (Left, Right, Both or the name of an empty beat), or "TYPE SECONDS LENGTH" for a held bar.
         private static RhythmSection Rhythm(GameObject root, float length, params string[] beats)
         {
-            if (!Resources.Load<GameObject>("emptynote"))
-            {
-                Resources.Add("emptynote", Host.Prefab("emptynote", note => Build.Add<RhythmNote>(note)));
-            }
+            EmptyNote();
             AudioSource track = Build.Object("Track", root.transform).AddComponent<AudioSource>();
             track.playOnAwake = false;
             return Build.Add<RhythmSection>(root, ("_track", track),
                 ("_trackVariations", new[] { new RhythmSection.TrackInfo(Build.Clip("track", length), Markers(beats)) }));
+        }
+
+        // The default note that RhythmNote.CreateDefaultNote loads.
+        private static void EmptyNote()
+        {
+            if (!Resources.Load<GameObject>("emptynote"))
+            {
+                Resources.Add("emptynote", Host.Prefab("emptynote", note => Build.Add<RhythmNote>(note)));
+            }
         }
 
         // The beat-marker file as the game's marker exports are: a header, then "#,Name,Start,End,Length" rows (R for a region).
@@ -75,6 +81,34 @@ namespace GamePlayer
                 Build.Sounds(root.transform, "grab");
             });
             return RhythmGame("Boat", prefab, "GRAB!", 4);
+        }
+    
+        // The concert's camera and light cues, on the empty beats of its marker file, timed by the song that plays.
+        public static MicroGame BossConcert()
+        {
+            GameObject prefab = Host.Prefab("BossConcert", root =>
+            {
+                EmptyNote();
+                GameObject cues = Build.Object("Cues", root.transform);
+                RhythmSection cueSection = Build.Add<RhythmSection>(cues, ("_track", cues.AddComponent<AudioSource>()));
+                AudioSource song = Build.Sound(root.transform, "Song", 3);
+                Build.Add<RhythmSection>(song.gameObject, ("_track", song));
+                GameObject red = Build.Object("red", root.transform, -2, 3);
+                red.SetActive(false);
+                Build.Add<MG_BossConcert>(root,
+                    ("_rhythmSection", cueSection),
+                    ("_markerFile", Markers("cam_stage 0.3", "light_all 0.6", "light_red_on 0.9")),
+                    ("_camMarkers", new[] { Build.Object("stage", root.transform, 1, 2, -5).transform }),
+                    ("_lightMarkers", new[] { red, Build.Object("blue", root.transform, 2, 3) }),
+                    ("_cam", Build.Object("Concert Camera", root.transform, 0, 0, -10).transform));
+            });
+            return Build.MicroGame("BossConcert", prefab, game =>
+            {
+                game.Action = "ROCK ON!";
+                game.WinText = "ENCORE";
+                game.Time = 3;
+                game.IsTimeTrial = true;
+            });
         }
     }
 }
