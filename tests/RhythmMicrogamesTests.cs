@@ -55,4 +55,13 @@ public class RhythmMicrogamesTests
         Assert.False(concert.Find("blue").gameObject.activeSelf);
         Assert.True(Vector3.Distance(concert.Find("stage").position, concert.Find("Concert Camera").position) < 0.1f);
     }
+
+    [Fact]
+    public void BoxingIsWonByPunchingEachHandOnItsBeat()
+    {
+        Game.Start();
+        Game.Play(Microgames.Boxing());
+        Drum(("Drum Left", 0.5f), ("Drum Right", 1f), ("Drum Left", 1.5f));
+        Survive(5);
+    }
 }

@@ -110,5 +110,34 @@ namespace GamePlayer
                 game.IsTimeTrial = true;
             });
         }
+    
+        // Punch the opponent's hands with the glove of their side as they come in on the beats.
+        public static MicroGame Boxing()
+        {
+            GameObject prefab = Host.Prefab("Boxing", root =>
+            {
+                Rhythm(root, 2.5f, "Left 0.5", "Right 1", "Left 1.5");
+                Build.Add<MG_Boxing>(root);
+                Build.Sounds(root.transform, "hit");
+                foreach ((RhythmSection.BeatType type, float x) in new[] { (RhythmSection.BeatType.Left, -1f), (RhythmSection.BeatType.Right, 1f) })
+                {
+                    GameObject hand = Build.Object(type + " Hand", root.transform, x, 3);
+                    Build.Renderer(hand);
+                    GameObject glove = Build.Object(type + " Glove", root.transform, x, -3);
+                    Build.Renderer(glove);
+                    Build.Add<BoxingGlove>(glove,
+                        ("_squish", glove.AddComponent<Squishy3D>()),
+                        ("_type", type),
+                        ("_targetPosition", Build.Object(type + " Punch Target", root.transform, x, 0).transform),
+                        ("_punchSpeed", 20f),
+                        ("_pivot", glove.transform),
+                        ("_spawnDistance", 0.5f),
+                        ("_hand", Build.Add<HitHand>(hand,
+                            ("_destination", Build.Object(type + " Hand Destination", root.transform, x, 0.5f).transform),
+                            ("_squish", hand.AddComponent<Squishy3D>()))));
+                }
+            });
+            return RhythmGame("Boxing", prefab, "PUNCH!", 4);
+        }
     }
 }
