@@ -64,4 +64,13 @@ public class RhythmMicrogamesTests
         Drum(("Drum Left", 0.5f), ("Drum Right", 1f), ("Drum Left", 1.5f));
         Survive(5);
     }
+
+    [Fact]
+    public void BrewIsWonByFlippingEachBodyPartOffItsPedalOnTheBeat()
+    {
+        Game.Start();
+        Game.Play(Microgames.Brew());
+        Drum(("Drum Left", 0.5f), ("Drum Right", 1f), ("Drum Left", 1.5f));
+        Survive(5);
+    }
 }

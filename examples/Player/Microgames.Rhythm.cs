@@ -139,5 +139,44 @@ namespace GamePlayer
             });
             return RhythmGame("Boxing", prefab, "PUNCH!", 4);
         }
+    
+        // Body parts land on the pedals on the beats: press the pedal of their side to flip them into the cauldron.
+        public static MicroGame Brew()
+        {
+            GameObject bodyPart = Host.Prefab("Body Part", part =>
+            {
+                SpriteRenderer sprite = Build.Renderer(Build.Object("Sprite", part.transform));
+                sprite.enabled = false;
+                BodyPart script = Build.Add<BodyPart>(part, ("_squish", part.AddComponent<Squishy3D>()), ("_sprites", new[] { sprite }), ("_arcHeight", 1f));
+                RhythmNote note = Build.Add<RhythmNote>(part);
+                Build.Get<RhythmNote.BeatEvent>(note, "_onHitCorrect").AddPersistentListener(script.MoveToCauldron);
+                Build.Get<UnityEngine.Events.UnityEvent>(note, "_onMistake").AddPersistentListener(script.Mistake);
+            });
+            GameObject prefab = Host.Prefab("Brew", root =>
+            {
+                Rhythm(root, 2.5f, "Left 0.5", "Right 1", "Left 1.5");
+                Build.Add<MG_Brew>(root);
+                Build.Sounds(root.transform, "hit", "flip left", "flip right");
+                Build.Renderer(Build.Object("Skull", root.transform, 0, 3)).gameObject.AddComponent<Squishy3D>();
+                Transform cauldron = Build.Object("Cauldron", root.transform, 0, 1).transform;
+                foreach ((RhythmSection.BeatType type, float side) in new[] { (RhythmSection.BeatType.Left, -1f), (RhythmSection.BeatType.Right, 1f) })
+                {
+                    GameObject pedal = Build.Object(type + " Pedal", root.transform, 2 * side, -2);
+                    Build.Renderer(pedal);
+                    Build.Add<Pedal>(pedal,
+                        ("_bodyPartSpeed", 10f),
+                        ("_spawnDistance", 5f),
+                        ("_spawnPoint", Build.Object(type + " Spawn", root.transform, 7 * side, 2).transform),
+                        ("_bodyPartTarget", pedal.transform),
+                        ("_bodyPartDestination", cauldron),
+                        ("_bodyPartMistakeDestination", Build.Object(type + " Mistake", root.transform, 3 * side, -5).transform),
+                        ("_type", type),
+                        ("_bodyPartPrefab", bodyPart),
+                        ("_pivot", pedal.transform),
+                        ("_hitAngle", 30f));
+                }
+            });
+            return RhythmGame("Brew", prefab, "BREW!", 4);
+        }
     }
 }

@@ -143,7 +143,7 @@ namespace GamePlayer
         private static Rigidbody2D Skull(Transform parent)
         {
             GameObject holder = Build.Object("Skull Holder", parent);
-            GameObject skull = Build.Object("Skull", holder.transform);
+            GameObject skull = Build.Object("Skull Particle", holder.transform);
             skull.SetActive(false);
             return skull.AddComponent<Rigidbody2D>();
         }
