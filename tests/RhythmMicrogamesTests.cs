@@ -73,4 +73,13 @@ public class RhythmMicrogamesTests
         Drum(("Drum Left", 0.5f), ("Drum Right", 1f), ("Drum Left", 1.5f));
         Survive(5);
     }
+
+    [Fact]
+    public void GhostFlashIsWonByFlashingEachGhostOnTheBeatAfterItAppears()
+    {
+        Game.Start();
+        Game.Play(Microgames.GhostFlash());
+        Drum(("Drum Left", 0.7f), ("Drum Right", 1.5f));
+        Survive(5);
+    }
 }

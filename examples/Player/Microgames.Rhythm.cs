@@ -178,5 +178,36 @@ namespace GamePlayer
             });
             return RhythmGame("Brew", prefab, "BREW!", 4);
         }
+    
+        // A ghost appears, its sign tells the drum: flash the camera on the beat that follows.
+        public static MicroGame GhostFlash()
+        {
+            GameObject prefab = Host.Prefab("GhostFlash", root =>
+            {
+                Rhythm(root, 2.5f, "appear 0.2", "Left 0.7", "appear 1", "Right 1.5");
+                GameObject ghost = Build.Object("Ghost", root.transform, 0, 1);
+                GameObject whiteFlash = Build.Object("White Flash", root.transform);
+                whiteFlash.SetActive(false);
+                GameObject ghostFlash = Build.Object("Ghost Flash", ghost.transform);
+                ghostFlash.SetActive(false);
+                Build.Add<MG_GhostFlash>(root,
+                    ("_flash", Build.Renderer(Build.Object("Flash", root.transform))),
+                    ("_whiteFlash", Build.Renderer(whiteFlash)),
+                    ("_ghostHighlight", Build.Renderer(Build.Object("Ghost Highlight", ghost.transform))),
+                    ("_ghostParent", ghost.transform),
+                    ("_scaleCurve", AnimationCurve.Linear(0, 0, 1, 1)),
+                    ("_alphaCurve", AnimationCurve.Linear(0, 0, 1, 1)),
+                    ("_alphaSprites", new[] { Build.Renderer(ghost) }),
+                    ("_sway", ghost.AddComponent<SwayScript>()),
+                    ("_shake", Build.Child<ShakeScript>(root.transform, "Camera Shake")),
+                    ("_sign", Build.Renderer(Build.Object("Sign", root.transform, 0, -3))),
+                    ("_signs", new[] { Build.Sprite(), Build.Sprite(), Build.Sprite() }),
+                    ("_ghostRend", ghost.GetComponent<SpriteRenderer>()),
+                    ("_squish", Build.Child<Squishy3D>(root.transform, "Camera")),
+                    ("_ghostFlash", ghostFlash),
+                    ("_snd", Build.Sounds(root.transform, "flash")));
+            });
+            return RhythmGame("GhostFlash", prefab, "FLASH!", 4);
+        }
     }
 }
