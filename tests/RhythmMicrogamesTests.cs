@@ -7,15 +7,29 @@ public class RhythmMicrogamesTests
 {
     private static Rewired.Player Player => Game.Player;
 
+    // Runs until the track reaches that time.
+    private static void At(float time)
+    {
+        AudioSource track = Build.Get<AudioSource>(RhythmSection.Instance, "_track");
+        Assert.True(Host.RunUntil(() => track.isPlaying && track.time >= time, 5));
+    }
+
     // Presses each drum when the track reaches its beat.
     private static void Drum(params (string drum, float at)[] hits)
     {
-        AudioSource track = Build.Get<AudioSource>(RhythmSection.Instance, "_track");
         foreach ((string drum, float at) in hits)
         {
-            Assert.True(Host.RunUntil(() => track.isPlaying && track.time >= at, 5));
+            At(at);
             Player.Press(drum);
         }
+    }
+
+    private static void Hold(string drum, float from, float to)
+    {
+        At(from);
+        Player.SetAxis(drum, 1);
+        At(to);
+        Player.SetAxis(drum, 0);
     }
 
     private static void Survive(float maxSeconds)
@@ -80,6 +94,16 @@ public class RhythmMicrogamesTests
         Game.Start();
         Game.Play(Microgames.GhostFlash());
         Drum(("Drum Left", 0.7f), ("Drum Right", 1.5f));
+        Survive(5);
+    }
+
+    [Fact]
+    public void KarateChopIsWonByChoppingEachBlockAndHoldingThroughTheBar()
+    {
+        Game.Start();
+        Game.Play(Microgames.KarateChop());
+        Drum(("Drum Left", 0.5f), ("Drum Right", 1f));
+        Hold("Drum Left", 1.5f, 2.15f);
         Survive(5);
     }
 }

@@ -209,5 +209,60 @@ namespace GamePlayer
             });
             return RhythmGame("GhostFlash", prefab, "FLASH!", 4);
         }
+    
+        // Wood blocks slide in from both sides on the beats: chop each with the drum of its side, holding through the long ones.
+        public static MicroGame KarateChop()
+        {
+            GameObject plank = Host.Prefab("Plank", root =>
+            {
+                GameObject top = Build.Object("Top", root.transform, 0, 0.25f);
+                GameObject bottom = Build.Object("Bottom", root.transform, 0, -0.25f);
+                Build.Add<PlankBreak>(root,
+                    ("_topHalf", top.transform),
+                    ("_bottomHalf", bottom.transform),
+                    ("_breakSpeed", 5f),
+                    ("_randomScale", 2f),
+                    ("_topsr", Build.Renderer(top)),
+                    ("_botsr", Build.Renderer(bottom)),
+                    ("_sway", root.AddComponent<SwayScript>()));
+            });
+            GameObject woodBlock = Host.Prefab("Wood Block", root =>
+            {
+                GameObject pivot = Build.Object("Pivot", root.transform);
+                GameObject first = UnityEngine.Object.Instantiate(plank, pivot.transform);
+                WoodPlank wood = Build.Add<WoodPlank>(root,
+                    ("SpritePrefab", plank),
+                    ("_planks", new System.Collections.Generic.List<GameObject> { first }),
+                    ("_breakMoveSpeed", 5f),
+                    ("_pivot", pivot.transform));
+                RhythmNote note = Build.Add<RhythmNote>(root);
+                Build.Get<RhythmNote.BeatEvent>(note, "_onHitCorrect").AddPersistentListener(wood.HitPlank);
+                Build.Get<UnityEngine.Events.UnityEvent>(note, "_onHoldMistake").AddPersistentListener(wood.OnHoldMistake);
+            });
+            GameObject prefab = Host.Prefab("KarateChop", root =>
+            {
+                Rhythm(root, 3, "Left 0.5", "Right 1", "Left 1.5 0.6");
+                Build.Sounds(root.transform, "chop");
+                GameObject fist = Build.Object("Fist", root.transform, 0, -3);
+                Build.Renderer(fist);
+                Build.Add<KarateFist>(root,
+                    ("_pivot", fist.transform),
+                    ("_leftHit", Build.Object("Left Hit", root.transform, -0.5f).transform),
+                    ("_rightHit", Build.Object("Right Hit", root.transform, 0.5f).transform),
+                    ("_hitAngle", 30f),
+                    ("_punchSpeed", 20f));
+                Build.Add<MG_karatechop>(root,
+                    ("_woodBlockPrefab", woodBlock),
+                    ("_woodBlockSpawnLeft", Build.Object("Spawn Left", root.transform, -5).transform),
+                    ("_woodBlockSpawnRight", Build.Object("Spawn Right", root.transform, 5).transform),
+                    ("_spawnDistance", 0.5f),
+                    ("_blockSpeed", 10f),
+                    ("_destination", Build.Object("Destination", root.transform).transform),
+                    ("_barOffset", 0.2f),
+                    ("_barMultiplier", 1f),
+                    ("_fistSquish", fist.AddComponent<Squishy3D>()));
+            });
+            return RhythmGame("KarateChop", prefab, "CHOP!", 4);
+        }
     }
 }
