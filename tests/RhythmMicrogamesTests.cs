@@ -106,4 +106,20 @@ public class RhythmMicrogamesTests
         Hold("Drum Left", 1.5f, 2.15f);
         Survive(5);
     }
+
+    [Fact]
+    public void RecruitIsWonByPlayingTheWholeSongAndAPerfectRunCountsTowardsItsAchievement()
+    {
+        Game.Start();
+        SteamManager.HostStart();
+        Game.Play(Microgames.Recruit());
+        Drum(("Drum Left", 0.5f), ("Drum Right", 1f));
+        Hold("Drum Right", 1.5f, 1.9f);
+        Survive(5);
+        Host.Step();
+
+        Assert.Equal(1, FileBasedPrefs.GetInt("BonesPERFECT"));
+        Steamworks.SteamUserStats.GetStat("CH1_RECRUIT_PERFECT", out int progress);
+        Assert.Equal(1, progress);
+    }
 }

@@ -264,5 +264,77 @@ namespace GamePlayer
             });
             return RhythmGame("KarateChop", prefab, "CHOP!", 4);
         }
+    
+        // The recruit plays the bongos: hit the notes and hold the bars of each drum as they rise to it, for the whole song.
+        public static MicroGame Recruit()
+        {
+            GameObject particle = Host.Prefab("Note Particle", root =>
+            {
+                Build.Add<MG_Recruit_NoteParticle>(root, ("_lifeTime", 0.5f), ("_targetSpeedRange", new Vector2(2, 4)));
+                Build.Renderer(root);
+            });
+            GameObject barNote = Host.Prefab("Bar Note", root =>
+            {
+                Build.Renderer(root);
+                GameObject holdMask = Build.Object("Hold Mask", root.transform);
+                holdMask.SetActive(false);
+                RhythmNote note = Build.Add<RhythmNote>(root);
+                MG_Recruit_BarNote bar = Build.Add<MG_Recruit_BarNote>(root,
+                    ("_note", note),
+                    ("_maskPivot", Build.Object("Mask Pivot", root.transform).transform),
+                    ("_rend", Build.Renderer(Build.Object("Note", root.transform))),
+                    ("_holdMask", holdMask),
+                    ("_defaultMask", Build.Object("Default Mask", root.transform)),
+                    ("_holdNoteBG", Build.Sprite()));
+                Build.Get<RhythmNote.BeatEvent>(note, "_onHitCorrect").AddPersistentListener(bar.OnHitCorrect);
+                Build.Get<UnityEngine.Events.UnityEvent>(note, "_onHoldCorrect").AddPersistentListener(bar.OnHoldCorrect);
+                Build.Get<UnityEngine.Events.UnityEvent>(note, "_onMistake").AddPersistentListener(bar.OnMistake);
+                Build.Get<UnityEngine.Events.UnityEvent>(note, "_onHoldMistake").AddPersistentListener(bar.OnHoldMistake);
+                Build.Get<RhythmNote.BoolEvent>(note, "_onDestroyNote").AddPersistentListener(bar.OnDestroyNote);
+            });
+            GameObject prefab = Host.Prefab("Recruit", root =>
+            {
+                EmptyNote();
+                AudioSource track = Build.Object("Track", root.transform).AddComponent<AudioSource>();
+                track.playOnAwake = false;
+                Build.Add<RhythmSection>(root, ("_track", track));
+                Build.Sounds(root.transform, "bongo Left", "bongo Right", "bongo Left hold", "bongo Right hold");
+                GameObject skeleton = Build.Object("Bones", root.transform, 0, 1);
+                skeleton.SetActive(false);
+                System.Type skeletonType = typeof(MG_Recruit).GetNestedType("RecruitSkeleton", System.Reflection.BindingFlags.NonPublic);
+                System.Array skeletons = System.Array.CreateInstance(skeletonType, 1);
+                skeletons.SetValue(Build.New(skeletonType,
+                    ("name", "Bones"),
+                    ("skeleton", Build.Renderer(skeleton)),
+                    ("noteSpawn", Build.Object("Note Spawn", skeleton.transform, 0, 1).transform),
+                    ("track", Build.Clip("bongo song", 2.5f)),
+                    ("markerFile", Markers("Left 0.5", "Right 1", "Right 1.5 0.5")),
+                    ("extraTime", 1f),
+                    ("_countTowardsAchievement", true)), 0);
+                MG_Recruit game = Build.Add<MG_Recruit>(root,
+                    ("_skeletons", skeletons),
+                    ("_sway", skeleton.AddComponent<SwayScript>()),
+                    ("_shake", Build.Child<ShakeScript>(root.transform, "Shake")),
+                    ("_squishy", skeleton.AddComponent<Squishy3D>()),
+                    ("_noteParticle", particle),
+                    ("_notePartColors", new[] { Color.red, Color.blue }),
+                    ("_smoke", Build.Renderer(Build.Object("Smoke", root.transform))));
+                foreach ((RhythmSection.BeatType type, float x) in new[] { (RhythmSection.BeatType.Left, -1f), (RhythmSection.BeatType.Right, 1f) })
+                {
+                    GameObject drum = Build.Object(type + " Drum", root.transform, x, -2);
+                    RhythmDrum rhythmDrum = Build.Add<RhythmDrum>(drum,
+                        ("_noteSpeed", 10f),
+                        ("_spawnDistance", 5f),
+                        ("_type", type),
+                        ("_notePrefab", barNote),
+                        ("_container", drum.transform),
+                        ("_flashRend", Build.Renderer(drum)),
+                        ("_correctHit", Build.Sprite()));
+                    Build.Get<DrumHitNoteEvent>(rhythmDrum, "_onCorrect").AddPersistentListener(game.HitNoteCorrect);
+                    Build.Get<UnityEngine.Events.UnityEvent>(rhythmDrum, "_onInCorrect").AddPersistentListener(game.HitNoteIncorrect);
+                }
+            });
+            return RhythmGame("Recruit", prefab, "PLAY!", 4);
+        }
     }
 }
