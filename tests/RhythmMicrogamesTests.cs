@@ -122,4 +122,24 @@ public class RhythmMicrogamesTests
         Steamworks.SteamUserStats.GetStat("CH1_RECRUIT_PERFECT", out int progress);
         Assert.Equal(1, progress);
     }
+
+    [Fact]
+    public void SpiderDrumsIsWonByCopyingTheCpuPatternOnItsBeats()
+    {
+        Game.Start();
+        Game.Play(Microgames.SpiderDrums());
+        Drum(("Drum Left", 1.3f), ("Drum Right", 1.6f));
+        Survive(5);
+        Assert.False(RhythmNote.CantFail);
+    }
+
+    [Fact]
+    public void XylophoneIsWonByCopyingTheCpuSticksOnTheirBeats()
+    {
+        Game.Start();
+        Game.Play(Microgames.Xylophone());
+        Drum(("Drum Left", 1.3f), ("Drum Right", 1.6f));
+        Survive(5);
+        Assert.False(RhythmNote.CantFail);
+    }
 }

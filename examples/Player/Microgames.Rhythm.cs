@@ -336,5 +336,60 @@ namespace GamePlayer
             });
             return RhythmGame("Recruit", prefab, "PLAY!", 4);
         }
+    
+        // The call-and-response beats: the CPU plays a pattern, then the player copies it.
+        private static readonly string[] CallAndResponse = { "showcpu 0.1", "cpuleft 0.4", "cpuright 0.7", "showplayer 1", "Left 1.3", "Right 1.6" };
+
+        private static AnimatedScript Leg(Transform parent, string name, float x)
+        {
+            GameObject leg = Build.Object(name, parent, x);
+            System.Array animations = new[] { "idle", "ready", "hit" }.Select(clip => Build.New(typeof(AnimatedScript.SpriteAnimation),
+                ("name", clip), ("frames", new[] { Build.Sprite() }))).Cast<AnimatedScript.SpriteAnimation>().ToArray();
+            return Build.Add<AnimatedScript>(leg, ("_rend", Build.Renderer(leg)), ("_animations", animations));
+        }
+
+        // The spider drummer plays a pattern on its drums: copy it with yours when it is your turn.
+        public static MicroGame SpiderDrums()
+        {
+            GameObject prefab = Host.Prefab("SpiderDrums", root =>
+            {
+                Rhythm(root, 2.5f, CallAndResponse);
+                Build.Sounds(root.transform, "left", "right");
+                Build.Add<MG_SpiderDrums>(root,
+                    ("_leftLeg", Leg(root.transform, "Left Leg", -1)),
+                    ("_rightLeg", Leg(root.transform, "Right Leg", 1)),
+                    ("_cpuLeftLeg", Leg(root.transform, "CPU Left Leg", -3)),
+                    ("_cpuRightLeg", Leg(root.transform, "CPU Right Leg", 3)));
+            });
+            return RhythmGame("SpiderDrums", prefab, "COPY!", 4);
+        }
+
+        private static MG_Xylophone_Sticks Stick(Transform parent, string name, float x, string sound)
+        {
+            GameObject stick = Build.Object(name, parent, x);
+            Build.Renderer(stick);
+            return Build.Add<MG_Xylophone_Sticks>(Build.Object(name + " Pivot", parent, x),
+                ("_stick", stick.transform),
+                ("_sway", stick.AddComponent<SwayScript>()),
+                ("_squish", stick.AddComponent<Squishy3D>()),
+                ("_hitRot", Build.Object(name + " Hit", parent, x, -1).transform),
+                ("sound", sound));
+        }
+
+        // The CPU plays a tune on the xylophone: play it back with your sticks when it is your turn.
+        public static MicroGame Xylophone()
+        {
+            GameObject prefab = Host.Prefab("Xylophone", root =>
+            {
+                Rhythm(root, 2.5f, CallAndResponse);
+                Build.Sounds(root.transform, "left", "right");
+                Build.Add<MG_Xylophone>(root,
+                    ("_leftStick", Stick(root.transform, "Left Stick", -1, "left")),
+                    ("_rightStick", Stick(root.transform, "Right Stick", 1, "right")),
+                    ("_cpuLeftStick", Stick(root.transform, "CPU Left Stick", -3, "left")),
+                    ("_cpuRightStick", Stick(root.transform, "CPU Right Stick", 3, "right")));
+            });
+            return RhythmGame("Xylophone", prefab, "COPY!", 4);
+        }
     }
 }
