@@ -142,4 +142,13 @@ public class RhythmMicrogamesTests
         Survive(5);
         Assert.False(RhythmNote.CantFail);
     }
+
+    [Fact]
+    public void StopLightIsWonByDrivingOffOnEachGreenBeat()
+    {
+        Game.Start();
+        Game.Play(Microgames.StopLight());
+        Drum(("Drum Left", 0.8f), ("Drum Right", 1.6f));
+        Survive(5);
+    }
 }

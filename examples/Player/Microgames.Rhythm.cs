@@ -9,7 +9,7 @@ namespace GamePlayer
     public static partial class Microgames
     {
         // A RhythmSection on root with one track of that length and its beat-marker file. Each beat is
-        // "TYPE SECONDS" (Left, Right, Both or the name of an empty beat), or "TYPE SECONDS LENGTH" for a held bar.
+        // "TYPE SECONDS" (TYPE: Left, Right, Both or the name of an empty beat), or "TYPE SECONDS LENGTH" for a held bar.
         private static RhythmSection Rhythm(GameObject root, float length, params string[] beats)
         {
             EmptyNote();
@@ -34,8 +34,9 @@ namespace GamePlayer
             return new TextAsset("#,Name,Start,End,Length\n" + string.Join("\n", beats.Select((beat, i) =>
             {
                 string[] parts = beat.Split(' ');
+                string[] times = parts.Where(x => char.IsDigit(x[0])).ToArray();
                 string Time(string seconds) => "0:" + float.Parse(seconds, CultureInfo.InvariantCulture).ToString("00.000", CultureInfo.InvariantCulture);
-                return (parts.Length > 2 ? "R" : "M") + (i + 1) + "," + parts[0] + "," + Time(parts[1]) + ",," + (parts.Length > 2 ? Time(parts[2]) : "");
+                return (times.Length > 1 ? "R" : "M") + (i + 1) + "," + string.Join(" ", parts.Except(times)) + "," + Time(times[0]) + ",," + (times.Length > 1 ? Time(times[1]) : "");
             })) + "\n");
         }
 
@@ -390,6 +391,31 @@ namespace GamePlayer
                     ("_cpuRightStick", Stick(root.transform, "CPU Right Stick", 3, "right")));
             });
             return RhythmGame("Xylophone", prefab, "COPY!", 4);
+        }
+    
+        // Drive off on the beat when the light turns green; a miss brings the deer onto the road.
+        public static MicroGame StopLight()
+        {
+            GameObject prefab = Host.Prefab("StopLight", root =>
+            {
+                Rhythm(root, 2.5f, "red 0.1", "sign left 0.3", "orange 0.5", "Left 0.8", "red 1", "sign right 1.1", "orange 1.3", "Right 1.6");
+                Build.Sounds(root.transform, "drive");
+                GameObject signs = Build.Object("Signs", root.transform);
+                GameObject deer = Build.Object("Deer", root.transform, 5);
+                Build.Renderer(deer);
+                deer.SetActive(false);
+                GameObject bg = Build.Object("Background", root.transform);
+                Build.Add<MG_StopLight>(root,
+                    ("_stopLights", new[] { "Red", "Orange", "Green" }.Select(x => Build.Renderer(Build.Object(x, root.transform, 0, 3)).gameObject).ToArray()),
+                    ("_bgPivot", bg.transform),
+                    ("_carSway", new[] { Build.Child<SwayScript>(root.transform, "Car") }),
+                    ("_speedLines", Build.Renderer(Build.Object("Speed Lines", bg.transform))),
+                    ("_signParent", signs),
+                    ("_leftSign", Build.Renderer(Build.Object("Left Sign", signs.transform)).gameObject),
+                    ("_rightSign", Build.Renderer(Build.Object("Right Sign", signs.transform)).gameObject),
+                    ("_deer", deer.transform));
+            });
+            return RhythmGame("StopLight", prefab, "DRIVE!", 4);
         }
     }
 }
