@@ -151,4 +151,13 @@ public class RhythmMicrogamesTests
         Drum(("Drum Left", 0.8f), ("Drum Right", 1.6f));
         Survive(5);
     }
+
+    [Fact]
+    public void WoodChopIsWonByChoppingEachCutWithTheAxeOfItsSide()
+    {
+        Game.Start();
+        Game.Play(Microgames.WoodChop());
+        Drum(("Drum Left", 0.5f), ("Drum Right", 1f), ("Drum Left", 1.5f), ("Drum Right", 1.5f));
+        Survive(5);
+    }
 }

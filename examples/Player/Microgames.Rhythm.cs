@@ -417,5 +417,40 @@ namespace GamePlayer
             });
             return RhythmGame("StopLight", prefab, "DRIVE!", 4);
         }
+    
+        // The log rises through the axes: chop each cut on its beat with the axe of its side, both axes on a double cut.
+        public static MicroGame WoodChop()
+        {
+            GameObject log = Host.Prefab("Log", root =>
+            {
+                root.AddComponent<Rigidbody2D>().isKinematic = true;
+                root.AddComponent<Squishy3D>();
+                GameObject bottom = Build.Object("Bottom Parent", root.transform);
+                GameObject[] parts = new[] { "Top", "Cut", "Bottom", "Both" }.Select(x => Build.Renderer(Build.Object(x, x == "Top" ? root.transform : bottom.transform)).gameObject).ToArray();
+                parts[2].SetActive(false);
+                parts[3].SetActive(false);
+                Build.Add<MG_WoodChop_BarkBit>(root,
+                    ("_bark", Build.Renderer(Build.Object("Bark", root.transform))),
+                    ("_bottomParent", bottom.transform),
+                    ("_top", parts[0]),
+                    ("_cut", parts[1]),
+                    ("_bottom", parts[2]),
+                    ("_both", parts[3]),
+                    ("_group", root.AddComponent<UnityEngine.Rendering.SortingGroup>()));
+            });
+            GameObject prefab = Host.Prefab("WoodChop", root =>
+            {
+                Rhythm(root, 2.5f, "Left 0.5", "Right 1", "Both 1.5");
+                Build.Sounds(root.transform, "swing", "chop");
+                Build.Add<MG_WoodChop>(root,
+                    ("_logPrefab", log),
+                    ("_logSpeed", 2f),
+                    ("_logPivot", Build.Object("Log Pivot", root.transform).transform),
+                    ("_sizePerEmptyBeat", 1f),
+                    ("_axeLeft", Build.Renderer(Build.Object("Axe Left", root.transform, -1)).gameObject.AddComponent<Squishy3D>()),
+                    ("_axeRight", Build.Renderer(Build.Object("Axe Right", root.transform, 1)).gameObject.AddComponent<Squishy3D>()));
+            });
+            return RhythmGame("WoodChop", prefab, "CHOP!", 4);
+        }
     }
 }
