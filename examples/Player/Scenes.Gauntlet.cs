@@ -160,22 +160,7 @@ namespace GamePlayer
         // The world's dialogue box with the letters its text is shown with and the menu its options are chosen in.
         private static DialogueScript DialogueBox(SoundManagerScript snd)
         {
-            DialogueScript box = Dialogue(null, false, snd);
-            GameObject letter = Host.Prefab("Letter", root => Build.Add<LetterScript>(root,
-                ("_rect", root.AddComponent<RectTransform>()),
-                ("_text", root.AddComponent<TextMeshProUGUI>()),
-                ("_squish", root.AddComponent<Squishy3D>()),
-                ("_bounce", root.AddComponent<BouncerScript>()),
-                ("_shake", root.AddComponent<ShakeScript>())));
-            GameObject option = Host.Prefab("Option", root =>
-            {
-                DialogueOptionScript script = root.AddComponent<DialogueOptionScript>();
-                Listen(Build.Add<MenuButtonScript>(root, ("_text", root.AddComponent<TextMeshProUGUI>()), ("_hoverPrefix", "> ")), script.OnSelect);
-            });
-            Build.Set(box, "_letterPrefab", letter);
-            Build.Set(box, "_optionPrefab", option);
-            Build.Set(box, "_optionsMenu", Menu(Build.Object("Options", box.transform), "Move Vertical", -1));
-            return box;
+            return Dialogue(null, false, snd);
         }
 
         // A dialogue line; its events run when it shows and when it closes; options are chosen after it.
@@ -230,8 +215,7 @@ namespace GamePlayer
         }
 
         // The basement's VCR and tape shelf: browse the tapes, try one, put tapes in the remix and play it.
-        [Scene("Basement")]
-        public static void Basement()
+        public static TapeCollectionScript TapeLibrary()
         {
             GameInfo gameInfo = CameraRig().GameInfo;
             SoundManagerScript snd = Build.Sounds(null, "scroll", "insert");
@@ -310,6 +294,7 @@ namespace GamePlayer
             Listen(play, tapes.PlayTapes);
             Listen(selectAll, tapes.ToggleSelectAll);
             Listen(back, tapes.ToggleRemixMenu);
+            return tapes;
         }
 
         // A TransformLerper that starts where it is ("default") and can move to one other node.

@@ -19,7 +19,7 @@ namespace GamePlayer
             Build.Target("Camera Start", null, 0, 4, -8);
 
             Interactable("Stairs", null, new Vector3(0, 0, -3),
-                ("_type", System.Enum.ToObject(typeof(InteractableScript).GetNestedType("InteractType", System.Reflection.BindingFlags.NonPublic), 2)),
+                ("_type", InteractType(2)),
                 ("_warp", Build.New(typeof(WarpSettings), ("sceneName", Basement), ("warpMessage", "FromStairs"))));
             Build.Add<WarpScript>(Build.Object("Arrival From Stairs", null, 6, 0, 0),
                 ("_warpMessage", "FromStairs"),
@@ -38,6 +38,9 @@ namespace GamePlayer
                 (DialogueOption)Build.New(typeof(DialogueOption), ("name", "Yes"), ("type", DialogueOptionType.Dialogue), ("dialogue", Chunks(tape))),
                 (DialogueOption)Build.New(typeof(DialogueOption), ("name", "No"), ("type", DialogueOptionType.NONE)),
             };
+            TapeCollectionScript tapes = TapeLibrary();
+            InteractableScript vcr = Interactable("VCR", null, new Vector3(-4, 0, 3), ("_type", InteractType(1)));
+            Build.Get<UnityEngine.Events.UnityEvent>(vcr, "_event").AddPersistentListener(tapes.OpenMenu);
             Interactable("Skeleton", null, new Vector3(0, 0, 3),
                 ("_dialogue", Chunks(Chunk("Hello."), ask)),
                 ("_secondDialogue", Chunks(Chunk("Hello again."))));
@@ -89,6 +92,12 @@ namespace GamePlayer
                 ("Followers", new[] { followerScript }),
                 ("Player", playerScript),
                 ("Rigs", new[] { playerRig, followerRig }));
+        }
+
+        // InteractableScript's private kinds: 0 dialogue, 1 event, 2 warp.
+        private static object InteractType(int type)
+        {
+            return System.Enum.ToObject(typeof(InteractableScript).GetNestedType("InteractType", System.Reflection.BindingFlags.NonPublic), type);
         }
 
         private static SkelebroRigScript Rig(Transform parent, Actor skelebro)

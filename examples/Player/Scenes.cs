@@ -174,7 +174,7 @@ namespace GamePlayer
             });
             GameObject option = Host.Prefab("Option", root =>
             {
-                MenuButtonScript button = Build.Add<MenuButtonScript>(root, ("_text", root.AddComponent<TextMeshProUGUI>()));
+                MenuButtonScript button = Build.Add<MenuButtonScript>(root, ("_text", root.AddComponent<TextMeshProUGUI>()), ("_hoverPrefix", "> "));
                 Build.Get<UnityEngine.Events.UnityEvent>(button, "_onSelected").AddPersistentListener(root.AddComponent<DialogueOptionScript>().OnSelect);
             });
             GameObject options = Build.Object("Options", box.transform);
