@@ -51,6 +51,7 @@ namespace GamePlayer
             GameInfo gameInfo = ScriptableObject.CreateInstance<GameInfo>();
             gameInfo.name = "GameInfo";
             Build.FillSerialized(gameInfo);
+            gameInfo.CruiseClues = Microgames.CruiseClues();
             GameObject gameOver = Build.Object("GameOverScreen", rig.transform);
             gameOver.SetActive(false);
             Build.Child<BGMCrossFadeScript>(rig.transform, "BGM");

@@ -1,0 +1,80 @@
+using GamePlayer;
+using UnityEngine;
+using Xunit;
+using GameState = MicrogameController.GameState;
+
+public class InterrogateTests
+{
+    private static string Shown => Build.Get<TMPro.TextMeshProUGUI>(DialogueScript.MicroGameInstance, "_text").text;
+
+    private static void Start(string collectedClue)
+    {
+        Game.Start();
+        MainCameraScript.Instance.GameInfo.SetClue(collectedClue, true);
+        MicrogameController.MicroGameMessage = "";
+        Game.Play(Microgames.Interrogate());
+        Next("Click the gavel on a lie, then show the clue that proves it");
+        Next("I was cooking in the galley all evening");
+    }
+
+    // Waits for the text, lets it type out and goes on with Confirm.
+    private static void Next(string text)
+    {
+        Assert.True(Host.RunUntil(() => Shown == text, 5), Shown);
+        Host.Run(1.5f);
+        Game.Player.Press("Confirm");
+        Host.Step();
+    }
+
+    private static void Click(string name)
+    {
+        CursorObject target = null;
+        Assert.True(Host.RunUntil(() => (target = GameObject.Find(name)?.GetComponent<CursorObject>()) && target.IsClickable, 5), name);
+        Vector3 move = target.transform.position - Game.Controller.Cursor.transform.position;
+        Game.Player.SetAxis("Mouse Horizontal", move.x);
+        Game.Player.SetAxis("Mouse Vertical", move.y);
+        Game.Player.Press("Mouse Click");
+        Host.Step();
+        Game.Player.SetAxis("Mouse Horizontal", 0);
+        Game.Player.SetAxis("Mouse Vertical", 0);
+        Host.Step();
+    }
+
+    // Objects to the second line ("I never set foot on the deck") and presents the suitcase's first clue.
+    private static void ObjectAndPresentFirstClue()
+    {
+        Click("Gavel");
+        Next("Are you sure about that");
+        Click("Suitcase Button");
+        Click("Clue 1");
+    }
+
+    [Fact]
+    public void TheRightClueOnTheLieWinsIt()
+    {
+        Start("ticket");
+        ObjectAndPresentFirstClue();
+        Next("Your ticket to the deck party says otherwise");
+        Assert.Equal(GameState.Won, Game.RunUntilOver(2));
+        Assert.Equal("true", FileBasedPrefs.GetString("HasDoneInterrogateAtLeastOnce"));
+    }
+
+    [Fact]
+    public void AWrongClueLosesIt()
+    {
+        Start("apron");
+        ObjectAndPresentFirstClue();
+        Next("What does that have to do with anything");
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(2));
+    }
+
+    [Fact]
+    public void TestimonyEndingWithNoObjectionLosesIt()
+    {
+        Start("ticket");
+        Next("I never set foot on the deck after dinner");
+        Next("Ask anyone in the kitchen");
+        Next("Something in the suitcase could have caught that lie");
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(2));
+    }
+}
