@@ -119,16 +119,16 @@ namespace GamePlayer
                 game.UsesCursor = true;
                 game.CanExit = true;
             });
-        }
 
-        // Something the cursor clicks: a sprite, a box to hit and a squish.
-        private static CursorObject Button(string name, Transform parent, float x, float y)
-        {
-            GameObject button = Build.Object(name, parent, x, y);
-            button.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
-            Build.Renderer(button);
-            button.AddComponent<Squishy3D>();
-            return Build.Add<CursorObject>(button);
+            // Something the cursor clicks: a sprite, a box to hit and a squish.
+            static CursorObject Button(string name, Transform parent, float x, float y)
+            {
+                GameObject button = Build.Object(name, parent, x, y);
+                button.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
+                Build.Renderer(button);
+                button.AddComponent<Squishy3D>();
+                return Build.Add<CursorObject>(button);
+            }
         }
     }
 }

@@ -69,7 +69,7 @@ namespace GamePlayer
         public static void MicroGameScene()
         {
             GameObject root = Build.Object("MicrogameController");
-            SoundManagerScript snd = Build.Sounds(root.transform, "fuse", "explode", "click down", "click up", "appear", "disappear", "skip");
+            SoundManagerScript snd = Build.Sounds(root.transform, "fuse", "explode", "click down", "click up", "appear", "disappear", "skip", "talk", "bleep_notalk");
 
             GameObject timer = Build.Object("Timer", root.transform, 0, 4);
             GameObject bomb = Build.Object("Bomb", timer.transform);

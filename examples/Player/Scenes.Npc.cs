@@ -1,0 +1,115 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace GamePlayer
+{
+    // NPCs (their look picked per category and colour, turning to the player while talking) and image overlays.
+    public static partial class Scenes
+    {
+        // An NPC to talk to: its look picked as the designer's Randomize button does, from the
+        // body, head, eyes and hat sprites of its category, coloured by its colour category's mode.
+        public static NPCScript Npc(string name, Transform parent, Vector3 position, NPCScript.Category category, string color, params (string field, object value)[] interact)
+        {
+            InteractableScript interactable = Interactable(name, parent, position, interact);
+            Transform flipPivot = Build.Object("Flip Pivot", interactable.transform).transform;
+            Transform squish = Build.Object("Squish", flipPivot).transform;
+            Transform talkPivot = Build.Object("Talk Pivot", squish).transform;
+            SwayScript talkSway = Build.Add<SwayScript>(talkPivot.gameObject, ("TotalScale", 0f));
+
+            Type categoryType = typeof(NPCScript).GetNestedType("CategorySetups", BindingFlags.NonPublic);
+            Array categories = Array.CreateInstance(categoryType, Enum.GetValues(typeof(NPCScript.Category)).Length);
+            foreach (NPCScript.Category each in Enum.GetValues(typeof(NPCScript.Category)))
+            {
+                GameObject[] bodies = new GameObject[2];
+                for (int i = 0; i < bodies.Length; i++)
+                {
+                    bodies[i] = Host.Prefab(each + " body " + i, body =>
+                    {
+                        Build.Renderer(body).sprite.name = body.name;
+                        Build.Object("Head Point", body.transform, 0, 1 + i * 0.2f);
+                    });
+                }
+                categories.SetValue(Build.New(categoryType, ("category", each), ("bodies", bodies),
+                    ("heads", NpcSprites(each + " head")), ("eyes", NpcSprites(each + " eyes")), ("hats", NpcSprites(each + " hat"))), (int)each);
+            }
+
+            Type colorType = typeof(NPCScript).GetNestedType("ColorSetups", BindingFlags.NonPublic);
+            Type colorCategory = typeof(NPCScript).GetNestedType("ColorCategory", BindingFlags.NonPublic);
+            Type mode = typeof(NPCScript).GetNestedType("ColorMode", BindingFlags.NonPublic);
+            Type trioType = typeof(NPCScript).GetNestedType("ThreeColorSetup", BindingFlags.NonPublic);
+            Array colors = Array.CreateInstance(colorType, Enum.GetValues(colorCategory).Length);
+            foreach (object each in Enum.GetValues(colorCategory))
+            {
+                string eachName = each.ToString();
+                object trios = Build.New(typeof(NPCScript).GetNestedType("ThreeColorCollection", BindingFlags.NonPublic));
+                Array trioArray = Array.CreateInstance(trioType, 2);
+                trioArray.SetValue(Build.New(trioType, ("line", Color.black), ("fill", Color.red), ("detail", Color.yellow)), 0);
+                trioArray.SetValue(Build.New(trioType, ("line", Color.blue), ("fill", Color.white), ("detail", Color.green)), 1);
+                Build.Set(trios, "Value", trioArray);
+                colors.SetValue(Build.New(colorType, ("category", each),
+                    ("colorMode", Enum.Parse(mode, eachName.EndsWith("Quest") || eachName == "Temple" ? "NoColoring" : eachName.StartsWith("School") ? "NPCHueColoring" : "NPCThreeColors")),
+                    ("color", Color.Lerp(Color.red, Color.blue, Convert.ToInt32(each) / 7f)),
+                    ("threeColorsCol", trios)), Convert.ToInt32(each));
+            }
+
+            NPCScript npc = Build.Add<NPCScript>(interactable.gameObject,
+                ("_category", category),
+                ("_color", Enum.Parse(colorCategory, color)),
+                ("_categories", categories),
+                ("_colors", colors),
+                ("_flipPivot", flipPivot),
+                ("_squish", squish.gameObject.AddComponent<Squishy3D>()),
+                ("_talkSway", talkSway),
+                ("_body", Build.Renderer(Build.Object("Body", squish))),
+                ("_head", Build.Renderer(Build.Object("Head", talkPivot))),
+                ("_eyes", Build.Renderer(Build.Object("Eyes", talkPivot))),
+                ("_hat", Build.Renderer(Build.Object("Hat", talkPivot))),
+                ("_talkPivot", talkPivot),
+                ("_npcHueColorMaterial", new Material(Shader.Find("NPC Hue"))),
+                ("_noColoringMaterial", new Material(Shader.Find("Sprites/Default"))),
+                ("_threeColorMaterial", new Material(Shader.Find("NPC Three Colors"))));
+            npc.Randomize();
+            Build.Set(interactable, "_customTalkSway", talkSway);
+            Build.Get<UnityEvent>(interactable, "_onInteract").AddPersistentListener(npc.TurnToPlayer);
+            Build.Get<UnityEvent>(interactable, "_onInteractEnd").AddPersistentListener(npc.TurnToDefault);
+            return npc;
+        }
+
+        private static Sprite[] NpcSprites(string name)
+        {
+            Sprite[] sprites = { Build.Sprite(), Build.Sprite() };
+            for (int i = 0; i < sprites.Length; i++)
+            {
+                sprites[i].name = name + " " + i;
+            }
+            return sprites;
+        }
+
+        // A picture over the screen (a poster, a note): shown by an event, closed with Confirm.
+        public static UIDisplayImage ImageOverlay(Transform parent)
+        {
+            GameObject overlay = Build.Object("Image Overlay", parent);
+            GameObject image = Build.Object("Image", overlay.transform);
+            image.AddComponent<UnityEngine.UI.Image>().sprite = Build.Sprite();
+            CanvasGroup group = overlay.AddComponent<CanvasGroup>();
+            group.alpha = 0;
+            UIDisplayImage display = null;
+            Host.Build(() => display = Build.Add<UIDisplayImage>(overlay,
+                ("_image", image.transform),
+                ("_group", group),
+                ("_hideSound", Build.Sounds(overlay.transform, "hide image").GetComponentInChildren<AudioSource>())));
+            return display;
+        }
+
+        // Something in the world that shows its picture when used.
+        public static InteractableScript Poster(string name, Transform parent, Vector3 position, UIDisplayImage overlay)
+        {
+            InteractableScript poster = Interactable(name, parent, position,
+                ("_type", Enum.Parse(typeof(InteractableScript).GetNestedType("InteractType", BindingFlags.NonPublic), "Event")));
+            Build.Get<UnityEvent>(poster, "_event").AddPersistentListener(() => overlay.DisplayImage(true));
+            return poster;
+        }
+    }
+}
