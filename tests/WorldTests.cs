@@ -9,7 +9,7 @@ public class WorldTests
     {
         Game.Start();
         SceneManager.LoadScene(Scenes.Basement);
-        MainCameraScript.Instance.SetToTarget(Object.FindObjectsOfType<CameraTarget>()[0]);
+        MainCameraScript.Instance.SetToTarget(GameObject.Find("Camera").GetComponent<CameraTarget>());
         Host.Run(0.5f);
         return PlayerScript.Instance;
     }
@@ -24,6 +24,7 @@ public class WorldTests
         float walked = player.position.z;
         Assert.True(walked > 1, "walked " + walked);
         Assert.True(follower.position.z > 0.3f && follower.position.z < walked, "follower " + follower.position);
+        Assert.True(MainCameraScript.Instance.transform.position.z > -7.5f);
 
         Game.Player.SetAxis("Run", 1);
         Host.Run(1);
@@ -113,5 +114,22 @@ public class WorldTests
         Assert.True(Host.RunUntil(() => !PlayerScript.Instance.IsMovingToTarget(), 3));
         Assert.True(Vector3.Distance(new Vector3(6, 0, 2), PlayerScript.Instance.transform.position) < 0.5f);
         Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void ATriggerVolumeSetsAFlagThatTurnsItsObjectOnAndTheCameraZonePullsTheCamera()
+    {
+        Basement();
+        Assert.False(GameObject.Find("Lamp"));
+        Game.Player.SetAxis("Move Horizontal", 1);
+        Assert.True(Host.RunUntil(() => GameObject.Find("Lamp"), 2));
+        Assert.Equal("on", FileBasedPrefs.GetString("basement_light"));
+        Game.Player.SetAxis("Move Horizontal", 0);
+        Host.Run(2);
+        Assert.True(Vector3.Distance(MainCameraScript.Instance.transform.position, new Vector3(4, 3, -3)) < 0.5f);
+
+        SceneManager.LoadScene(Scenes.Basement);
+        Host.Step();
+        Assert.True(GameObject.Find("Lamp"));
     }
 }

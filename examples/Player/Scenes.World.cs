@@ -16,7 +16,25 @@ namespace GamePlayer
             floor.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
             WorldUI(null);
             PlayerGroupScript party = PlayerGroup(null, Vector3.zero);
-            Build.Target("Camera Start", null, 0, 4, -8);
+            GameObject followCam = Build.Object("Follow Cam");
+            Transform offset = Build.Object("Offset", followCam.transform).transform;
+            Build.Add<FollowPlayerCamScript>(followCam, ("_trackAxis", new Vector3(1, 0, 1)), ("_speed", 5f), ("_dirOffset", 0.5f), ("_dirOffsetSpeed", 2f), ("_offset", offset));
+            Build.Target("Camera", offset, 0, 4, -8);
+
+            GameObject lamp = Build.Object("Lamp", null, 4, 2, 0);
+            SaveZone saveZone = Build.Add<SaveZone>(Build.Object("Save Zone"));
+            System.Type keyType = typeof(SaveZone).GetNestedType("SaveKey", System.Reflection.BindingFlags.NonPublic);
+            System.Type flagType = typeof(SaveZone).GetNestedType("SaveFlag", System.Reflection.BindingFlags.NonPublic);
+            System.Array keys = System.Array.CreateInstance(keyType, 1);
+            System.Array flags = System.Array.CreateInstance(flagType, 1);
+            flags.SetValue(Build.New(flagType, ("flag", "on"), ("activeIfFlag", lamp)), 0);
+            keys.SetValue(Build.New(keyType, ("key", "basement_light"), ("defaultFlag", Build.New(flagType, ("flag", "off"))), ("flags", flags)), 0);
+            Build.Set(saveZone, "_saveKeys", keys);
+            GameObject lightSwitch = Build.Object("Light Switch", null, 4, 0, 0);
+            lightSwitch.AddComponent<BoxCollider>().isTrigger = true;
+            Build.Get<UnityEngine.Events.UnityEvent>(Build.Add<PlayerTrigger>(lightSwitch, ("_doOnce", true)), "_event")
+                .AddPersistentListener(() => saveZone.SetFlagSimpleInstantly("basement_light:on"));
+            Build.Add<CameraZone>(lightSwitch, ("PositionStrength", 1f), ("RotationStrength", 1f), ("Target", Build.Target("Lamp View", null, 4, 3, -3)));
 
             Interactable("Stairs", null, new Vector3(0, 0, -3),
                 ("_type", InteractType(2)),
