@@ -9,15 +9,17 @@ public class MoverMicrogamesTests
     private static Rewired.Player Player => Game.Player;
 
     // Steers a moved object toward a point with the Move axes, as a player would.
+    private static bool Steer(Transform mover, Vector3 to)
+    {
+        Vector3 d = to - mover.position;
+        Player.SetAxis("Move Horizontal", Mathf.Clamp(d.x * 4, -1, 1));
+        Player.SetAxis("Move Vertical", Mathf.Clamp(d.y * 4, -1, 1));
+        return ((Vector2)d).magnitude < 0.05f || !Game.Controller.IsGameBusy();
+    }
+
     private static void MoveTo(Transform mover, Vector3 to, float maxSeconds = 3)
     {
-        Host.RunUntil(() =>
-        {
-            Vector3 d = to - mover.position;
-            Player.SetAxis("Move Horizontal", Mathf.Clamp(d.x * 4, -1, 1));
-            Player.SetAxis("Move Vertical", Mathf.Clamp(d.y * 4, -1, 1));
-            return ((Vector2)d).magnitude < 0.05f || !Game.Controller.IsGameBusy();
-        }, maxSeconds);
+        Host.RunUntil(() => Steer(mover, to), maxSeconds);
         Player.SetAxis("Move Horizontal", 0);
         Player.SetAxis("Move Vertical", 0);
     }
@@ -47,5 +49,24 @@ public class MoverMicrogamesTests
     {
         Assert.Equal(GameState.Lost, CutWire(false));
         Assert.True(Host.RunUntil(() => Find("Explosion").activeSelf, 1));
+    }
+
+    [Fact]
+    public void GarlicHeldBeforeTheTrophyIsWonAtTimeOut()
+    {
+        Game.Start();
+        Game.Play(Microgames.Garlic());
+        Transform garlic = Find("Garlic").transform, pivot = Find("Pivot").transform;
+        Host.RunUntil(() => Steer(garlic, pivot.TransformPoint(new Vector3(-2.5f, 0))) && !Game.Controller.IsGameBusy(), 7);
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
+
+    [Fact]
+    public void GarlicIsLostWhenNosferatuReachesTheTrophy()
+    {
+        Game.Start();
+        Game.Play(Microgames.Garlic());
+        Host.Run(4);
+        Assert.Equal(GameState.Lost, Game.Controller.CurrentGameState);
     }
 }

@@ -49,6 +49,47 @@ namespace GamePlayer
             });
         }
 
+        // Hold the garlic in Nosferatu's way each time he dashes at the trophy.
+        public static MicroGame Garlic()
+        {
+            GameObject prefab = Host.Prefab("Garlic", root =>
+            {
+                GameObject trophy = Build.Object("Trophy", root.transform, 0, -1);
+                Build.Renderer(trophy);
+                GameObject pivot = Build.Object("Pivot", root.transform, 0, -1);
+                GameObject nosferatu = Build.Object("Nosferatu", pivot.transform, -7, 0);
+                nosferatu.AddComponent<CircleCollider2D>().isTrigger = true;
+                GameObject body = Build.Object("Body", nosferatu.transform);
+                Build.Renderer(body);
+                GameObject garlic = Mover("Garlic", root.transform, 0, -3.5f, 0.4f, 6);
+                MG_Garlic game = Build.Add<MG_Garlic>(root,
+                    ("_nosSway", body.AddComponent<SwayScript>()),
+                    ("_nosShake", body.AddComponent<ShakeScript>()),
+                    ("_pivot", pivot.transform),
+                    ("_nosferatu", nosferatu.transform),
+                    ("_trophySquish", trophy.AddComponent<Squishy3D>()),
+                    ("_garlicSquish", garlic.AddComponent<Squishy3D>()),
+                    ("_snd", Build.Sounds(root.transform, "approach", "block")),
+                    ("_speedRange", new Vector2(2.5f, 3.5f)),
+                    ("_pause", 0.5f),
+                    ("_pauseDistance", -4f),
+                    ("_targetDistance", -1f),
+                    ("_angleRange", new Vector2(-15, 15)),
+                    ("_returnSpeed", 6f),
+                    ("_runSpeed", 9f),
+                    ("_stepOffsetRange", new Vector2(0.3f, 0.1f)));
+                OnTouch(garlic).AddPersistentListener(game.OnGarlicCol);
+            });
+            return Build.MicroGame("Garlic", prefab, game =>
+            {
+                game.Action = "PROTECT!";
+                game.WinText = "REPELLED";
+                game.LoseText = "STOLEN";
+                game.Time = 5;
+                game.IsTimeTrial = true;
+            });
+        }
+
         // An object the player moves with the Move axes: a kinematic body with a round trigger.
         private static GameObject Mover(string name, Transform parent, float x, float y, float radius, float speed)
         {
