@@ -69,4 +69,29 @@ public class MoverMicrogamesTests
         Host.Run(4);
         Assert.Equal(GameState.Lost, Game.Controller.CurrentGameState);
     }
+
+    [Fact]
+    public void LivingFoodShotDownIsWonAtTimeOut()
+    {
+        Game.Start();
+        Random.InitState(0);
+        Game.Play(Microgames.LivingFood());
+        Assert.True(Find("Level 0").activeSelf);
+        for (int i = 0; i < 25; i++)
+        {
+            Player.Press("Move Horizontal");
+            Host.Run(0.2f);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(2));
+    }
+
+    [Fact]
+    public void LivingFoodIsLostWhenABulletHitsTheFork()
+    {
+        Game.Start();
+        Random.InitState(2);
+        Game.Play(Microgames.LivingFood());
+        Assert.True(Find("Level 1").activeSelf);
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(7));
+    }
 }

@@ -90,6 +90,92 @@ namespace GamePlayer
             });
         }
 
+        // Shoot down the flying sandwiches with the fork (Move Horizontal) and move it out of their way.
+        public static MicroGame LivingFood()
+        {
+            GameObject playerBullet = LivingFoodBullet("LivingFood Bullet", true, 8, 20, 1);
+            GameObject enemyBullet = LivingFoodBullet("LivingFood Enemy Bullet", false, -3, 3, 3);
+            GameObject prefab = Host.Prefab("LivingFood", root =>
+            {
+                GameObject forkPivot = Build.Object("Fork Pivot", root.transform);
+                GameObject fork = Build.Object("fork", forkPivot.transform, -6, 0);
+                fork.AddComponent<Rigidbody2D>().isKinematic = true;
+                BoxCollider2D forkCollider = fork.AddComponent<BoxCollider2D>();
+                forkCollider.size = new Vector2(1.2f, 0.4f);
+                forkCollider.isTrigger = true;
+                Build.Add<MoveableObjectScript>(fork, ("_speed", 5f));
+                GameObject forkSprite = Build.Object("Sprite", fork.transform);
+                GameObject[] levels =
+                {
+                    Build.Object("Level 0", root.transform),
+                    Build.Object("Level 1", root.transform),
+                };
+                Sandwich(levels[0].transform, 8, 0, 0, enemyBullet);
+                Sandwich(levels[0].transform, 10.5f, 0.5f, 0, enemyBullet);
+                Sandwich(levels[1].transform, 9, 0, 2, enemyBullet);
+                Sandwich(levels[1].transform, 12, -0.5f, 0, enemyBullet);
+                levels.ForEach(x => x.SetActive(false));
+                Build.Add<MG_LivingFood>(root,
+                    ("_snd", Build.Sounds(root.transform, "shoot", "fire", "death", "hurt", "receive damage")),
+                    ("_fork", fork.AddComponent<Squishy3D>()),
+                    ("_bulletPivot", Build.Object("Bullet Pivot", fork.transform, 0.8f, 0).transform),
+                    ("_bulletPrefab", playerBullet),
+                    ("_createBulletDelay", 0.1f),
+                    ("_forkPivot", forkPivot.transform),
+                    ("_forkRend", Build.Renderer(forkSprite)),
+                    ("_forkShake", forkSprite.AddComponent<ShakeScript>()),
+                    ("_levels", levels));
+            });
+            return Build.MicroGame("LivingFood", prefab, game =>
+            {
+                game.Action = "FIGHT!";
+                game.WinText = "BON APPETIT";
+                game.LoseText = "EATEN";
+                game.Time = 6;
+                game.IsTimeTrial = true;
+            });
+        }
+
+        private static GameObject LivingFoodBullet(string name, bool playerBullet, float initVel, float acceleration, float lifeTime)
+        {
+            return Host.Prefab(name, bullet =>
+            {
+                bullet.AddComponent<Rigidbody2D>().isKinematic = true;
+                CircleCollider2D collider = bullet.AddComponent<CircleCollider2D>();
+                collider.radius = 0.25f;
+                collider.isTrigger = true;
+                GameObject sprite = Build.Object("Sprite", bullet.transform);
+                Build.Add<MG_LivingFood_Bullet>(bullet,
+                    ("_initVel", initVel),
+                    ("_acceleration", acceleration),
+                    ("_fadeSpeed", 5f),
+                    ("_lifeTime", lifeTime),
+                    ("_canShootDelay", 0.15f),
+                    ("_rend", Build.Renderer(sprite)),
+                    ("_squish", sprite.AddComponent<Squishy3D>()),
+                    ("_playerBullet", playerBullet));
+            });
+        }
+
+        private static void Sandwich(Transform level, float x, float y, float fireRate, GameObject bulletPrefab)
+        {
+            GameObject sandwich = Build.Object("Sandwich", level, x, y);
+            sandwich.AddComponent<Rigidbody2D>().isKinematic = true;
+            sandwich.AddComponent<BoxCollider2D>().isTrigger = true;
+            GameObject sprite = Build.Object("Sprite", sandwich.transform);
+            Build.Add<MG_LivingFood_Sandwich>(sandwich,
+                ("_amplitude", 0.3f),
+                ("_frequency", 3f),
+                ("_speed", 2.5f),
+                ("_fireRate", fireRate),
+                ("_health", 2),
+                ("_rends", new[] { Build.Renderer(sprite) }),
+                ("_shake", sprite.AddComponent<ShakeScript>()),
+                ("_squish", sprite.AddComponent<Squishy3D>()),
+                ("_bulletPrefab", bulletPrefab),
+                ("_bulletSpawnPos", Build.Object("Bullet Spawn", sandwich.transform, -0.8f, 0).transform));
+        }
+
         // An object the player moves with the Move axes: a kinematic body with a round trigger.
         private static GameObject Mover(string name, Transform parent, float x, float y, float radius, float speed)
         {
