@@ -94,4 +94,23 @@ public class MoverMicrogamesTests
         Assert.True(Find("Level 1").activeSelf);
         Assert.Equal(GameState.Lost, Game.RunUntilOver(7));
     }
+
+    [Fact]
+    public void SharkIsWonByEatingEveryFish()
+    {
+        Game.Start();
+        Game.Play(Microgames.Shark());
+        Transform shark = Find("Shark").transform;
+        MG_Shark_Fish[] fishes = Game.Controller.CurrentMicroGameObject.GetComponentsInChildren<MG_Shark_Fish>();
+        Host.RunUntil(() =>
+        {
+            MG_Shark_Fish fish = fishes.Where(x => !x.Dead).OrderBy(x => Vector3.Distance(x.transform.position, shark.position)).FirstOrDefault();
+            if (fish)
+            {
+                Steer(shark, fish.transform.position);
+            }
+            return !fish;
+        }, 6);
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
 }

@@ -176,6 +176,47 @@ namespace GamePlayer
                 ("_bulletSpawnPos", Build.Object("Bullet Spawn", sandwich.transform, -0.8f, 0).transform));
         }
 
+        // Swim the shark onto every fish.
+        public static MicroGame Shark()
+        {
+            GameObject prefab = Host.Prefab("Shark", root =>
+            {
+                GameObject shark = Mover("Shark", root.transform, -5, 0, 0.6f, 6);
+                MG_Shark_Fish[] fishes = new MG_Shark_Fish[3];
+                for (int i = 0; i < fishes.Length; i++)
+                {
+                    GameObject fish = Build.Object("Fish " + i, root.transform, 2, 2 * i - 2);
+                    Rigidbody2D rb = fish.AddComponent<Rigidbody2D>();
+                    rb.isKinematic = true;
+                    CircleCollider2D collider = fish.AddComponent<CircleCollider2D>();
+                    collider.radius = 0.3f;
+                    collider.isTrigger = true;
+                    GameObject flip = Build.Object("Flip", fish.transform);
+                    Build.Renderer(flip);
+                    flip.AddComponent<Squishy3D>();
+                    fishes[i] = Build.Add<MG_Shark_Fish>(fish,
+                        ("_speed", 1.5f),
+                        ("_edges", new Vector2(4, 2.5f)),
+                        ("_center", new Vector2(1, 0)),
+                        ("_flip", flip.transform),
+                        ("_anim", Animated(flip, "dead")),
+                        ("_rb", rb));
+                }
+                MG_Shark game = Build.Add<MG_Shark>(root,
+                    ("_snd", Build.Sounds(root.transform, "eat", "move")),
+                    ("_squish", shark.AddComponent<Squishy3D>()),
+                    ("_fishes", fishes));
+                OnTouch(shark).AddPersistentListener(game.OnChomp);
+            });
+            return Build.MicroGame("Shark", prefab, game =>
+            {
+                game.Action = "EAT!";
+                game.WinText = "FULL";
+                game.LoseText = "HUNGRY";
+                game.Time = 6;
+            });
+        }
+
         // An object the player moves with the Move axes: a kinematic body with a round trigger.
         private static GameObject Mover(string name, Transform parent, float x, float y, float radius, float speed)
         {
