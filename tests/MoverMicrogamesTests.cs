@@ -113,4 +113,23 @@ public class MoverMicrogamesTests
         }, 6);
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
+
+    [Fact]
+    public void SkeletonIsWonByMovingEachHighlightedBoneOntoItsOutline()
+    {
+        Game.Start();
+        Game.Play(Microgames.Skeleton());
+        MG_Skeleton_Piece[] bones = Game.Controller.CurrentMicroGameObject.GetComponentsInChildren<MG_Skeleton_Piece>(true);
+        Host.RunUntil(() =>
+        {
+            MG_Skeleton_Piece bone = bones.FirstOrDefault(x => x.isActiveAndEnabled && x.GetComponent<MoveableObjectScript>().enabled);
+            if (bone)
+            {
+                Steer(bone.transform, Find(bone.name.Replace("Bone", "Outline")).transform.position);
+            }
+            return !Game.Controller.IsGameBusy();
+        }, 8);
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0));
+        Assert.Equal(3, bones.Count(x => x.Fitted));
+    }
 }

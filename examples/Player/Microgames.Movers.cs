@@ -217,6 +217,40 @@ namespace GamePlayer
             });
         }
 
+        // Move each highlighted bone onto its outline.
+        public static MicroGame Skeleton()
+        {
+            GameObject prefab = Host.Prefab("Skeleton", root =>
+            {
+                MG_Skeleton_Piece[] pieces = new MG_Skeleton_Piece[4];
+                for (int i = 0; i < pieces.Length; i++)
+                {
+                    GameObject outline = Build.Object("Outline " + i, root.transform, 2, 2.5f - 1.7f * i);
+                    Build.Renderer(outline);
+                    outline.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
+                    GameObject bone = Mover("Bone " + i, root.transform, -6, 2.5f - 1.7f * i, 0.3f, 7);
+                    bone.GetComponent<MoveableObjectScript>().enabled = false;
+                    Build.Child<SwayScript>(bone.transform, "Sway");
+                    pieces[i] = Build.Add<MG_Skeleton_Piece>(bone,
+                        ("_highlight", Build.Sprite()),
+                        ("_rend", bone.GetComponent<SpriteRenderer>()),
+                        ("_squish", bone.AddComponent<Squishy3D>()),
+                        ("_target", outline));
+                    bone.SetActive(false);
+                }
+                Build.Add<MG_Skeleton>(root,
+                    ("_snd", Build.Sounds(root.transform, "assembly", "move")),
+                    ("_pieces", pieces));
+            });
+            return Build.MicroGame("Skeleton", prefab, game =>
+            {
+                game.Action = "ASSEMBLE!";
+                game.WinText = "ASSEMBLED";
+                game.LoseText = "IN PIECES";
+                game.Time = 7;
+            });
+        }
+
         // An object the player moves with the Move axes: a kinematic body with a round trigger.
         private static GameObject Mover(string name, Transform parent, float x, float y, float radius, float speed)
         {
