@@ -132,4 +132,23 @@ public class MoverMicrogamesTests
         Assert.Equal(GameState.Won, Game.RunUntilOver(0));
         Assert.Equal(3, bones.Count(x => x.Fitted));
     }
+
+    [Fact]
+    public void TempleBitterFollowedToTheEndIsWonAtTimeOut()
+    {
+        Game.Start();
+        Game.Play(Microgames.TempleBitter());
+        Transform screen = Find("Screen").transform, target = Find("Screen Target").transform;
+        Host.RunUntil(() => Steer(screen, target.position) && !Game.Controller.IsGameBusy(), 8);
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0));
+    }
+
+    [Fact]
+    public void TempleBitterIsLostWhenTheScreenFallsBehind()
+    {
+        Game.Start();
+        Game.Play(Microgames.TempleBitter());
+        Host.Run(4);
+        Assert.Equal(GameState.Lost, Game.Controller.CurrentGameState);
+    }
 }

@@ -251,6 +251,48 @@ namespace GamePlayer
             });
         }
 
+        // Keep the screen in front of the man while he walks his path.
+        public static MicroGame TempleBitter()
+        {
+            GameObject prefab = Host.Prefab("TempleBitter", root =>
+            {
+                Transform[] paths = { Build.Object("Path 0", root.transform).transform, Build.Object("Path 1", root.transform).transform };
+                foreach ((int path, float x, float y) in new[] { (0, -5, -1), (0, 0, 2), (0, 5, -1), (1, -5, -1), (1, 0, -3), (1, 5, 1) })
+                {
+                    Build.Object("Point", paths[path], x, y);
+                }
+                GameObject man = Build.Object("Man", root.transform, -5, -1);
+                GameObject flip = Build.Object("Flip", man.transform);
+                GameObject body = Build.Object("Body", flip.transform);
+                Build.Renderer(body);
+                GameObject screen = Build.Object("Screen", root.transform, 0, -4);
+                Build.Renderer(screen);
+                Build.Add<MoveableObjectScript>(screen, ("_speed", 6f)).enabled = false;
+                GameObject flowers = Build.Object("Flowers", root.transform, 6, -1);
+                Build.Add<MG_TempleBitter>(root,
+                    ("_snd", Build.Sounds(root.transform, "hide", "walk", "win", "loss")),
+                    ("_speed", 0.25f),
+                    ("_positionSets", paths),
+                    ("_maxDistance", new Vector2(1.5f, 1.5f)),
+                    ("_screen", screen.GetComponent<MoveableObjectScript>()),
+                    ("_man", man.transform),
+                    ("_manSway", body.AddComponent<SwayScript>()),
+                    ("_manShake", body.AddComponent<ShakeScript>()),
+                    ("_flowersSquish", flowers.AddComponent<Squishy3D>()),
+                    ("_screenTarget", Build.Object("Screen Target", man.transform, 0, 0.5f).transform),
+                    ("_manFlip", flip.transform),
+                    ("_manSquish", body.AddComponent<Squishy3D>()));
+            });
+            return Build.MicroGame("TempleBitter", prefab, game =>
+            {
+                game.Action = "HIDE HIM!";
+                game.WinText = "UNSEEN";
+                game.LoseText = "SPOTTED";
+                game.Time = 7;
+                game.IsTimeTrial = true;
+            });
+        }
+
         // An object the player moves with the Move axes: a kinematic body with a round trigger.
         private static GameObject Mover(string name, Transform parent, float x, float y, float radius, float speed)
         {
