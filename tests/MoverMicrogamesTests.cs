@@ -151,4 +151,28 @@ public class MoverMicrogamesTests
         Host.Run(4);
         Assert.Equal(GameState.Lost, Game.Controller.CurrentGameState);
     }
+
+    [Fact]
+    public void TempleSaltIsWonAtTimeOutOnceEveryFishIsSlashed()
+    {
+        Game.Start();
+        Game.Play(Microgames.TempleSalt());
+        for (int i = 0; i < 12; i++)
+        {
+            Player.SetAxis("Move Vertical", -1);
+            Host.Step();
+            Player.SetAxis("Move Vertical", 0);
+            Host.Run(0.55f);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
+
+    [Fact]
+    public void TempleSaltIsLostWhenAFishFinishesItsJump()
+    {
+        Game.Start();
+        Game.Play(Microgames.TempleSalt());
+        Host.Run(4.5f);
+        Assert.Equal(GameState.Lost, Game.Controller.CurrentGameState);
+    }
 }

@@ -293,6 +293,66 @@ namespace GamePlayer
             });
         }
 
+        // Slash (Move Vertical down) every fish while it is out of the water.
+        public static MicroGame TempleSalt()
+        {
+            GameObject prefab = Host.Prefab("TempleSalt", root =>
+            {
+                SoundManagerScript snd = Build.Sounds(root.transform, "whoosh", "hit", "jump out", "jump in");
+                GameObject swordPivot = Build.Object("Sword Pivot", Build.Object("Sword", root.transform, 0, 4).transform);
+                GameObject blade = Build.Object("Blade", swordPivot.transform);
+                blade.AddComponent<Rigidbody2D>().isKinematic = true;
+                BoxCollider2D swordCol = blade.AddComponent<BoxCollider2D>();
+                swordCol.size = new Vector2(14, 3);
+                swordCol.isTrigger = true;
+                swordCol.enabled = false;
+                Build.Renderer(blade);
+                // The fish to copy: active under an inactive holder, so that its copies play while it does not.
+                GameObject templates = Build.Object("Fish Templates", root.transform);
+                templates.SetActive(false);
+                GameObject fish = Build.Object("Fish", templates.transform);
+                GameObject pivot = Build.Object("Pivot", fish.transform);
+                GameObject body = Build.Object("Body", pivot.transform, 2.5f, 0);
+                CircleCollider2D fishCol = body.AddComponent<CircleCollider2D>();
+                fishCol.isTrigger = true;
+                GameObject cut = Build.Object("Cut", body.transform);
+                cut.SetActive(false);
+                Build.Add<MG_TempleSalt_Fish>(fish,
+                    ("_speedRange", new Vector2(80, 100)),
+                    ("_minAngle", 30f),
+                    ("_maxAngle", 150f),
+                    ("_cutPartSpeed", 2f),
+                    ("_collider", fishCol),
+                    ("_pivot", pivot.transform),
+                    ("_normal", Build.Renderer(Build.Object("Normal", body.transform))),
+                    ("_cut", cut),
+                    ("_cutBack", Build.Renderer(Build.Object("Cut Back", cut.transform))),
+                    ("_cutFront", Build.Renderer(Build.Object("Cut Front", cut.transform))),
+                    ("_sway", body.AddComponent<SwayScript>()),
+                    ("_snd", snd));
+                GameObject flash = Build.Object("Flash", root.transform);
+                flash.SetActive(false);
+                MG_TempleSalt game = Build.Add<MG_TempleSalt>(root,
+                    ("_cooldownTime", 0.5f),
+                    ("_swordDown", 5f),
+                    ("_swordCol", swordCol),
+                    ("_positions", Enumerable.Range(0, 3).Select(i => Build.Object("Spawn " + i, root.transform, 3 * i - 3, -3).transform).ToArray()),
+                    ("_fishCount", 3),
+                    ("_fishDelay", 0.8f),
+                    ("_fishPrefabs", new[] { fish }),
+                    ("_swordPivot", swordPivot.transform),
+                    ("_flash", flash));
+                OnTouch(blade).AddPersistentListener(game.OnCollideWithFish);
+            });
+            return Build.MicroGame("TempleSalt", prefab, game =>
+            {
+                game.Action = "SLASH!";
+                game.WinText = "SASHIMI";
+                game.LoseText = "GOT AWAY";
+                game.Time = 6;
+            });
+        }
+
         // An object the player moves with the Move axes: a kinematic body with a round trigger.
         private static GameObject Mover(string name, Transform parent, float x, float y, float radius, float speed)
         {
