@@ -175,4 +175,25 @@ public class MoverMicrogamesTests
         Host.Run(4.5f);
         Assert.Equal(GameState.Lost, Game.Controller.CurrentGameState);
     }
+
+    [Fact]
+    public void TempleSourIsWonByFlappingUpToThePomegranate()
+    {
+        Game.Start();
+        Game.Play(Microgames.TempleSour());
+        for (int i = 0; i < 20 && Game.Controller.IsGameBusy(); i++)
+        {
+            Player.Press("Move Vertical");
+            Host.Run(0.2f);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0));
+    }
+
+    [Fact]
+    public void TempleSourIsLostWhenTheCrowFallsOntoTheLady()
+    {
+        Game.Start();
+        Game.Play(Microgames.TempleSour());
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(4));
+    }
 }

@@ -353,17 +353,58 @@ namespace GamePlayer
             });
         }
 
-        // An object the player moves with the Move axes: a kinematic body with a round trigger.
+        // Flap the crow (Move Vertical up) up to the pomegranate without falling onto the lady.
+        public static MicroGame TempleSour()
+        {
+            GameObject prefab = Host.Prefab("TempleSour", root =>
+            {
+                MG_TempleSour game = Build.Add<MG_TempleSour>(root);
+                GameObject fruit = Build.Object("Pomegranate", root.transform, 0, 4);
+                fruit.AddComponent<CircleCollider2D>().isTrigger = true;
+                Build.Renderer(fruit);
+                OnTouch(fruit).AddPersistentListener(game.HitFlower);
+                GameObject lady = Build.Object("Lady", root.transform, 0, -4.5f);
+                BoxCollider2D ladyCol = lady.AddComponent<BoxCollider2D>();
+                ladyCol.size = new Vector2(3, 1);
+                ladyCol.isTrigger = true;
+                Build.Renderer(lady);
+                lady.AddComponent<MG_TempleSour_Lady>();
+                GameObject crow = Body("crow", root.transform, 0, -2, 0.4f);
+                Build.Add<MG_TempleSour_Crow>(crow,
+                    ("_snd", Build.Sounds(root.transform, "fly", "loss", "win")),
+                    ("_squish", crow.AddComponent<Squishy3D>()),
+                    ("_anim", Animated(crow, "idle", "move")),
+                    ("_fruitSquish", fruit.AddComponent<Squishy3D>()),
+                    ("_velAdd", 0.08f),
+                    ("_fallSpeed", 0.2f));
+            });
+            return Build.MicroGame("TempleSour", prefab, game =>
+            {
+                game.Action = "FLY!";
+                game.WinText = "SOUR!";
+                game.LoseText = "SHOO";
+                game.Time = 5;
+            });
+        }
+
+        // An object the player moves with the Move axes.
         private static GameObject Mover(string name, Transform parent, float x, float y, float radius, float speed)
         {
-            GameObject mover = Build.Object(name, parent, x, y);
-            mover.AddComponent<Rigidbody2D>().isKinematic = true;
-            CircleCollider2D collider = mover.AddComponent<CircleCollider2D>();
-            collider.radius = radius;
-            collider.isTrigger = true;
-            Build.Renderer(mover);
+            GameObject mover = Body(name, parent, x, y, radius);
             Build.Add<MoveableObjectScript>(mover, ("_speed", speed));
             return mover;
+        }
+
+        // A kinematic body with a round trigger, so that its touches are found.
+        private static GameObject Body(string name, Transform parent, float x, float y, float radius)
+        {
+            GameObject body = Build.Object(name, parent, x, y);
+            body.AddComponent<Rigidbody2D>().isKinematic = true;
+            CircleCollider2D collider = body.AddComponent<CircleCollider2D>();
+            collider.radius = radius;
+            collider.isTrigger = true;
+            Build.Renderer(body);
+            return body;
         }
 
         // The trigger-enter event of a RemoteBodyScript on the object, for the prefab's listener.
