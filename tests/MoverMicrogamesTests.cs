@@ -196,4 +196,31 @@ public class MoverMicrogamesTests
         Game.Play(Microgames.TempleSour());
         Assert.Equal(GameState.Lost, Game.RunUntilOver(4));
     }
+
+    [Fact]
+    public void TempleSweetIsWonAtTimeOutWhenEveryFruitIsCaught()
+    {
+        Game.Start();
+        Random.InitState(0);
+        Game.Play(Microgames.TempleSweet());
+        Transform bowl = Find("Bowl").transform;
+        Host.RunUntil(() =>
+        {
+            MG_TempleSweet_Fruit fruit = Game.Controller.CurrentMicroGameObject.GetComponentsInChildren<MG_TempleSweet_Fruit>()
+                .Where(x => !x.HitBowl && x.GetComponent<Rigidbody2D>().velocity.y < 0).OrderBy(x => x.transform.position.y).FirstOrDefault();
+            Steer(bowl, new Vector3(fruit ? fruit.transform.position.x : 0, -2));
+            return !Game.Controller.IsGameBusy();
+        }, 9);
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0));
+        Assert.Equal(3, Game.Controller.CurrentMicroGameObject.GetComponentsInChildren<MG_TempleSweet_Fruit>().Count(x => x.HitBowl));
+    }
+
+    [Fact]
+    public void TempleSweetIsLostWhenAFruitFallsToTheFloor()
+    {
+        Game.Start();
+        Random.InitState(0);
+        Game.Play(Microgames.TempleSweet());
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(7));
+    }
 }

@@ -387,6 +387,52 @@ namespace GamePlayer
             });
         }
 
+        // Catch every launched fruit in the bowl before it falls to the floor.
+        public static MicroGame TempleSweet()
+        {
+            GameObject fruit = Host.Prefab("TempleSweet Fruit", root =>
+            {
+                root.AddComponent<Rigidbody2D>();
+                root.AddComponent<CircleCollider2D>().radius = 0.3f;
+                Build.Renderer(root);
+                Build.Add<MG_TempleSweet_Fruit>(root,
+                    ("_squish", root.AddComponent<Squishy3D>()),
+                    ("_xDistanceToIncreaseGrav", 1f));
+            });
+            GameObject prefab = Host.Prefab("TempleSweet", root =>
+            {
+                Build.Sounds(root.transform, "shoot", "catch", "miss");
+                GameObject bowl = Build.Object("Bowl", root.transform, 0, -2);
+                bowl.AddComponent<Rigidbody2D>().isKinematic = true;
+                Build.Renderer(bowl);
+                Build.Add<MoveableObjectScript>(bowl, ("_speed", 9f));
+                foreach ((string name, float x, float y, float width, float height) in new[] { ("Bottom", 0, 0, 2.4f, 0.5f), ("Left", -1.2f, 0.6f, 0.5f, 1.7f), ("Right", 1.2f, 0.6f, 0.5f, 1.7f) })
+                {
+                    Build.Object(name, bowl.transform, x, y).AddComponent<BoxCollider2D>().size = new Vector2(width, height);
+                }
+                GameObject floor = Build.Object("Floor", root.transform, 0, -6.5f);
+                BoxCollider2D floorCol = floor.AddComponent<BoxCollider2D>();
+                floorCol.size = new Vector2(40, 1);
+                floorCol.isTrigger = true;
+                Build.Add<MG_TempleSweet>(root,
+                    ("_xForceRange", new Vector2(-2.5f, 2.5f)),
+                    ("_yForceRange", new Vector2(3, 5)),
+                    ("_delayRange", new Vector2(0.8f, 1.2f)),
+                    ("_fruitCount", 3),
+                    ("_spawnPoints", new[] { Build.Object("Spawn Left", root.transform, -1.5f, 2.5f).transform, Build.Object("Spawn Right", root.transform, 1.5f, 2.5f).transform }),
+                    ("_fruitPrefabs", new[] { fruit }),
+                    ("_bowlSquish", bowl.AddComponent<Squishy3D>()));
+            });
+            return Build.MicroGame("TempleSweet", prefab, game =>
+            {
+                game.Action = "CATCH!";
+                game.WinText = "SWEET";
+                game.LoseText = "SPLAT";
+                game.Time = 7;
+                game.IsTimeTrial = true;
+            });
+        }
+
         // An object the player moves with the Move axes.
         private static GameObject Mover(string name, Transform parent, float x, float y, float radius, float speed)
         {
