@@ -223,4 +223,17 @@ public class MoverMicrogamesTests
         Game.Play(Microgames.TempleSweet());
         Assert.Equal(GameState.Lost, Game.RunUntilOver(7));
     }
+
+    [Fact]
+    public void TempleUmamiIsWonBySlicingEveryMushroom()
+    {
+        Game.Start();
+        Game.Play(Microgames.TempleUmami());
+        Transform blade = Find("Blade").transform;
+        foreach (MG_TempleUmami_Mushroom mushroom in Game.Controller.CurrentMicroGameObject.GetComponentsInChildren<MG_TempleUmami_Mushroom>())
+        {
+            MoveTo(blade, mushroom.transform.position);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
 }

@@ -433,6 +433,39 @@ namespace GamePlayer
             });
         }
 
+        // Touch every mushroom with the blade to slice it.
+        public static MicroGame TempleUmami()
+        {
+            GameObject mushroom = Host.Prefab("TempleUmami Mushroom", root =>
+            {
+                root.AddComponent<BoxCollider2D>().isTrigger = true;
+                GameObject pivot = Build.Object("Pivot", root.transform);
+                Build.Renderer(pivot);
+                Build.Add<MG_TempleUmami_Mushroom>(root,
+                    ("_squish", pivot.AddComponent<Squishy3D>()),
+                    ("_pivot", pivot.transform),
+                    ("_fallSpeed", 6f),
+                    ("_arcHeight", 1f));
+            });
+            GameObject prefab = Host.Prefab("TempleUmami", root =>
+            {
+                Mover("Blade", root.transform, 0, -3.5f, 0.3f, 7);
+                Build.Add<MG_TempleUmami>(root,
+                    ("_snd", Build.Sounds(root.transform, "cut")),
+                    ("_spawnLocations", new[] { (-4f, 2f), (-1.5f, -1f), (1.5f, 2f), (4f, -1f) }
+                        .Select(p => Build.Object("Spawn", root.transform, p.Item1, p.Item2).transform).ToList()),
+                    ("_mushroomPrefab", mushroom),
+                    ("_maxMushrooms", 3));
+            });
+            return Build.MicroGame("TempleUmami", prefab, game =>
+            {
+                game.Action = "SLICE!";
+                game.WinText = "UMAMI";
+                game.LoseText = "TOO SLOW";
+                game.Time = 6;
+            });
+        }
+
         // An object the player moves with the Move axes.
         private static GameObject Mover(string name, Transform parent, float x, float y, float radius, float speed)
         {
