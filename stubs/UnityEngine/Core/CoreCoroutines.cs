@@ -157,6 +157,11 @@ namespace UnityEngine
                     }
                     co.m_Wait = WaitKind.Async;
                     return true;
+                case CustomYieldInstruction custom:
+                    // As in Unity, a yielded WaitUntil (or any custom instruction) is first checked on the next frame.
+                    co.m_Stack.Push(custom);
+                    co.m_Wait = WaitKind.Frame;
+                    return true;
                 case IEnumerator nested:
                     if (co.m_Stack.Count > 500)
                     {
