@@ -28,4 +28,19 @@ public class DirectionMicrogames2Tests
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
+
+    [Fact]
+    public void MeatGrinderIsWonByCrankingUpRightDownLeft()
+    {
+        Game.Start();
+        Game.Play(Microgames.MeatGrinder());
+        for (int turn = 0; turn < 3; turn++)
+        {
+            Tap("Move Vertical", 1);
+            Tap("Move Horizontal", 1);
+            Tap("Move Vertical", -1);
+            Tap("Move Horizontal", -1);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
+    }
 }

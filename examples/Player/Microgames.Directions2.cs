@@ -46,5 +46,50 @@ namespace GamePlayer
                 game.Time = 5;
             });
         }
+
+        // Crank the handle: up, right, down, left is one turn; a few turns grind the body.
+        public static MicroGame MeatGrinder()
+        {
+            GameObject prefab = Host.Prefab("MeatGrinder", root =>
+            {
+                GameObject machine = Build.Object("Machine", root.transform);
+                Build.Renderer(machine);
+                GameObject legs = Build.Object("Legs", root.transform, -2, 1);
+                List<SpriteRenderer> legRends = new List<SpriteRenderer>();
+                for (int i = 0; i < 3; i++)
+                {
+                    SpriteRenderer leg = Build.Renderer(Build.Object("Leg " + i, legs.transform));
+                    leg.enabled = false;
+                    legRends.Add(leg);
+                }
+                Build.Add<MG_MeatGrinder>(root, ("_legs", legRends));
+                GameObject mask = Build.Object("Meat Mask", root.transform, 0, -1);
+                MG_MeatMask meatMask = Build.Add<MG_MeatMask>(mask,
+                    ("_maskTransform", Build.Object("Meat", mask.transform).transform),
+                    ("_maskDestination", Build.Object("Meat Destination", mask.transform, 0, -2).transform),
+                    ("_speed", 5f));
+                GameObject pivot = Build.Object("Handle Pivot", root.transform, 1.5f, 0.5f);
+                Build.Renderer(Build.Object("Handle", pivot.transform, 0.8f));
+                Build.Add<MeatGrinderHandle>(pivot,
+                    ("_snd", Build.Sounds(root.transform, "turn", "meat")),
+                    ("_handlePivot", pivot.transform),
+                    ("_maxAngle", 30f),
+                    ("_rotateSpeed", 10f),
+                    ("_turnIncrement", 90f),
+                    ("_legSquish", legs.AddComponent<Squishy3D>()),
+                    ("_machineShake", machine.AddComponent<ShakeScript>()),
+                    ("_necessaryRotations", 3),
+                    ("_bodyTransform", legs.transform),
+                    ("_bodyDestination", Build.Object("Body Destination", root.transform, -0.5f, 0.5f).transform),
+                    ("_meatMask", meatMask));
+            });
+            return Build.MicroGame("MeatGrinder", prefab, game =>
+            {
+                game.Action = "GRIND!";
+                game.WinText = "MINCED";
+                game.LoseText = "UNGROUND";
+                game.Time = 5;
+            });
+        }
     }
 }
