@@ -1,3 +1,4 @@
+using System.Linq;
 using GamePlayer;
 using UnityEngine;
 using Xunit;
@@ -12,6 +13,17 @@ public class DirectionMicrogames2Tests
         Player.SetAxis(axis, value);
         Host.Step();
         Player.SetAxis(axis, 0);
+    }
+
+    private static T Find<T>(string name) where T : Component
+    {
+        return Game.Controller.CurrentMicroGameObject.GetComponentsInChildren<T>(true).First(x => x.name == name);
+    }
+
+    private static int Seconds(string text)
+    {
+        string[] time = Find<TMPro.TMP_Text>(text).text.Split(':');
+        return int.Parse(time[0]) * 60 + int.Parse(time[1]);
     }
 
     [Fact]
@@ -42,5 +54,22 @@ public class DirectionMicrogames2Tests
             Tap("Move Horizontal", -1);
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
+    }
+
+    [Fact]
+    public void MicrowaveIsWonBySettingTheRecipesTime()
+    {
+        Game.Start();
+        Game.Play(Microgames.Microwave());
+        int target = Seconds("Recipe Text");
+        Player.SetAxis("Move Horizontal", 1);
+        Host.RunUntil(() => Seconds("Timer Text") >= target, 3);
+        Player.SetAxis("Move Horizontal", 0);
+        while (Seconds("Timer Text") > target)
+        {
+            Tap("Move Horizontal", -1);
+            Host.Run(0.1f);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
 }

@@ -91,5 +91,37 @@ namespace GamePlayer
                 game.Time = 5;
             });
         }
+
+        // Set the microwave's timer to the recipe's time with Move Horizontal and leave it there.
+        public static MicroGame Microwave()
+        {
+            GameObject prefab = Host.Prefab("Microwave", root =>
+            {
+                GameObject microwave = Build.Object("Microwave", root.transform);
+                Build.Renderer(microwave);
+                TextMeshProUGUI timerText = Build.Child<TextMeshProUGUI>(root.transform, "Timer Text");
+                timerText.text = "0:00";
+                Build.Add<MG_Microwave>(root,
+                    ("_snd", Build.Sounds(root.transform, "done", "donepress", "press")),
+                    ("_microwaveText", timerText),
+                    ("_recipeText", Build.Child<TextMeshProUGUI>(root.transform, "Recipe Text")),
+                    ("_microwaveTextSquish", timerText.gameObject.AddComponent<Squishy3D>()),
+                    ("_microwaveSquish", microwave.AddComponent<Squishy3D>()),
+                    ("_randMinute", new Vector2(0, 1)),
+                    ("_randSecond", new Vector2(10, 45)),
+                    ("_timerUpdateWaitTime", 0.08f),
+                    ("_holdTime", 0.5f),
+                    ("_timerSpeedUp", 5),
+                    ("_foodSprites", new List<Sprite> { Build.Sprite(), Build.Sprite(), Build.Sprite() }),
+                    ("_foodLocations", new List<SpriteRenderer> { Build.Renderer(Build.Object("Food", microwave.transform)), Build.Renderer(Build.Object("Recipe Food", root.transform, 3, 2)) }));
+            });
+            return Build.MicroGame("Microwave", prefab, game =>
+            {
+                game.Action = "HEAT IT UP!";
+                game.WinText = "DING!";
+                game.LoseText = "UNDERCOOKED";
+                game.Time = 6;
+            });
+        }
     }
 }
