@@ -72,4 +72,59 @@ public class DirectionMicrogames2Tests
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
+
+    private static MG_NosferatuBoss_Card DrawnCard()
+    {
+        Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<MG_NosferatuBoss_Card>().Any(x => x.Highlighted), 2));
+        return Object.FindObjectsOfType<MG_NosferatuBoss_Card>().First(x => x.Highlighted);
+    }
+
+    // Moves the drawn card from its stack to stack `to` (stacks counted from the left) and drops it.
+    private static void DropOn(MG_NosferatuBoss_Card card, int to)
+    {
+        MG_NosferatuBoss_Stack[] stacks = Object.FindObjectsOfType<MG_NosferatuBoss_Stack>().OrderBy(x => x.transform.position.x).ToArray();
+        for (int i = System.Array.IndexOf(stacks, card.Stack); i != to; i += System.Math.Sign(to - i))
+        {
+            Tap("Move Horizontal", System.Math.Sign(to - i));
+            Host.Step();
+        }
+        Tap("Move Vertical", -1);
+    }
+
+    [Fact]
+    public void NosferatuBossIsWonBySortingEveryCardByItsFirstLetter()
+    {
+        Game.Start();
+        Game.Play(Microgames.NosferatuBoss());
+        string letters = "";
+        for (int n = 0; n < 6; n++)
+        {
+            MG_NosferatuBoss_Card card = DrawnCard();
+            int stack = letters.IndexOf(card.Sprite.name[0]);
+            if (stack < 0)
+            {
+                stack = letters.Length;
+                letters += card.Sprite.name[0];
+            }
+            DropOn(card, stack);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+        Assert.Equal(3, Game.Controller.GetHealth());
+    }
+
+    [Fact]
+    public void NosferatuBossIsLostWhenCardsAreDroppedOnAnotherLettersStack()
+    {
+        Game.Start();
+        Game.Play(Microgames.NosferatuBoss());
+        MG_NosferatuBoss_Card first = DrawnCard();
+        DropOn(first, 0);
+        MG_NosferatuBoss_Card card = DrawnCard();
+        int wrong = card.Sprite.name[0] == first.Sprite.name[0] ? 1 : 0;
+        for (int n = 0; n < 3; n++)
+        {
+            DropOn(card, wrong);
+        }
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(0.1f));
+    }
 }

@@ -123,5 +123,62 @@ namespace GamePlayer
                 game.Time = 6;
             });
         }
+
+        // Nosferatu's cards: sort each drawn card (Move Horizontal to choose, Move Vertical -1 to drop) onto the stack of its first letter.
+        public static MicroGame NosferatuBoss()
+        {
+            GameObject card = Host.Prefab("NosferatuBoss Card", root =>
+            {
+                GameObject face = Build.Object("Face", root.transform);
+                GameObject highlight = Build.Object("Highlight", root.transform);
+                highlight.SetActive(false);
+                Build.Add<MG_NosferatuBoss_Card>(root,
+                    ("_flipSpeed", 8f),
+                    ("_rend", Build.Renderer(face)),
+                    ("_back", Build.Object("Back", root.transform)),
+                    ("_squish", face.AddComponent<Squishy3D>()),
+                    ("_highlight", highlight),
+                    ("_sortGroup", root.AddComponent<UnityEngine.Rendering.SortingGroup>()),
+                    ("Shake", face.AddComponent<ShakeScript>()));
+            });
+            GameObject prefab = Host.Prefab("NosferatuBoss", root =>
+            {
+                List<Sprite> sprites = new List<Sprite>();
+                foreach (string name in new[] { "bat", "blood", "coffin", "cape", "garlic", "grave" })
+                {
+                    Sprite sprite = Build.Sprite();
+                    sprite.name = name;
+                    sprites.Add(sprite);
+                }
+                MG_NosferatuBoss_Stack[] stacks = new MG_NosferatuBoss_Stack[3];
+                for (int i = 0; i < stacks.Length; i++)
+                {
+                    stacks[i] = Build.Add<MG_NosferatuBoss_Stack>(Build.Object("Stack " + i, root.transform, i * 3 - 3, -2));
+                }
+                Transform[] deck = new Transform[4];
+                for (int i = 0; i < deck.Length; i++)
+                {
+                    deck[i] = Build.Object("Deck Card " + i, root.transform, 5, 2 + i * 0.05f).transform;
+                    Build.Renderer(deck[i].gameObject);
+                }
+                GameObject nosferatu = Build.Object("Nosferatu", root.transform, 0, 2);
+                Build.Add<MG_NosferatuBoss>(root,
+                    ("_sprites", sprites.ToArray()),
+                    ("_cardPrefab", card),
+                    ("_cardStacks", stacks),
+                    ("_fakeStack", deck),
+                    ("_eyes", Build.Object("Eyes", nosferatu.transform).transform),
+                    ("_snd", Build.Sounds(root.transform, "draw card", "card down")));
+            });
+            return Build.MicroGame("NosferatuBoss", prefab, game =>
+            {
+                game.Action = "SORT HIS CARDS!";
+                game.WinText = "ALL SORTED";
+                game.LoseText = "MIXED UP";
+                game.Time = 20;
+                game.UsesHealth = true;
+                game.IsBoss = true;
+            });
+        }
     }
 }
