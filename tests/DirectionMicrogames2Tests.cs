@@ -127,4 +127,19 @@ public class DirectionMicrogames2Tests
         }
         Assert.Equal(GameState.Lost, Game.RunUntilOver(0.1f));
     }
+
+    [Fact]
+    public void OctopusIsWonByCuttingTentaclesOnBothSides()
+    {
+        Game.Start();
+        Game.Play(Microgames.Octopus());
+        for (int i = 0; i < 4; i++)
+        {
+            Tap("Move Horizontal", i % 2 == 0 ? 1 : -1);
+            Host.Run(0.8f);
+            Tap("Move Vertical", -1);
+            Host.Run(0.3f);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
+    }
 }

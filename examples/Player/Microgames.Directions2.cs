@@ -180,5 +180,58 @@ namespace GamePlayer
                 game.IsBoss = true;
             });
         }
+
+        // Cut the octopus' tentacles: Move Horizontal picks a side, Move Vertical slashes.
+        public static MicroGame Octopus()
+        {
+            GameObject blood = Host.Prefab("Octopus Blood", root => Build.Renderer(root));
+            GameObject tentacle = Host.Prefab("Octopus Tentacle", root =>
+            {
+                root.transform.localPosition = new Vector3(0, -0.5f);
+                GameObject pivot = Build.Object("pivot", root.transform);
+                BoxCollider2D hit = pivot.AddComponent<BoxCollider2D>();
+                hit.isTrigger = true;
+                hit.offset = new Vector2(-2, 0);
+                hit.size = new Vector2(1.5f, 1);
+                GameObject arm = Build.Object("Tentacle", pivot.transform, -2, 0);
+                Build.Renderer(arm);
+                Build.Add<MG_Octopus_Tentacle>(root,
+                    ("_pivot", pivot.transform),
+                    ("_fallSpeed", 5f),
+                    ("_scaleSpeed", 8f),
+                    ("_squish", arm.AddComponent<Squishy3D>()),
+                    ("_sway", arm.AddComponent<SwayScript>()),
+                    ("_bloodSplatter", blood),
+                    ("_timeUntilHit", 0.3f));
+            });
+            GameObject prefab = Host.Prefab("Octopus", root =>
+            {
+                Build.Renderer(Build.Object("Octopus", root.transform, 0, 1));
+                GameObject knife = Build.Object("Knife", root.transform);
+                knife.AddComponent<Rigidbody2D>().isKinematic = true;
+                BoxCollider2D edge = knife.AddComponent<BoxCollider2D>();
+                edge.isTrigger = true;
+                edge.size = new Vector2(0.5f, 0.5f);
+                GameObject blade = Build.Object("Blade", knife.transform);
+                Build.Renderer(blade);
+                Build.Add<MG_Octopus>(root,
+                    ("_snd", Build.Sounds(root.transform, "move", "chop")),
+                    ("_knife", knife.transform),
+                    ("_knifeMoveSpeed", 12f),
+                    ("_knifeHitAngleZ", 45f),
+                    ("_knifeDestinationX", 2f),
+                    ("_knifeSquish", blade.AddComponent<Squishy3D>()),
+                    ("_tentaclePrefab", tentacle),
+                    ("_tentaclesToCut", 4),
+                    ("_mgKnife", knife.AddComponent<MG_Octopus_Knife>()));
+            });
+            return Build.MicroGame("Octopus", prefab, game =>
+            {
+                game.Action = "CUT!";
+                game.WinText = "CALAMARI";
+                game.LoseText = "TOO MANY ARMS";
+                game.Time = 6;
+            });
+        }
     }
 }

@@ -91,6 +91,7 @@ public class MG_Octopus : MonoBehaviour
             {
                 _lastDir = x;
             }
+            yield return null;
         }
     }
 
