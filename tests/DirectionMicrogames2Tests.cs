@@ -142,4 +142,30 @@ public class DirectionMicrogames2Tests
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
     }
+
+    [Fact]
+    public void RaiseDeskIsWonByThrowingPlanksWhenTheHandIsLevelWithTheDesk()
+    {
+        Game.Start();
+        Game.Play(Microgames.RaiseDesk());
+        Transform hand = Find<Transform>("Hand Pivot");
+        for (int i = 0; i < 3; i++)
+        {
+            Host.RunUntil(() => hand.position.y < -2, 2);
+            Tap("Move Horizontal", -1);
+            Host.Run(0.2f);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0.5f));
+        Assert.Equal(1, FileBasedPrefs.GetInt("ConsecRaiseDeskWins"));
+    }
+
+    [Fact]
+    public void RaiseDeskIsLostWhenAPlankMissesTheDesk()
+    {
+        Game.Start();
+        Game.Play(Microgames.RaiseDesk());
+        Tap("Move Horizontal", -1);
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(0.5f));
+        Assert.Equal(-1, FileBasedPrefs.GetInt("ConsecRaiseDeskWins"));
+    }
 }

@@ -233,5 +233,52 @@ namespace GamePlayer
                 game.Time = 6;
             });
         }
+
+        // Throw planks under the desk (Move Horizontal -1) when the swinging hand is level with it.
+        public static MicroGame RaiseDesk()
+        {
+            GameObject plank = Host.Prefab("RaiseDesk Plank", root =>
+            {
+                GameObject board = Build.Object("Board", root.transform);
+                Build.Renderer(board);
+                TransformLerper lerper = Build.Add<TransformLerper>(board, ("_defaultLerpSpeed", 10f));
+                System.Type nodeType = typeof(TransformLerper).GetNestedType("TransformLerpNode", System.Reflection.BindingFlags.NonPublic);
+                System.Collections.IList nodes = Build.Get<System.Collections.IList>(lerper, "_nodes");
+                nodes.Add(System.Activator.CreateInstance(nodeType, "pos", Build.Object("pos", root.transform, -5.5f).transform, 15f));
+                nodes.Add(System.Activator.CreateInstance(nodeType, "fail", Build.Object("fail", root.transform, -5.5f, -4).transform, 15f));
+            });
+            GameObject prefab = Host.Prefab("RaiseDesk", root =>
+            {
+                GameObject desk = Build.Object("Desk", root.transform, -3, -2);
+                GameObject deskPivot = Build.Object("Desk Pivot", desk.transform);
+                GameObject deskArt = Build.Object("Desk Art", deskPivot.transform);
+                Build.Renderer(deskArt);
+                GameObject target = Build.Object("Under Desk", deskPivot.transform);
+                target.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 2.4f);
+                GameObject loss = Build.Object("Loss Wall", root.transform, -5);
+                loss.AddComponent<BoxCollider2D>().size = new Vector2(1, 20);
+                target.layer = loss.layer = 8;
+                GameObject hand = Build.Object("Hand Pivot", Build.Object("Arm", root.transform, 3).transform);
+                Build.Renderer(hand);
+                Build.Add<MG_RaiseDesk>(root,
+                    ("_plankSpawnPos", Build.Object("Plank Spawn", hand.transform).transform),
+                    ("_plankPrefab", plank),
+                    ("_deskPivot", deskPivot.transform),
+                    ("_handPivot", hand.transform),
+                    ("_raisesNeeded", 3),
+                    ("_throwWaitTime", 0.3f),
+                    ("_shake", deskArt.AddComponent<ShakeScript>()),
+                    ("_squish", deskArt.AddComponent<Squishy3D>()),
+                    ("_snd", Build.Sounds(root.transform, "throw", "hit")),
+                    ("_microgameLayer", (LayerMask)(1 << 8)));
+            });
+            return Build.MicroGame("RaiseDesk", prefab, game =>
+            {
+                game.Action = "RAISE THE DESK!";
+                game.WinText = "HIGHER!";
+                game.LoseText = "MISSED";
+                game.Time = 6;
+            });
+        }
     }
 }
