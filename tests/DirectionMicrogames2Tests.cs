@@ -168,4 +168,13 @@ public class DirectionMicrogames2Tests
         Assert.Equal(GameState.Lost, Game.RunUntilOver(0.5f));
         Assert.Equal(-1, FileBasedPrefs.GetInt("ConsecRaiseDeskWins"));
     }
+
+    [Fact]
+    public void RatIsWonByTurningItsSpotsThroughTheFlame()
+    {
+        Game.Start();
+        Game.Play(Microgames.Rat());
+        Player.SetAxis("Move Vertical", 1);
+        Assert.Equal(GameState.Won, Game.RunUntilOver(5));
+    }
 }

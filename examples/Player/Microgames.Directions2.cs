@@ -280,5 +280,49 @@ namespace GamePlayer
                 game.Time = 6;
             });
         }
+
+        // Turn the rat on the spit (Move Vertical) until its three spots are roasted in the flame below.
+        public static MicroGame Rat()
+        {
+            GameObject prefab = Host.Prefab("Rat", root =>
+            {
+                GameObject rat = Build.Object("Rat", root.transform);
+                GameObject body = Build.Object("Rat Body", rat.transform);
+                MG_Rat_BurnPoint[] points = new MG_Rat_BurnPoint[8];
+                for (int i = 0; i < points.Length; i++)
+                {
+                    float angle = i * Mathf.PI / 4;
+                    GameObject point = Build.Object("Burn Point " + i, rat.transform, 0, Mathf.Cos(angle), Mathf.Sin(angle));
+                    GameObject spot = Build.Object("Spot", point.transform);
+                    GameObject check = Build.Object("Check", point.transform);
+                    check.SetActive(false);
+                    points[i] = Build.Add<MG_Rat_BurnPoint>(point,
+                        ("_yDistance", 0.7f),
+                        ("_burnTime", 0.3f),
+                        ("_targetColor", Color.black),
+                        ("_doneCheckMark", check),
+                        ("_ratCenter", rat.transform),
+                        ("_shake", spot.AddComponent<ShakeScript>()),
+                        ("_squish", spot.AddComponent<Squishy3D>()),
+                        ("_rend", Build.Renderer(spot)));
+                    point.SetActive(false);
+                }
+                Build.Add<MG_Rat>(root,
+                    ("_snd", Build.Sounds(root.transform, "done", "cookloop")),
+                    ("_rotAcc", 720f),
+                    ("_rotDampen", 3f),
+                    ("_ratTransform", rat.transform),
+                    ("_burnPoints", points),
+                    ("_rend", body.AddComponent<SkinnedMeshRenderer>()),
+                    ("_squish", body.AddComponent<Squishy3D>()));
+            });
+            return Build.MicroGame("Rat", prefab, game =>
+            {
+                game.Action = "ROAST!";
+                game.WinText = "CRISPY";
+                game.LoseText = "RAW";
+                game.Time = 6;
+            });
+        }
     }
 }
