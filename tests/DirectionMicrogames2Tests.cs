@@ -177,4 +177,18 @@ public class DirectionMicrogames2Tests
         Player.SetAxis("Move Vertical", 1);
         Assert.Equal(GameState.Won, Game.RunUntilOver(5));
     }
+
+    [Fact]
+    public void SawIsWonBySawingBackAndForth()
+    {
+        Game.Start();
+        Game.Play(Microgames.Saw());
+        Host.Run(0.5f);
+        for (int i = 0; i < 12; i++)
+        {
+            Player.SetAxis("Move Vertical", i % 2 * 2 - 1);
+            Host.Run(0.1f);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
+    }
 }

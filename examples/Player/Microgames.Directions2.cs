@@ -324,5 +324,43 @@ namespace GamePlayer
                 game.Time = 6;
             });
         }
+
+        // Saw through the neck: each new direction pushed is a stroke.
+        public static MicroGame Saw()
+        {
+            GameObject splat = Host.Prefab("Saw Splat", root =>
+            {
+                GameObject rot = Build.Object("Splat", root.transform);
+                Build.Renderer(rot);
+                Build.Add<MG_Saw_Splat>(root, ("_rot", rot.transform));
+            });
+            GameObject prefab = Host.Prefab("Saw", root =>
+            {
+                GameObject pivot = Build.Object("Saw Pivot", Build.Object("Saw Rig", root.transform, -2).transform);
+                GameObject saw = Build.Object("Saw", pivot.transform);
+                Build.Renderer(saw);
+                GameObject head = Build.Object("Head", Build.Object("Neck", root.transform, 0, 1).transform);
+                GameObject headArt = Build.Object("Head Art", head.transform);
+                Build.Renderer(headArt);
+                Build.Add<MG_Saw>(root,
+                    ("_targetX", 3f),
+                    ("_impulse", 0.25f),
+                    ("_headScale", 0.1f),
+                    ("_sawHeight", 0.3f),
+                    ("_sawPivot", pivot.transform),
+                    ("_saw", saw.transform),
+                    ("_shakes", new[] { headArt.AddComponent<ShakeScript>() }),
+                    ("_head", head.transform),
+                    ("_splatPrefab", splat),
+                    ("_snd", Build.Sounds(root.transform, "saw", "headpop")));
+            });
+            return Build.MicroGame("Saw", prefab, game =>
+            {
+                game.Action = "SAW!";
+                game.WinText = "OFF WITH IT";
+                game.LoseText = "STILL ATTACHED";
+                game.Time = 5;
+            });
+        }
     }
 }
