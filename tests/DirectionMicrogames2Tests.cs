@@ -191,4 +191,16 @@ public class DirectionMicrogames2Tests
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
     }
+
+    [Fact]
+    public void SigningIsWonAtTimeOutWithTheSignatureInked()
+    {
+        Game.Start();
+        Game.Play(Microgames.Signing());
+        Player.SetAxis("Move Horizontal", 1);
+        Host.Run(1);
+        Player.SetAxis("Move Vertical", 1);
+        Assert.Equal(GameState.Won, Game.RunUntilOver(5));
+        Assert.True(Find<SpriteRenderer>("Signature").sprite.texture.GetPixels().Count(x => x.a > 0) > 4000);
+    }
 }

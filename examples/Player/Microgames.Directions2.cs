@@ -362,5 +362,33 @@ namespace GamePlayer
                 game.Time = 5;
             });
         }
+
+        // Sign the paper: the Move axes drive the pen, which inks the screen-sized sheet; signing until time-out wins.
+        public static MicroGame Signing()
+        {
+            GameObject prefab = Host.Prefab("Signing", root =>
+            {
+                Texture2D sheet = new Texture2D(1920, 1080);
+                SpriteRenderer drawRend = Build.Object("Signature", root.transform).AddComponent<SpriteRenderer>();
+                drawRend.sprite = UnityEngine.Sprite.Create(sheet, new Rect(0, 0, 1920, 1080), new Vector2(0.5f, 0.5f));
+                GameObject pen = Build.Object("Pen", root.transform, -2, -1);
+                Build.Renderer(pen);
+                Build.Add<MG_Signing>(root,
+                    ("_snd", Build.Sounds(root.transform, "signing")),
+                    ("_squish", pen.AddComponent<Squishy3D>()),
+                    ("_drawRend", drawRend),
+                    ("_drawCol", Color.black),
+                    ("_penPos", pen.transform),
+                    ("_drawSpeed", 0.05f),
+                    ("_signingVolume", 0.8f));
+            });
+            return Build.MicroGame("Signing", prefab, game =>
+            {
+                game.Action = "SIGN!";
+                game.WinText = "SIGNED";
+                game.Time = 4;
+                game.IsTimeTrial = true;
+            });
+        }
     }
 }
