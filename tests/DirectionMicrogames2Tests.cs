@@ -203,4 +203,24 @@ public class DirectionMicrogames2Tests
         Assert.Equal(GameState.Won, Game.RunUntilOver(5));
         Assert.True(Find<SpriteRenderer>("Signature").sprite.texture.GetPixels().Count(x => x.a > 0) > 4000);
     }
+
+    [Fact]
+    public void SkewerIsWonByStabbingThreeEyeballs()
+    {
+        Game.Start();
+        Game.Play(Microgames.Skewer());
+        Host.Step();
+        Transform skewer = Find<Transform>("Skewer");
+        foreach (MG_Eyeball eyeball in Object.FindObjectsOfType<MG_Eyeball>().OrderBy(x => x.transform.position.x))
+        {
+            float x = eyeball.transform.position.x;
+            Player.SetAxis("Move Horizontal", System.Math.Sign(x - skewer.position.x));
+            Host.RunUntil(() => System.Math.Abs(x - skewer.position.x) < 0.25f, 3);
+            Player.SetAxis("Move Horizontal", 0);
+            Host.Run(0.2f);
+            Tap("Move Vertical", -1);
+            Host.Run(0.3f);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
+    }
 }

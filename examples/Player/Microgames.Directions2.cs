@@ -390,5 +390,60 @@ namespace GamePlayer
                 game.IsTimeTrial = true;
             });
         }
+
+        // Skewer three eyeballs: Move Horizontal slides the skewer, Move Vertical -1 stabs.
+        public static MicroGame Skewer()
+        {
+            GameObject prefab = Host.Prefab("Skewer", root =>
+            {
+                List<Transform> eyeballs = new List<Transform>();
+                List<Transform> spots = new List<Transform>();
+                for (int i = 0; i < 5; i++)
+                {
+                    spots.Add(Build.Object("Eyeball Spot " + i, root.transform, i * 1.5f - 3, -1).transform);
+                }
+                for (int i = 0; i < 3; i++)
+                {
+                    GameObject eyeball = Build.Object("eyeball " + i, root.transform);
+                    eyeball.AddComponent<CircleCollider2D>().radius = 0.4f;
+                    Build.Renderer(eyeball);
+                    eyeball.AddComponent<MG_Eyeball>();
+                    eyeballs.Add(eyeball.transform);
+                }
+                Build.Add<MG_EyeSkewer>(root, ("_eyeballs", eyeballs), ("_eyeballLocations", spots));
+                GameObject skewer = Build.Object("Skewer", root.transform, 0, 3);
+                skewer.AddComponent<Rigidbody2D>().isKinematic = true;
+                BoxCollider2D tip = skewer.AddComponent<BoxCollider2D>();
+                tip.isTrigger = true;
+                tip.offset = new Vector2(0, -1.5f);
+                tip.size = new Vector2(0.3f, 1);
+                GameObject art = Build.Object("Skewer Art", skewer.transform);
+                Build.Renderer(art);
+                List<GameObject> skewered = new List<GameObject>();
+                for (int i = 0; i < 3; i++)
+                {
+                    skewered.Add(Build.Object("Skewered Eyeball " + i, art.transform, 0, -1.5f + i * 0.5f));
+                    Build.Renderer(skewered[i]);
+                    skewered[i].SetActive(false);
+                }
+                Build.Add<MG_Skewer>(skewer,
+                    ("_snd", Build.Sounds(skewer.transform, "skew")),
+                    ("_speed", 200f),
+                    ("_dampen", 20f),
+                    ("_sway", art.AddComponent<SwayScript>()),
+                    ("_squish", art.AddComponent<Squishy3D>()),
+                    ("_clampX", 4f),
+                    ("_downY", 0f),
+                    ("_skewSpeed", 30f),
+                    ("_eyeballSprites", skewered));
+            });
+            return Build.MicroGame("Skewer", prefab, game =>
+            {
+                game.Action = "SKEWER!";
+                game.WinText = "KEBAB";
+                game.LoseText = "EYES ON YOU";
+                game.Time = 6;
+            });
+        }
     }
 }
