@@ -223,4 +223,36 @@ public class DirectionMicrogames2Tests
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
     }
+
+    // Stamps the next form and pushes it to its side (red right, green left) or, not correctly, to the other.
+    private static void StampAndFile(int form, bool correctly)
+    {
+        Tap("Move Vertical", -1);
+        Host.Step();
+        Tap("Move Horizontal", Find<MG_Taxes_Form>("Form " + form).Red == correctly ? 1 : -1);
+        Host.Run(0.2f);
+    }
+
+    [Fact]
+    public void TaxesIsWonByFilingEachFormBySideOfItsStamp()
+    {
+        Game.Start();
+        Game.Play(Microgames.Taxes());
+        Host.Run(0.5f);
+        for (int i = 0; i < 3; i++)
+        {
+            StampAndFile(i, true);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
+    }
+
+    [Fact]
+    public void TaxesIsLostWhenAFormIsFiledOnTheWrongSide()
+    {
+        Game.Start();
+        Game.Play(Microgames.Taxes());
+        Host.Run(0.5f);
+        StampAndFile(0, false);
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(0.1f));
+    }
 }

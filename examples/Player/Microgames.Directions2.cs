@@ -445,5 +445,62 @@ namespace GamePlayer
                 game.Time = 6;
             });
         }
+
+        // Stamp each tax form (Move Vertical -1), then file it: red rectangles right, green ellipses left.
+        public static MicroGame Taxes()
+        {
+            GameObject prefab = Host.Prefab("Taxes", root =>
+            {
+                Sprite rectangle = Build.Sprite(), ellipse = Build.Sprite();
+                MG_Taxes_Form[] forms = new MG_Taxes_Form[3];
+                for (int i = 0; i < forms.Length; i++)
+                {
+                    GameObject form = Build.Object("Form " + i, root.transform, 0, 0, i * 0.01f);
+                    GameObject paper = Build.Object("Paper", form.transform);
+                    Build.Renderer(paper);
+                    GameObject mark = Build.Object("Stamp Mark", form.transform);
+                    mark.SetActive(false);
+                    forms[i] = Build.Add<MG_Taxes_Form>(form,
+                        ("_stamp", Build.Renderer(mark)),
+                        ("_squish", paper.AddComponent<Squishy3D>()),
+                        ("_push", 30f),
+                        ("_dampen", 4f),
+                        ("_redColor", Color.red),
+                        ("_greenColor", Color.green),
+                        ("_shake", paper.AddComponent<ShakeScript>()),
+                        ("_rectangleSprite", rectangle),
+                        ("_ellipseSprite", ellipse),
+                        ("_shapeSR", Build.Renderer(Build.Object("Shape", mark.transform))));
+                }
+                GameObject stamp = Build.Object("Stamp", root.transform, 0, 5);
+                GameObject handPivot = Build.Object("Hand Pivot", root.transform, 0, -4);
+                GameObject hand = Build.Object("Hand", handPivot.transform);
+                GameObject left = Build.Object("Left Folder", root.transform, -4, -2);
+                GameObject right = Build.Object("Right Folder", root.transform, 4, -2);
+                Build.Renderer(stamp);
+                Build.Renderer(hand);
+                Build.Renderer(left);
+                Build.Renderer(right);
+                Build.Add<MG_Taxes>(root,
+                    ("_snd", Build.Sounds(root.transform, "Stamp", "paper")),
+                    ("_stamp", stamp.transform),
+                    ("_hand", hand.transform),
+                    ("_handPivot", handPivot.transform),
+                    ("_stampSquish", stamp.AddComponent<Squishy3D>()),
+                    ("_handSquish", hand.AddComponent<Squishy3D>()),
+                    ("_forms", forms),
+                    ("_folderSquishLeft", left.AddComponent<Squishy3D>()),
+                    ("_folderSquishRight", right.AddComponent<Squishy3D>()),
+                    ("_folderShakeLeft", left.AddComponent<ShakeScript>()),
+                    ("_folderShakeRight", right.AddComponent<ShakeScript>()));
+            });
+            return Build.MicroGame("Taxes", prefab, game =>
+            {
+                game.Action = "FILE YOUR TAXES!";
+                game.WinText = "FILED";
+                game.LoseText = "AUDITED";
+                game.Time = 6;
+            });
+        }
     }
 }
