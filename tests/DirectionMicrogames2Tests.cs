@@ -255,4 +255,22 @@ public class DirectionMicrogames2Tests
         StampAndFile(0, false);
         Assert.Equal(GameState.Lost, Game.RunUntilOver(0.1f));
     }
+
+    [Theory]
+    [InlineData("", "A GENTLE PUSH")]
+    [InlineData("pushhard", "POWERFUL PUSHING")]
+    public void TrolleyIsWonByPumpingUntilThePushIsCharged(string message, string text)
+    {
+        Game.Start();
+        MicrogameController.MicroGameMessage = message;
+        Game.Play(Microgames.Trolley());
+        for (int i = 0; i < 40 && Game.Controller.IsGameBusy(); i++)
+        {
+            Player.Press("Move Horizontal");
+            Host.Run(0.1f);
+        }
+        MicrogameController.MicroGameMessage = "";
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
+        Assert.Equal(text, Build.Get<TMPro.TMP_Text>(Game.Controller, "_text").text);
+    }
 }

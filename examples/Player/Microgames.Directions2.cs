@@ -502,5 +502,51 @@ namespace GamePlayer
                 game.Time = 6;
             });
         }
+
+        // Push the trolley: mash Move Horizontal to pump the gauge past its mark and hold it there until the push is charged.
+        public static MicroGame Trolley()
+        {
+            GameObject prefab = Host.Prefab("Trolley", root =>
+            {
+                GameObject camPivot = Build.Object("Cam Pivot", root.transform);
+                GameObject trolley = Build.Object("Trolley", camPivot.transform, 2, -1);
+                Build.Renderer(trolley);
+                Animation anim = trolley.AddComponent<Animation>();
+                anim.playAutomatically = false;
+                foreach (string clip in new[] { "trolleyanim", "trolleyanimpush" })
+                {
+                    anim.AddClip(new AnimationClip { name = clip, length = 1 }, clip);
+                }
+                GameObject armPivot = Build.Object("Arm Pivot", camPivot.transform, -1, 0);
+                GameObject arm = Build.Object("Arm", armPivot.transform, 1, 0);
+                GameObject speedlines = Build.Object("Speedlines", camPivot.transform);
+                speedlines.SetActive(false);
+                Build.Add<MG_Trolley>(root,
+                    ("_armPivot", armPivot.transform),
+                    ("_guagePivot", Build.Object("Gauge Pivot", root.transform, -3, 3).transform),
+                    ("_maxGuageAngle", -180f),
+                    ("_maxArmAngle", 30f),
+                    ("_armMaxPowerAngle", 60f),
+                    ("_pumpDampen", 1f),
+                    ("_pumpPower", 0.25f),
+                    ("_minPumpValueForMaxPower", 0.6f),
+                    ("_pumpPowerMultiplierRange", new Vector2(1, 0.5f)),
+                    ("_armShake", arm.AddComponent<ShakeScript>()),
+                    ("_speedlines", speedlines),
+                    ("_camPivot", camPivot.transform),
+                    ("_armRends", new[] { Build.Renderer(arm) }),
+                    ("_chargeSpeed", 1f),
+                    ("_trolleyShake", trolley.AddComponent<ShakeScript>()),
+                    ("_chargeColor", Color.red),
+                    ("_trolleyAnim", anim),
+                    ("_snd", Build.Sounds(root.transform, "charge", "pump", "freezeframe", "slam in air", "push gently")));
+            });
+            return Build.MicroGame("Trolley", prefab, game =>
+            {
+                game.Action = "PUSH!";
+                game.LoseText = "NO PUSH";
+                game.Time = 5;
+            });
+        }
     }
 }
