@@ -273,4 +273,29 @@ public class DirectionMicrogames2Tests
         Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
         Assert.Equal(text, Build.Get<TMPro.TMP_Text>(Game.Controller, "_text").text);
     }
+
+    [Fact]
+    public void ZombiewallIsWonByShootingTheZombiesBackUntilTimeOut()
+    {
+        Game.Start();
+        Game.Play(Microgames.Zombiewall());
+        Transform gunner = Find<Transform>("Gunner");
+        for (int i = 0; i < 400 && Game.Controller.IsGameBusy(); i++)
+        {
+            MG_Zombiewall_Zombie nearest = Object.FindObjectsOfType<MG_Zombiewall_Zombie>().OrderBy(x => -x.transform.position.y).FirstOrDefault();
+            float dx = nearest ? nearest.transform.position.x - gunner.position.x - 0.25f : 0;
+            Player.SetAxis("Move Horizontal", System.Math.Abs(dx) > 0.3f ? System.Math.Sign(dx) : 0);
+            Player.SetAxis("Move Vertical", nearest && i % 2 == 0 && System.Math.Abs(dx) < 0.4f ? -1 : 0);
+            Host.Step();
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0.1f));
+    }
+
+    [Fact]
+    public void ZombiewallIsLostWhenAZombieReachesTheWall()
+    {
+        Game.Start();
+        Game.Play(Microgames.Zombiewall());
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(5.5f));
+    }
 }

@@ -548,5 +548,58 @@ namespace GamePlayer
                 game.Time = 5;
             });
         }
+
+        // Hold the wall: Move Horizontal moves the gunner, Move Vertical -1 shoots the zombie below back; survive until time-out.
+        public static MicroGame Zombiewall()
+        {
+            GameObject zombie = Host.Prefab("Zombiewall Zombie", root =>
+            {
+                root.transform.localPosition = new Vector3(0, -5);
+                root.layer = 8;
+                root.AddComponent<BoxCollider2D>().size = new Vector2(1, 1.5f);
+                GameObject body = Build.Object("Body", root.transform);
+                Build.Renderer(body);
+                Build.Add<MG_Zombiewall_Zombie>(root,
+                    ("_speed", 100f),
+                    ("_impact", 20f),
+                    ("_dampen", 5f),
+                    ("_minY", -6f),
+                    ("_loseY", 1f),
+                    ("_maxDistanceToLastZombie", 2f),
+                    ("_shake", body.AddComponent<ShakeScript>()),
+                    ("_sway", body.AddComponent<SwayScript>()),
+                    ("_randXWidth", 3f),
+                    ("_snd", Build.Sounds(root.transform, "popup", "hurt")));
+            });
+            GameObject prefab = Host.Prefab("Zombiewall", root =>
+            {
+                Build.Renderer(Build.Object("Wall", root.transform, 0, 1.5f));
+                GameObject gunner = Build.Object("Gunner", root.transform, 0, 3);
+                GameObject bodyPivot = Build.Object("Body Pivot", gunner.transform);
+                GameObject body = Build.Object("Body", bodyPivot.transform);
+                Build.Renderer(body);
+                GameObject flash = Build.Object("Flash", gunner.transform, 0.25f, -0.5f);
+                flash.SetActive(false);
+                Build.Add<MG_Zombiewall>(root,
+                    ("_snd", Build.Sounds(root.transform, "walk", "shoot")),
+                    ("_gunner", gunner.transform),
+                    ("_speed", 200f),
+                    ("_width", 4f),
+                    ("_flash", flash),
+                    ("_dampen", 20f),
+                    ("_bodyPivot", bodyPivot.transform),
+                    ("_sway", body.AddComponent<SwayScript>()),
+                    ("_zombies", new[] { zombie }),
+                    ("_layer", (LayerMask)(1 << 8)));
+            });
+            return Build.MicroGame("Zombiewall", prefab, game =>
+            {
+                game.Action = "HOLD THE WALL!";
+                game.WinText = "HELD";
+                game.LoseText = "OVERRUN";
+                game.Time = 6;
+                game.IsTimeTrial = true;
+            });
+        }
     }
 }
