@@ -50,9 +50,11 @@ namespace GamePlayer
             GameInfo gameInfo = ScriptableObject.CreateInstance<GameInfo>();
             gameInfo.name = "GameInfo";
             Build.FillSerialized(gameInfo);
+            gameInfo._microGameCollections = Collections();
             GameObject gameOver = Build.Object("GameOverScreen", rig.transform);
             gameOver.SetActive(false);
             Build.Child<BGMCrossFadeScript>(rig.transform, "BGM");
+            Settings(rig.transform);
             return Build.Add<MainCameraScript>(rig,
                 ("Camera", camera),
                 ("ScreenShake", Build.Add<ShakeScript>(camera.gameObject)),
@@ -143,7 +145,7 @@ namespace GamePlayer
         private static Rigidbody2D Skull(Transform parent)
         {
             GameObject holder = Build.Object("Skull Holder", parent);
-            GameObject skull = Build.Object("Skull", holder.transform);
+            GameObject skull = Build.Object("Skull Particle", holder.transform);
             skull.SetActive(false);
             return skull.AddComponent<Rigidbody2D>();
         }
