@@ -133,6 +133,7 @@ public class DirectionMicrogames2Tests
     {
         Game.Start();
         Game.Play(Microgames.Octopus());
+        Host.Run(0.2f);
         for (int i = 0; i < 4; i++)
         {
             Tap("Move Horizontal", i % 2 == 0 ? 1 : -1);

@@ -91,7 +91,6 @@ public class MG_Octopus : MonoBehaviour
             {
                 _lastDir = x;
             }
-            yield return null;
         }
     }
 
