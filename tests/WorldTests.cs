@@ -9,7 +9,6 @@ public class WorldTests
     {
         Game.Start();
         SceneManager.LoadScene(Scenes.Basement);
-        MainCameraScript.Instance.SetToTarget(GameObject.Find("Camera").GetComponent<CameraTarget>());
         Host.Run(0.5f);
         return PlayerScript.Instance;
     }
@@ -25,6 +24,7 @@ public class WorldTests
         Assert.True(walked > 1, "walked " + walked);
         Assert.True(follower.position.z > 0.3f && follower.position.z < walked, "follower " + follower.position);
         Assert.True(MainCameraScript.Instance.transform.position.z > -7.5f);
+        Assert.InRange(MainCameraScript.Instance.transform.eulerAngles.x, 10, 60);
 
         Game.Player.SetAxis("Run", 1);
         Host.Run(1);

@@ -106,6 +106,11 @@ namespace GamePlayer
         {
             foreach (TMP_Text text in UnityEngine.Object.FindObjectsOfType<TMP_Text>())
             {
+                CanvasGroup group = text.GetComponentInParent<CanvasGroup>();
+                if (text.GetComponent<LetterScript>() || group && group.alpha < 0.01f)
+                {
+                    continue;
+                }
                 if (!ShownTexts.TryGetValue(text, out string shown) || shown != text.text)
                 {
                     ShownTexts[text] = text.text;

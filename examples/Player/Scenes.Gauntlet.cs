@@ -250,7 +250,7 @@ namespace GamePlayer
             TapeCollectionScript tapes = Build.Add<TapeCollectionScript>(library,
                 ("_includedMicrogames", gameInfo._microGameCollections.Where(x => x.collectionName != "remix").SelectMany(x => x.microGames.Concat(x.bossMicroGames)).ToArray()),
                 ("_menu", menu),
-                ("_canvas", ui.gameObject.AddComponent<CanvasGroup>()),
+                ("_canvas", Hidden(ui.gameObject.AddComponent<CanvasGroup>())),
                 ("_vcrPivot", Lerper("VCR Pivot", library.transform, "up")),
                 ("_libraryPivot", Lerper("Library Pivot", library.transform, "start")),
                 ("_tapePrefab", tapePrefab),
@@ -295,6 +295,12 @@ namespace GamePlayer
             Listen(selectAll, tapes.ToggleSelectAll);
             Listen(back, tapes.ToggleRemixMenu);
             return tapes;
+        }
+
+        private static CanvasGroup Hidden(CanvasGroup group)
+        {
+            group.alpha = 0;
+            return group;
         }
 
         // A TransformLerper that starts where it is ("default") and can move to one other node.

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 namespace GamePlayer
@@ -11,7 +12,7 @@ namespace GamePlayer
         [Scene(Basement)]
         public static void BasementScene()
         {
-            CameraRig();
+            MainCameraScript rig = CameraRig();
             GameObject floor = Build.Object("Floor", null, 0, -0.5f, 0);
             floor.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
             WorldUI(null);
@@ -19,7 +20,10 @@ namespace GamePlayer
             GameObject followCam = Build.Object("Follow Cam");
             Transform offset = Build.Object("Offset", followCam.transform).transform;
             Build.Add<FollowPlayerCamScript>(followCam, ("_trackAxis", new Vector3(1, 0, 1)), ("_speed", 5f), ("_dirOffset", 0.5f), ("_dirOffsetSpeed", 2f), ("_offset", offset));
-            Build.Target("Camera", offset, 0, 4, -8);
+            CameraTarget camera = Build.Target("Camera", offset, 0, 4, -8);
+            Build.Set(rig, "_startTarget", camera);
+            Build.Add<RotateCameraPivot>(camera.gameObject,
+                ("_target", party.Player.transform), ("_minLimits", new Vector3(0, -30, -1)), ("_maxLimits", new Vector3(60, 30, 1)));
 
             GameObject lamp = Build.Object("Lamp", null, 4, 2, 0);
             SaveZone saveZone = Build.Add<SaveZone>(Build.Object("Save Zone"));
@@ -34,7 +38,9 @@ namespace GamePlayer
             lightSwitch.AddComponent<BoxCollider>().isTrigger = true;
             Build.Get<UnityEngine.Events.UnityEvent>(Build.Add<PlayerTrigger>(lightSwitch, ("_doOnce", true)), "_event")
                 .AddPersistentListener(() => saveZone.SetFlagSimpleInstantly("basement_light:on"));
-            Build.Add<CameraZone>(lightSwitch, ("PositionStrength", 1f), ("RotationStrength", 1f), ("Target", Build.Target("Lamp View", null, 4, 3, -3)));
+            GameObject lampView = Build.Object("Lamp View Zone", null, 4, 0, 0);
+            lampView.AddComponent<BoxCollider>().isTrigger = true;
+            Build.Add<CameraZone>(lampView, ("PositionStrength", 1f), ("RotationStrength", 1f), ("Target", Build.Target("Lamp View", null, 4, 3, -3)));
 
             Interactable("Stairs", null, new Vector3(0, 0, -3),
                 ("_type", InteractType(2)),
@@ -127,7 +133,8 @@ namespace GamePlayer
                 ("Squish", body.gameObject.AddComponent<Squishy3D>()),
                 ("_body", body),
                 ("_sway", body.gameObject.AddComponent<SwayScript>()),
-                ("_animation", Build.Add<AnimatedScript>(body.gameObject, ("_rend", Build.Renderer(body.gameObject)))),
+                ("_animation", Build.Add<AnimatedScript>(body.gameObject, ("_rend", Build.Renderer(body.gameObject)), ("_animations", new[] { "idle", "walk", "armsraised" }
+                    .Select(x => new AnimatedScript.SpriteAnimation { name = x, frames = new[] { Build.Sprite() } }).ToArray()))),
                 ("_headSquish", Build.Child<Squishy3D>(body, "Head")));
         }
 

@@ -37,22 +37,31 @@ namespace GamePlayer
             }
         }
 
-        // The main camera rig: one for the whole run (it keeps itself across loads).
+        // The main camera rig, in each scene.
         public static MainCameraScript CameraRig()
         {
-            if (MainCameraScript.Instance)
+            foreach (MainCameraScript built in UnityEngine.Object.FindObjectsOfType<MainCameraScript>())
             {
-                return MainCameraScript.Instance;
+                if (built.gameObject.scene == UnityEngine.SceneManagement.SceneManager.GetActiveScene())
+                {
+                    return built;
+                }
             }
             GameObject rig = Build.Object("MainCameraRig");
             Camera camera = Build.Object("Main Camera", rig.transform).AddComponent<Camera>();
             camera.gameObject.tag = "MainCamera";
             camera.gameObject.AddComponent<ScreenTransitionImageEffect>();
-            GameInfo gameInfo = ScriptableObject.CreateInstance<GameInfo>();
-            gameInfo.name = "GameInfo";
-            Build.FillSerialized(gameInfo);
-            gameInfo._microGameCollections = Collections();
-            gameInfo.CruiseClues = Microgames.CruiseClues();
+            GameInfo gameInfo = Resources.Load<GameInfo>("GameInfo");
+            if (!gameInfo)
+            {
+                // One asset for the whole run, as each scene's rig refers to the same file.
+                gameInfo = ScriptableObject.CreateInstance<GameInfo>();
+                gameInfo.name = "GameInfo";
+                Build.FillSerialized(gameInfo);
+                gameInfo._microGameCollections = Collections();
+                gameInfo.CruiseClues = Microgames.CruiseClues();
+                Resources.Add("GameInfo", gameInfo);
+            }
             GameObject gameOver = Build.Object("GameOverScreen", rig.transform);
             gameOver.SetActive(false);
             Build.Child<BGMCrossFadeScript>(rig.transform, "BGM");

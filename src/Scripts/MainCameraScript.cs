@@ -16,10 +16,12 @@ public class MainCameraScript : MonoBehaviour
     public SwayScript Sway;
     public GameInfo GameInfo;
 
+    [SerializeField] private CameraTarget _startTarget;
     [SerializeField] private GameObject _gameOverScreen;
     [SerializeField] private string _killScreenScene = "KillScreen";
     [SerializeField] private float _gameOverDelay = 2f;
     [SerializeField] private int _defaultSliderValue = 100;
+    [SerializeField] private float _followSpeed = 10;
 
     public bool BlockUserInput { get; set; }
     public bool Paused { get; set; }
@@ -35,13 +37,15 @@ public class MainCameraScript : MonoBehaviour
 
     private void Awake()
     {
-        if (Instance && Instance != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
         Instance = this;
-        DontDestroyOnLoad(gameObject);
+    }
+
+    private void Start()
+    {
+        if (_startTarget)
+        {
+            SetToTarget(_startTarget);
+        }
     }
 
     private void FixedUpdate()
@@ -71,7 +75,7 @@ public class MainCameraScript : MonoBehaviour
 
     public void SetToTarget(CameraTarget target)
     {
-        _target = target;
+        MoveToTarget(target, _followSpeed, _followSpeed);
         transform.position = target.transform.position;
         transform.rotation = target.transform.rotation;
     }
