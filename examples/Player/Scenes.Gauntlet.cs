@@ -41,6 +41,7 @@ namespace GamePlayer
                     microGames = BasementTapes.Select(x => x()).ToList(),
                     bossMicroGames = BasementBosses.Select(x => x()).ToList(),
                 },
+                new GameInfo.MicroGameCollection { collectionName = RestaurantCollection, microGames = RestaurantTapes.Select(x => x()).ToList() },
                 new GameInfo.MicroGameCollection { collectionName = "remix" },
             };
         }

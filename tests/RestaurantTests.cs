@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GamePlayer;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class RestaurantTests
+{
+    private static Rewired.Player Player => Game.Player;
+
+    private static string Scene => SceneManager.GetActiveScene().name;
+
+    private static string Shown => Build.Get<TMPro.TextMeshProUGUI>(DialogueScript.Instance, "_text").text;
+
+    // The restaurant mode with only the Rat among its tapes (won by turning the spit).
+    private static RestaurantTable[] Open()
+    {
+        Game.Start();
+        foreach (var tape in Scenes.CameraRig().GameInfo._microGameCollections.First(x => x.collectionName == Scenes.RestaurantCollection).microGames)
+        {
+            FileBasedPrefs.SetInt("IncludedGame_" + tape.name, tape.name == "Rat" ? 1 : 0);
+        }
+        SceneManager.LoadScene(Scenes.Restaurant);
+        Host.Step();
+        return Object.FindObjectsOfType<RestaurantTable>().OrderBy(x => x.transform.position.x).ToArray();
+    }
+
+    // Moves the world cursor with the mouse axes onto the point (it sits where it points).
+    private static void Point(Func<Vector3> target)
+    {
+        Transform cursor = Object.FindObjectOfType<CursorScript>().transform;
+        Assert.True(Host.RunUntil(() =>
+        {
+            Vector2 delta = Vector2.ClampMagnitude(target() - cursor.position, 0.25f);
+            Player.SetAxis("Mouse Horizontal", delta.x);
+            Player.SetAxis("Mouse Vertical", delta.y);
+            return delta.magnitude < 0.05f;
+        }, 3));
+        Player.SetAxis("Mouse Horizontal", 0);
+        Player.SetAxis("Mouse Vertical", 0);
+    }
+
+    private static void Click(Component target)
+    {
+        Point(() => target.transform.position);
+        Player.Press("Mouse Click");
+        Host.Run(0.1f);
+    }
+
+    // Drags the first customer in line onto the table.
+    private static void Seat(RestaurantTable table)
+    {
+        var line = Build.Get<Queue<RestaurantCustomer>>(RestaurantMicrogameSequencer.Instance, "_customerQueue");
+        Assert.True(Host.RunUntil(() => line.Count > 0 && line.Peek().transform.position.x > -4.1f && !Build.Get<bool>(table, "_tableTaken"), 10));
+        RestaurantCustomer customer = line.Peek();
+        Point(() => customer.transform.position + Vector3.up);
+        Player.SetAxis("Mouse Click", 1);
+        Host.Step();
+        Point(() => table.transform.position + Vector3.up);
+        Player.SetAxis("Mouse Click", 0);
+        Host.Run(0.1f);
+        Assert.True(Build.Get<bool>(table, "_tableTaken"));
+    }
+
+    private static void TakeOrder(RestaurantTable table)
+    {
+        CursorObject tape = Build.Get<CursorObject>(table, "_vhsTape");
+        Assert.True(Host.RunUntil(() => tape.IsClickable, 5));
+        Click(tape);
+        Assert.True(Host.RunUntil(() => Game.Controller && Game.Controller.IsGameBusy(), 5));
+    }
+
+    [Fact]
+    public void ServingEveryCustomerWinsTheMedalAndThePerfectRunThenTheMoneyCutscene()
+    {
+        RestaurantTable[] tables = Open();
+        SteamManager.HostStart("Player");
+        for (int i = 0; i < 3; i++)
+        {
+            Seat(tables[0]);
+            TakeOrder(tables[0]);
+            Player.SetAxis("Move Vertical", 1);
+            Assert.True(Host.RunUntil(() => !MainCameraScript.Instance.ShowingMicroGameDuringGameplay, 10));
+            Player.SetAxis("Move Vertical", 0);
+            CursorObject dishes = Build.Get<CursorObject>(tables[0], "_dishesButton");
+            Assert.True(Host.RunUntil(() => dishes.IsClickable, 5));
+            Click(dishes);
+        }
+        Assert.True(Host.RunUntil(() => GameObject.Find("Perfect"), 8));
+        Assert.True(GameObject.Find("Medal"));
+        Assert.True(SteamUserStats.GetAchievement("ACH_RESTAURANT_PERFECT", out bool achieved) && achieved);
+
+        Player.Press("ConfirmNoMouse");
+        Assert.True(Host.RunUntil(() => Scene == "RestaurantCutscene", 5));
+        Assert.Equal("done", FileBasedPrefs.GetString("lvl1"));
+        Assert.Empty(Host.Errors);
+    }
+}
