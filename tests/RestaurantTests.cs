@@ -99,4 +99,103 @@ public class RestaurantTests
         Assert.Equal("done", FileBasedPrefs.GetString("lvl1"));
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void AnOrderNotTakenALostTapeAndACustomerKeptWaitingAreThreeStrikesAndGameOver()
+    {
+        RestaurantTable[] tables = Open();
+        Seat(tables[0]);
+        Seat(tables[1]);
+        TakeOrder(tables[1]);
+        Assert.True(Host.RunUntil(() => !MainCameraScript.Instance.ShowingMicroGameDuringGameplay, 10));
+        Assert.Equal(MicrogameController.GameState.Lost, MicrogameController.LastGameState);
+        Assert.True(Host.RunUntil(() => GameObject.Find("GameOverScreen"), 40));
+        Assert.Equal(3, Enumerable.Range(0, 3).Count(i => GameObject.Find("Strike " + i)));
+        Assert.True(Host.RunUntil(() => Scene == "KillScreen", 10));
+        Assert.Empty(Host.Errors);
+    }
+
+    private static void Load(string scene)
+    {
+        SceneManager.LoadScene(scene);
+        Host.Run(1);
+    }
+
+    // Goes on through the dialogues (Confirm now and then) until it is done.
+    private static void ConfirmUntil(Func<bool> done, float maxSeconds)
+    {
+        int frame = 0;
+        Assert.True(Host.RunUntil(() =>
+        {
+            if (frame++ % 25 == 0)
+            {
+                Player.Press("Confirm");
+            }
+            return done();
+        }, maxSeconds));
+    }
+
+    [Fact]
+    public void TheHallGreetsOnArrivalThenSpeaksOfEachWonNightAndTheSecondLeadsToTheEnding()
+    {
+        Game.Start();
+        Load(Scenes.RestaurantHall);
+        Assert.StartsWith("WELCOME!", Shown);
+        FileBasedPrefs.SetString("lvl1", "done");
+        Load(Scenes.RestaurantHall);
+        Assert.StartsWith("WHAT A NIGHT!", Shown);
+        Assert.True(GameObject.Find("Kitchen Door 2"));
+        FileBasedPrefs.SetString("lvl2", "done");
+        Load(Scenes.RestaurantHall);
+        Assert.StartsWith("A FULL HOUSE!", Shown);
+        ConfirmUntil(() => Scene == "RestaurantEnding", 10);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheThirdRecipeLearnedOpensTheKitchenWithTheQuestDialogueOnce()
+    {
+        Game.Start();
+        FileBasedPrefs.SetString("DidArriveDialogueIn_" + Scenes.RestaurantHall, "true");
+        FileBasedPrefs.SetString("recipe_garlic", "learned");
+        FileBasedPrefs.SetString("recipe_octopus", "learned");
+        Load(Scenes.RestaurantHall);
+        Player.SetAxis("Move Horizontal", -1);
+        Assert.True(Host.RunUntil(() => InteractBoxUIScript.Instance.Target, 3));
+        Player.SetAxis("Move Horizontal", 0);
+        foreach (string said in new[] { "THREE RECIPES! THE KITCHEN IS OPEN.", "WANT MY RAT RECIPE? ROAST IT EVENLY!" })
+        {
+            ConfirmUntil(() => Game.Controller && Game.Controller.IsGameBusy(), 5);
+            Player.SetAxis("Move Vertical", 1);
+            Assert.True(Host.RunUntil(() => !MainCameraScript.Instance.ShowingMicroGameDuringGameplay, 10));
+            Player.SetAxis("Move Vertical", 0);
+            Host.Run(1);
+            Assert.Equal(said, Shown);
+            Assert.Equal("ready", FileBasedPrefs.GetString("lvl1_sequence"));
+            ConfirmUntil(() => InteractBoxUIScript.Instance.Target, 5);
+        }
+        Assert.True(GameObject.Find("Kitchen Door"));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheMoneySackFillsThenTheCutsceneGoesOnToItsNextScene()
+    {
+        Game.Start();
+        Load("RestaurantCutscene");
+        Assert.True(Host.RunUntil(() => GameObject.Find("Money Stacks"), 10));
+        ConfirmUntil(() => Scene == Scenes.RestaurantHall, 10);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheEndingDropsThePartyToTheEndCardAndTheEndCardToTheCredits()
+    {
+        Game.Start();
+        Load("RestaurantEnding");
+        ConfirmUntil(() => Scene == "Episode1EndCard", 40);
+        Assert.True(Host.RunUntil(() => Scene == "ProjectorCredits", 30));
+        Assert.Equal(3, FileBasedPrefs.GetInt("ProjectorSceneChapter"));
+        Assert.Empty(Host.Errors);
+    }
 }

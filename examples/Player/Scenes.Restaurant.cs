@@ -282,24 +282,34 @@ namespace GamePlayer
             PlayerGroup(null, new Vector3(0, 0, -4));
 
             InteractableScript Door(string name, float x, string scene) =>
-                Interactable(name, null, new Vector3(x, 0, 4), ("_type", InteractType(2)), ("_warp", Build.New(typeof(WarpSettings), ("sceneName", scene))));
-            InteractableScript kitchen = Door("Kitchen Door", -2, Restaurant), kitchen2 = Door("Kitchen Door 2", 2, "Restaurant2");
-            SaveZone saveZone = Flags(("lvl1_sequence", "ready", kitchen.gameObject), ("lvl1", "done", kitchen2.gameObject));
+                Interactable(name, null, new Vector3(x, 0, 2), ("_type", InteractType(2)), ("_warp", Build.New(typeof(WarpSettings), ("sceneName", scene))));
+            InteractableScript kitchen = Door("Kitchen Door", 0, Restaurant), kitchen2 = Door("Kitchen Door 2", 4, "Restaurant2");
+            SaveZone saveZone = Flags(("lvl1_sequence", "ready", kitchen.gameObject), ("lvl1", "done", kitchen2.gameObject), ("recipe_rat", "learned", null));
             RestaurantScript restaurant = Build.Add<RestaurantScript>(Build.Object("Restaurant"),
-                ("_lvl0EnterDialogue", Said("WELCOME! LEARN THREE RECIPES IN THE CITY AND THE KITCHEN IS YOURS.")),
+                ("_lvl0EnterDialogue", Said("WELCOME! LEARN THREE RECIPES AND THE KITCHEN IS YOURS.")),
                 ("_lvl1EnterPostCutsceneDialogue", Said("WHAT A NIGHT! THE KITCHEN IS OPEN AGAIN WHEN YOU ARE.")),
                 ("_lvl2EnterPostCutsceneDialogue", Said("A FULL HOUSE! NOBODY CAN STOP US NOW.",
                     () => MainCameraScript.Instance.SimpleLoadLevelWithDefaultExitTransition("RestaurantEnding"))));
+            GameObject entrance = Build.Object("Entrance", null, 0, 0, -4);
+            entrance.AddComponent<BoxCollider>().isTrigger = true;
+            Build.Get<UnityEvent>(Build.Add<PlayerTrigger>(entrance, ("_doOnce", true)), "_event").AddPersistentListener(restaurant.DolvlZeroEnter);
+
+            // The cook teaches the rat on a tape; each recipe learned counts the recipes for the quest.
             GameObject quest = Build.Object("Recipe Quest");
             Build.Add<EventOnQuestCompleted>(quest, ("_playerPrefKey", "restaurant_recipes"),
                 ("_completedDialogue", Said("THREE RECIPES! THE KITCHEN IS OPEN.", () => saveZone.SetFlagSimpleInstantly("lvl1_sequence:ready"))));
             CheckCollectedRecipes recipes = quest.AddComponent<CheckCollectedRecipes>();
-
-            GameObject entrance = Build.Object("Entrance", null, 0, 0, -4);
-            entrance.AddComponent<BoxCollider>().isTrigger = true;
-            UnityEvent entered = Build.Get<UnityEvent>(Build.Add<PlayerTrigger>(entrance, ("_doOnce", true)), "_event");
-            entered.AddPersistentListener(restaurant.DolvlZeroEnter);
-            entered.AddPersistentListener(recipes.CheckRecipesCollected);
+            DialogueChunkCollection lesson = Said("WANT MY RAT RECIPE? ROAST IT EVENLY!");
+            DialogueChunk chunk = lesson.Value[0];
+            chunk.customTitle = "Cook";
+            chunk.extraOptions.doMicrogameAfterText = Microgames.Rat();
+            chunk.extraOptions.bgmVolume = 0.5f;
+            chunk.extraOptions.dialogueOnWin = Build.Child<ExtraDialogue>(quest.transform, "Learned", ("doEventInstead", true), ("onEvent", Event(() =>
+            {
+                saveZone.SetFlagSimple("recipe_rat:learned");
+                recipes.CheckRecipesCollected();
+            })));
+            Npc("Cook", null, new Vector3(-3, 0, -4), NPCScript.Category.CityCitizen, "CityCitizen", ("_dialogue", lesson), ("_secondDialogue", lesson));
         }
 
         // After a won night: coins fill the sack, the chef speaks, and the party goes back to the hall.
@@ -316,13 +326,12 @@ namespace GamePlayer
                 root.transform.localPosition = new Vector3(0, 0.5f);
                 Build.Renderer(root);
                 Build.Sound(root.transform, "Clink", 0.2f);
-                UIAnimateAppearScript appear = Build.Add<UIAnimateAppearScript>(root,
+                Build.Add<UIAnimateAppearScript>(root,
                     ("_doPosition", true),
                     ("_position", new Vector3(0, 3)),
                     ("_positionSpeed", 8f),
                     ("_doEffectOnFinishAnim", Enum.Parse(typeof(UIAnimateAppearScript).GetNestedType("FinishType", BindingFlags.NonPublic), "Position")),
                     ("_effectPrecision", 0.1f));
-                appear._onFinishEvent.AddPersistentListener(() => root.SetActive(false));
             });
             Build.Add<RestaurantCutsceneScript>(cutscene,
                 ("nextScene", RestaurantHall),
@@ -331,7 +340,7 @@ namespace GamePlayer
                 ("_maxSackScale", 1.5f),
                 ("_dialogue", Said("LOOK AT ALL THAT MONEY! TIME TO FIX UP THE PLACE.")),
                 ("_sackPivot", sack.transform),
-                ("_sackSquish", sack.AddComponent<Squishy3D>()),
+                ("_sackSquish", Build.Child<Squishy3D>(sack.transform, "Sack Art")),
                 ("_moneyStacks", Hidden(Build.Object("Money Stacks", cutscene.transform))),
                 ("_snd", Build.Sounds(cutscene.transform, "sack", "done", "construction")),
                 ("_coinPrefab", coin),
