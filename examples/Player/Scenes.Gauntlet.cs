@@ -41,8 +41,8 @@ namespace GamePlayer
                     microGames = BasementTapes.Select(x => x()).ToList(),
                     bossMicroGames = BasementBosses.Select(x => x()).ToList(),
                 },
-                new GameInfo.MicroGameCollection { collectionName = RestaurantCollection, microGames = RestaurantTapes.Select(x => x()).ToList() },
                 new GameInfo.MicroGameCollection { collectionName = "remix" },
+                new GameInfo.MicroGameCollection { collectionName = RestaurantCollection, microGames = RestaurantTapes.Select(x => x()).ToList() },
             };
         }
 
