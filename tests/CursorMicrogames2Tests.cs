@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GamePlayer;
+using UnityEngine;
+using Xunit;
+using GameState = MicrogameController.GameState;
+using Object = UnityEngine.Object;
+using Random = UnityEngine.Random;
+
+public class CursorMicrogames2Tests
+{
+    private static Transform Find(string name) => GameObject.Find(name).transform;
+
+    private static void Play(Func<Melnero.MicroGames.MicroGame> game, int seed = 1)
+    {
+        Game.Start();
+        Random.InitState(seed);
+        Game.Play(game());
+    }
+
+    private static GameState HoldUntilOver(Component target)
+    {
+        Game.MoveCursorTo(target);
+        Game.Player.SetAxis("Mouse Click", 1);
+        return Game.RunUntilOver(4);
+    }
+
+    [Fact]
+    public void StealIsWonByHoldingTheClickInThePurseWhileSheLooksAway()
+    {
+        Play(Microgames.Steal);
+        Assert.Equal(GameState.Won, HoldUntilOver(Find("Purse")));
+    }
+
+    [Fact]
+    public void StealIsLostBySearchingWhenSheLooks()
+    {
+        Play(Microgames.Steal);
+        Host.RunUntil(() => Find("Woman").Find("Alert").gameObject.activeSelf, 4);
+        Assert.Equal(GameState.Lost, HoldUntilOver(Find("Purse")));
+    }
+}
