@@ -40,4 +40,15 @@ public class CursorMicrogames2Tests
         Host.RunUntil(() => Find("Woman").Find("Alert").gameObject.activeSelf, 4);
         Assert.Equal(GameState.Lost, HoldUntilOver(Find("Purse")));
     }
+
+    [Fact]
+    public void VirusIsWonByZappingEveryVirus()
+    {
+        Play(Microgames.Virus);
+        foreach (MG_Virus_Enemy virus in Object.FindObjectsOfType<MG_Virus_Enemy>())
+        {
+            Game.Click(virus);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
 }

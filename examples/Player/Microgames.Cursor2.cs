@@ -46,5 +46,48 @@ namespace GamePlayer
                 game.UsesCursor = true;
             });
         }
+
+        // Zap every virus wandering on the screen.
+        public static MicroGame Virus()
+        {
+            GameObject prefab = Host.Prefab("Virus", root =>
+            {
+                GameObject laser = Build.Object("Laser", root.transform, 0, -4);
+                Build.Renderer(laser);
+                laser.SetActive(false);
+                MG_Virus game = Build.Add<MG_Virus>(root, ("_snd", Build.Sounds(root.transform, "delete")), ("_laser", laser.transform));
+                GameObject[] viruses = new GameObject[3];
+                for (int i = 0; i < viruses.Length; i++)
+                {
+                    GameObject virus = viruses[i] = Build.Object("Virus " + i, root.transform, i * 4 - 4, 1);
+                    virus.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
+                    GameObject flip = Build.Object("Flip", virus.transform);
+                    AnimatedScript anim = Build.Add<AnimatedScript>(flip,
+                        ("_rend", Build.Renderer(flip)),
+                        ("_animations", new[] { (AnimatedScript.SpriteAnimation)Build.New(typeof(AnimatedScript.SpriteAnimation), ("name", "explode"), ("frames", new[] { Build.Sprite(), Build.Sprite() })) }));
+                    MG_Virus_Enemy enemy = Build.Add<MG_Virus_Enemy>(virus,
+                        ("_speed", 0.8f),
+                        ("_edges", new Vector2(6, 3)),
+                        ("_flip", flip.transform),
+                        ("_anim", anim),
+                        ("_shake", flip.AddComponent<ShakeScript>()));
+                    CursorObject cursorObject = Build.Add<CursorObject>(virus);
+                    cursorObject._onClickDown.AddPersistentListener(() => game.OnHit(virus.transform));
+                    cursorObject._onClickDown.AddPersistentListener(enemy.Hit);
+                    cursorObject._onClickDown.AddPersistentListener(enemy.DestroyMe);
+                    cursorObject._onClickDown.AddPersistentListener(game.OnComplete);
+                    cursorObject._onClickDown.AddPersistentListener(cursorObject.SetClickableSimpleFalse);
+                }
+                Build.Set(game, "_viruses", viruses);
+            });
+            return Build.MicroGame("Virus", prefab, game =>
+            {
+                game.Action = "ZAP THEM!";
+                game.WinText = "CLEAN";
+                game.LoseText = "INFECTED";
+                game.Time = 6;
+                game.UsesCursor = true;
+            });
+        }
     }
 }
