@@ -51,4 +51,15 @@ public class CursorMicrogames2Tests
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
+
+    [Fact]
+    public void MemoryIsWonByTurningThePairs()
+    {
+        Play(Microgames.Memory);
+        foreach (Polaroid polaroid in Object.FindObjectsOfType<Polaroid>().OrderBy(x => x.Type))
+        {
+            Game.Click(polaroid);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
 }

@@ -89,5 +89,36 @@ namespace GamePlayer
                 game.UsesCursor = true;
             });
         }
+
+        // Turn the photos two at a time and find the four pairs.
+        public static MicroGame Memory()
+        {
+            GameObject prefab = Host.Prefab("Memory", root =>
+            {
+                MG_Memory game = Build.Add<MG_Memory>(root, ("_snd", Build.Sounds(root.transform, "match", "nomatch")));
+                for (int i = 0; i < 8; i++)
+                {
+                    Build.Get<List<Transform>>(game, "_polaroidPositions").Add(Build.Object("Position", root.transform, i % 4 * 3 - 4.5f, i < 4 ? 1.5f : -2).transform);
+                    GameObject photo = Build.Object("Polaroid", root.transform);
+                    photo.AddComponent<BoxCollider2D>().size = new Vector2(2, 2.5f);
+                    Build.Renderer(photo);
+                    GameObject picture = Build.Object("Picture " + i / 2, photo.transform);
+                    Build.Renderer(picture);
+                    picture.SetActive(false);
+                    CursorObject cursorObject = Build.Add<CursorObject>(photo);
+                    Polaroid polaroid = Build.Add<Polaroid>(photo, ("Type", i / 2), ("_picture", picture), ("_cursorObject", cursorObject), ("_squish", photo.AddComponent<Squishy3D>()));
+                    cursorObject._onClickDown.AddPersistentListener(polaroid.TurnUp);
+                    Build.Get<List<Polaroid>>(game, "_polaroids").Add(polaroid);
+                }
+            });
+            return Build.MicroGame("Memory", prefab, game =>
+            {
+                game.Action = "FIND THE PAIRS!";
+                game.WinText = "GOOD MEMORY";
+                game.LoseText = "FORGOT";
+                game.Time = 10;
+                game.UsesCursor = true;
+            });
+        }
     }
 }
