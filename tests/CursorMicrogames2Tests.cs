@@ -62,4 +62,32 @@ public class CursorMicrogames2Tests
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
+
+    private static List<SimonSkull> WatchSimon()
+    {
+        SimonSkull skull = Object.FindObjectOfType<SimonSkull>();
+        Host.RunUntil(() => !skull.AllowInteraction, 2);
+        Host.RunUntil(() => skull.AllowInteraction, 8);
+        return Build.Get<List<SimonSkull>>(Object.FindObjectOfType<MG_SimonSays>(), "_sequence");
+    }
+
+    [Fact]
+    public void SimonSaysIsWonByRepeatingBothRounds()
+    {
+        Play(Microgames.SimonSays);
+        for (int round = 0; round < 2; round++)
+        {
+            WatchSimon().ToList().ForEach(Game.Click);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
+
+    [Fact]
+    public void SimonSaysIsLostByAWrongSkull()
+    {
+        Play(Microgames.SimonSays);
+        SimonSkull first = WatchSimon()[0];
+        Game.Click(Object.FindObjectsOfType<SimonSkull>().First(x => x != first));
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
+    }
 }

@@ -120,5 +120,37 @@ namespace GamePlayer
                 game.UsesCursor = true;
             });
         }
+
+        // Watch the skulls light up, then click them in the same order; a second, longer round follows.
+        public static MicroGame SimonSays()
+        {
+            GameObject prefab = Host.Prefab("SimonSays", root =>
+            {
+                MG_SimonSays game = Build.Add<MG_SimonSays>(root,
+                    ("_snd", Build.Sounds(root.transform, "flash")),
+                    ("_maxSequenceLength", 10),
+                    ("_initialMGTime", 12),
+                    ("_skullWatchTime", 0.3f));
+                for (int i = 0; i < 4; i++)
+                {
+                    GameObject skull = Build.Object("Skull " + i, root.transform, i * 3 - 4.5f, 0);
+                    skull.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+                    Build.Renderer(skull);
+                    SpriteRenderer glow = Build.Renderer(Build.Object("Glow", skull.transform));
+                    glow.color = Color.clear;
+                    SimonSkull simonSkull = Build.Add<SimonSkull>(skull, ("Position", i), ("_mg", game), ("_glow", glow), ("_squish", skull.AddComponent<Squishy3D>()));
+                    Build.Add<CursorObject>(skull)._onClickDown.AddPersistentListener(simonSkull.OnClick);
+                    Build.Get<List<SimonSkull>>(game, "_choices").Add(simonSkull);
+                }
+            });
+            return Build.MicroGame("SimonSays", prefab, game =>
+            {
+                game.Action = "REPEAT AFTER ME!";
+                game.WinText = "PERFECT";
+                game.LoseText = "WRONG";
+                game.Time = 12;
+                game.UsesCursor = true;
+            });
+        }
     }
 }
