@@ -90,4 +90,26 @@ public class CursorMicrogames2Tests
         Game.Click(Object.FindObjectsOfType<SimonSkull>().First(x => x != first));
         Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
     }
+
+    private static GameState CountGhosts(int extra)
+    {
+        Play(Microgames.GhostCounting);
+        HashSet<MovingGhost> ghosts = new HashSet<MovingGhost>();
+        Host.RunUntil(() =>
+        {
+            ghosts.UnionWith(Object.FindObjectsOfType<MovingGhost>());
+            return Game.Controller.GetRemainingTime() < 1.4f;
+        }, 10);
+        for (int i = 0; i < ghosts.Count + extra; i++)
+        {
+            Game.Click(Find("Plus"));
+        }
+        return Game.RunUntilOver(3);
+    }
+
+    [Fact]
+    public void GhostCountingIsWonByCountingTheGhosts() => Assert.Equal(GameState.Won, CountGhosts(0));
+
+    [Fact]
+    public void GhostCountingIsLostByAWrongCount() => Assert.Equal(GameState.Lost, CountGhosts(1));
 }

@@ -152,5 +152,35 @@ namespace GamePlayer
                 game.UsesCursor = true;
             });
         }
+
+        // Count the ghosts that cross the screen and set the counter to their number with the + and - clickers.
+        public static MicroGame GhostCounting()
+        {
+            GameObject prefab = Host.Prefab("GhostCounting", root =>
+            {
+                MG_GhostCounting game = Build.Add<MG_GhostCounting>(root,
+                    ("_ghostPrefab", Host.Prefab("Ghost", g => { Build.Renderer(g); Build.Add<MovingGhost>(g, ("_speed", 6f)); })),
+                    ("_radius", 6f),
+                    ("_numberText", Build.Child<TextMeshProUGUI>(root.transform, "Counter")),
+                    ("_minGhostSpawnTime", 0.5f),
+                    ("_maxGhostSpawnTime", 1.2f));
+                foreach ((string name, float y, bool positive) in new[] { ("Plus", -1.5f, true), ("Minus", -3.5f, false) })
+                {
+                    GameObject button = Build.Object(name, root.transform, 7, y);
+                    button.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
+                    Build.Renderer(button);
+                    Clicker clicker = Build.Add<Clicker>(button, ("_squish", button.AddComponent<Squishy3D>()), ("_mg", game), ("_isPositive", positive));
+                    Build.Add<CursorObject>(button)._onClickDown.AddPersistentListener(clicker.Clicked);
+                }
+            });
+            return Build.MicroGame("GhostCounting", prefab, game =>
+            {
+                game.Action = "COUNT THE GHOSTS!";
+                game.WinText = "RIGHT COUNT";
+                game.LoseText = "WRONG COUNT";
+                game.Time = 8;
+                game.UsesCursor = true;
+            });
+        }
     }
 }
