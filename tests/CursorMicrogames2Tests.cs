@@ -112,4 +112,29 @@ public class CursorMicrogames2Tests
 
     [Fact]
     public void GhostCountingIsLostByAWrongCount() => Assert.Equal(GameState.Lost, CountGhosts(1));
+
+    [Fact]
+    public void LockIsWonByMatchingTheKeyToTheLock()
+    {
+        Play(Microgames.Lock);
+        MG_Lock game = Object.FindObjectOfType<MG_Lock>();
+        MG_Lock_FingerBit[] key = Build.Get<MG_Lock_FingerBit[]>(game, "_fingerBits"), parts = Build.Get<MG_Lock_FingerBit[]>(game, "_lockParts");
+        for (int i = 0; i < key.Length; i++)
+        {
+            while (key[i].GetSize() != parts[i].GetSize())
+            {
+                Game.Click(key[i]);
+            }
+        }
+        Game.Click(Find("Padlock"));
+        Assert.Equal(GameState.Won, Game.RunUntilOver(2));
+    }
+
+    [Fact]
+    public void LockIsLostByTryingAKeyThatDoesNotMatch()
+    {
+        Play(Microgames.Lock);
+        Game.Click(Find("Padlock"));
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(2));
+    }
 }

@@ -182,5 +182,76 @@ namespace GamePlayer
                 game.UsesCursor = true;
             });
         }
+
+        // Click the key's bits to change their sizes until they match the lock's, then click the lock.
+        public static MicroGame Lock()
+        {
+            GameObject prefab = Host.Prefab("Lock", root =>
+            {
+                GameObject padlock = Build.Object("Padlock", root.transform, 4, 0);
+                padlock.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+                Build.Renderer(padlock);
+                CursorObject lockObj = Build.Add<CursorObject>(padlock);
+                Animation animation = root.AddComponent<Animation>();
+                animation.playAutomatically = false;
+                foreach ((string clipName, string call) in new[] { ("correctopenlock", "SetGameStateWon"), ("incorrectopenlock", "SetGameStateLost") })
+                {
+                    AnimationClip clip = new AnimationClip { name = clipName, length = 0.8f };
+                    clip.AddEvent(new AnimationEvent { time = 0.8f, functionName = call });
+                    animation.AddClip(clip, clipName);
+                }
+                MG_Lock game = Build.Add<MG_Lock>(root,
+                    ("_snd", Build.Sounds(root.transform, "in", "success", "fail")),
+                    ("_animation", animation),
+                    ("_lockObj", lockObj),
+                    ("_incorrectShakes", new[] { padlock.AddComponent<ShakeScript>() }),
+                    ("_correctSquish", padlock.AddComponent<Squishy3D>()));
+                lockObj._onClickDown.AddPersistentListener(game.TryLock);
+                Build.Set(game, "_fingerBits", LockBits(root.transform, game, "Key Bit", -2, true));
+                Build.Set(game, "_lockParts", LockBits(root.transform, game, "Lock Part", 2, false));
+            });
+            return Build.MicroGame("Lock", prefab, game =>
+            {
+                game.Action = "PICK THE LOCK!";
+                game.WinText = "OPEN";
+                game.LoseText = "JAMMED";
+                game.Time = 8;
+                game.UsesCursor = true;
+            });
+        }
+
+        // Three bits in a row, each drawn at the end of the one before; the key's start Large, Medium, Small and change size when clicked.
+        private static MG_Lock_FingerBit[] LockBits(Transform parent, MG_Lock game, string name, float y, bool clickable)
+        {
+            Type bitType = typeof(MG_Lock_FingerBit).GetNestedType("FingerBit", BindingFlags.NonPublic);
+            MG_Lock_FingerBit[] bits = new MG_Lock_FingerBit[3];
+            for (int i = 0; i < bits.Length; i++)
+            {
+                GameObject bit = Build.Object(name + " " + i, parent, -5, y);
+                Array sizes = Array.CreateInstance(bitType, 3);
+                for (int s = 0; s < 3; s++)
+                {
+                    GameObject shape = Build.Object(((MG_Lock_FingerBit.Size)s).ToString(), bit.transform);
+                    Build.Renderer(shape);
+                    Transform end = Build.Object("End", shape.transform, 1.2f + s * 0.4f, 0).transform;
+                    sizes.SetValue(Build.New(bitType, ("size", (MG_Lock_FingerBit.Size)s), ("gameObject", shape), ("endPoint", end)), s);
+                }
+                CursorObject[] cursorObjs = new CursorObject[0];
+                if (clickable)
+                {
+                    BoxCollider2D box = bit.AddComponent<BoxCollider2D>();
+                    box.offset = new Vector2(0.4f, 0);
+                    cursorObjs = new[] { Build.Add<CursorObject>(bit) };
+                }
+                bits[i] = Build.Add<MG_Lock_FingerBit>(bit,
+                    ("_size", (MG_Lock_FingerBit.Size)(2 - i)),
+                    ("_bits", sizes),
+                    ("_lockScript", game),
+                    ("_squishy", bit.AddComponent<Squishy3D>()),
+                    ("_cursorObjs", cursorObjs));
+                cursorObjs.ForEach(x => x._onClickDown.AddPersistentListener(bits[i].ChangeSize));
+            }
+            return bits;
+        }
     }
 }
