@@ -137,4 +137,27 @@ public class CursorMicrogames2Tests
         Game.Click(Find("Padlock"));
         Assert.Equal(GameState.Lost, Game.RunUntilOver(2));
     }
+
+    // Turns each pipe between the start pipe and the end pipe (the last two) until it opens onto the pipes before and after it.
+    private static void LinkPipes(MG_Pipes_Pipe[] pipes)
+    {
+        List<MG_Pipes_Pipe> path = pipes.SkipLast(2).Prepend(pipes[^2]).Append(pipes[^1]).ToList();
+        bool Opens(MG_Pipes_Pipe pipe, MG_Pipes_Pipe to) => Build.Get<Transform[]>(pipe, "_directions").Any(d => Vector2.Distance(d.position, to.transform.position) < 0.5f);
+        for (int i = 1; i < path.Count - 1; i++)
+        {
+            while (!Opens(path[i], path[i - 1]) || !Opens(path[i], path[i + 1]))
+            {
+                Game.Click(path[i]);
+                Host.Run(0.3f);
+            }
+        }
+    }
+
+    [Fact]
+    public void PipesIsWonByLinkingTheStartToTheEnd()
+    {
+        Play(Microgames.Pipes, 2);
+        LinkPipes(MG_Pipes.Instance.CurrentPipes);
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
 }

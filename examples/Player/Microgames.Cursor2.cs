@@ -253,5 +253,69 @@ namespace GamePlayer
             }
             return bits;
         }
+
+        // Click the pipes to turn them until the blood runs from the heart's pipe to the end.
+        public static MicroGame Pipes()
+        {
+            GameObject prefab = Host.Prefab("Pipes", root =>
+            {
+                GameObject line = Build.Object("Line", root.transform);
+                foreach ((float x, float angle) in new[] { (-4f, 90f), (-2f, 0f), (0f, 90f), (2f, 90f) })
+                {
+                    Pipe(line.transform, x, 0, angle, true, -2, 0, 2, 0);
+                }
+                GameObject bend = Build.Object("Bend", root.transform);
+                float[] bendPipes = { -4, 0, 90, -2, 0, 0, 2, -4, 2, 180, 0, -2, 2, 0, -2, 2, 90, -2, 0, 2, 0, 0, 2, 0, -2, 0, 0, -2, 0, 0, 270, 0, 2, 2, 0, 2, 0, 90, -2, 0, 2, 0 };
+                for (int i = 0; i < bendPipes.Length; i += 7)
+                {
+                    Pipe(bend.transform, bendPipes[i], bendPipes[i + 1], bendPipes[i + 2], true, bendPipes[i + 3], bendPipes[i + 4], bendPipes[i + 5], bendPipes[i + 6]);
+                }
+                line.SetActive(false);
+                bend.SetActive(false);
+                GameObject heart = Build.Object("Heart", root.transform, -6, 2);
+                Build.Add<MG_Pipes>(root,
+                    ("_snd", Build.Sounds(root.transform, "finish", "turn")),
+                    ("_games", new[] { line.transform, bend.transform }),
+                    ("_startPipe", Pipe(root.transform, -6, 0, 0, false, 2, 0)),
+                    ("_endPipe", Pipe(root.transform, 4, 0, 0, false, -2, 0)),
+                    ("_heart", Build.Add<AnimatedScript>(heart,
+                        ("_rend", Build.Renderer(heart)),
+                        ("_animations", new[] { (AnimatedScript.SpriteAnimation)Build.New(typeof(AnimatedScript.SpriteAnimation), ("name", "beat"), ("frames", new[] { Build.Sprite(), Build.Sprite() })) }))),
+                    ("_valve", Build.Object("Valve", root.transform, 6, 2).transform));
+            });
+            return Build.MicroGame("Pipes", prefab, game =>
+            {
+                game.Action = "CONNECT THE PIPES!";
+                game.WinText = "PUMPING";
+                game.LoseText = "CLOGGED";
+                game.Time = 10;
+                game.UsesCursor = true;
+            });
+        }
+
+        // A pipe at (x, y) turned by angle, its openings pointing at the cells at the offsets (dx, dy, ...); a clickable one turns a quarter when clicked.
+        private static MG_Pipes_Pipe Pipe(Transform parent, float x, float y, float angle, bool clickable, params float[] openings)
+        {
+            GameObject pipe = Build.Object(clickable ? "Pipe" : "End Pipe", parent, x, y);
+            pipe.transform.localEulerAngles = new Vector3(0, 0, angle);
+            Build.Renderer(pipe);
+            List<Transform> directions = new List<Transform>();
+            for (int i = 0; i < openings.Length; i += 2)
+            {
+                directions.Add(Build.Object("Direction", pipe.transform, openings[i], openings[i + 1]).transform);
+            }
+            MG_Pipes_Pipe script = Build.Add<MG_Pipes_Pipe>(pipe,
+                ("_directions", directions.ToArray()),
+                ("_turnSpeed", 500f),
+                ("_bloods", new[] { Build.Renderer(Build.Object("Blood", pipe.transform)) }),
+                ("_squish", new[] { pipe.AddComponent<Squishy3D>() }),
+                ("_beatStep", 15));
+            if (clickable)
+            {
+                pipe.AddComponent<BoxCollider2D>().size = new Vector2(1.8f, 1.8f);
+                Build.Add<CursorObject>(pipe)._onClickDown.AddPersistentListener(script.TurnPipe);
+            }
+            return script;
+        }
     }
 }
