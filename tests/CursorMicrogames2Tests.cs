@@ -160,4 +160,30 @@ public class CursorMicrogames2Tests
         LinkPipes(MG_Pipes.Instance.CurrentPipes);
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
+
+    [Fact]
+    public void SewerPipesLinkedDrainTheSewerAndAreKeptWhenLeft()
+    {
+        Game.Start();
+        Type levelType = typeof(WaterScript).GetNestedType("WaterLevel", System.Reflection.BindingFlags.NonPublic);
+        Array levels = Array.CreateInstance(levelType, 2);
+        for (int i = 0; i < 2; i++)
+        {
+            levels.SetValue(Build.New(levelType, ("height", -2f * i), ("active", new GameObject("Level " + i))), i);
+        }
+        Transform water = null;
+        Host.Build(() => water = Build.Add<WaterScript>(new GameObject("Sewer"), ("_levels", levels), ("_drainSpeed", 4f),
+            ("_water", new GameObject("Water").transform), ("_snd", Build.Sounds(null, "empty", "fill"))).transform);
+        MainCameraScript.Instance.ShowMicroGameDuringGameplay(Microgames.SewerPipes(), 1, false, false, 0, 0, null);
+        Host.RunUntil(() => Game.Controller && Game.Controller.IsGameBusy(), 1);
+        LinkPipes(MG_SewerPipes.Instance.CurrentPipes);
+        Game.Click(Game.Controller.ReturnButton);
+        Assert.Equal(GameState.Exited, Game.RunUntilOver(1));
+        Host.Run(3);
+        Assert.Equal(-2, water.position.y);
+        Assert.Equal(1, FileBasedPrefs.GetInt("SewerWaterLevel"));
+
+        Game.Play(Microgames.SewerPipes());
+        Assert.True(MG_SewerPipes.Instance.LinkedUp);
+    }
 }

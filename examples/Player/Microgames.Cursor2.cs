@@ -317,5 +317,35 @@ namespace GamePlayer
             }
             return script;
         }
+
+        // The sewer's pipes: turn them to link the boiler to the drain (it drains the sewer), then leave with the return button; the layout is kept.
+        public static MicroGame SewerPipes()
+        {
+            GameObject prefab = Host.Prefab("SewerPipes", root =>
+            {
+                GameObject pipes = Build.Object("Pipes", root.transform);
+                float[] layout = { -4, 0, 90, -2, 0, 0, -2, -4, -2, 90, 0, 2, 2, 0, -2, -2, 90, -2, 0, 2, 0, 0, -2, 180, -2, 0, 0, 2, 0, 0, 90, 0, -2, 2, 0, 2, 0, 90, -2, 0, 2, 0 };
+                for (int i = 0; i < layout.Length; i += 7)
+                {
+                    Pipe(pipes.transform, layout[i], layout[i + 1], layout[i + 2], true, layout[i + 3], layout[i + 4], layout[i + 5], layout[i + 6]);
+                }
+                GameObject boiler = Build.Object("Boiler", root.transform, -6, 2);
+                Build.Renderer(boiler);
+                Build.Add<MG_SewerPipes>(root,
+                    ("_snd", Build.Sounds(root.transform, "finish", "turn", "undo")),
+                    ("_pipesParent", pipes.transform),
+                    ("_startPipe", Pipe(root.transform, -6, 0, 0, false, 2, 0)),
+                    ("_endPipe", Pipe(root.transform, 4, 0, 0, false, -2, 0)),
+                    ("_boiler", boiler.AddComponent<ShakeScript>()),
+                    ("_valve", Build.Object("Valve", root.transform, 6, 2).transform));
+            });
+            return Build.MicroGame("SewerPipes", prefab, game =>
+            {
+                game.Action = "LINK THE PIPES!";
+                game.NoTimer = true;
+                game.CanExit = true;
+                game.UsesCursor = true;
+            });
+        }
     }
 }
