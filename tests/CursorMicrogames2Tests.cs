@@ -186,4 +186,15 @@ public class CursorMicrogames2Tests
         Game.Play(Microgames.SewerPipes());
         Assert.True(MG_SewerPipes.Instance.LinkedUp);
     }
+
+    [Fact]
+    public void PuzzleIsWonByPuttingThePiecesInTheirSpots()
+    {
+        Play(Microgames.Puzzle, 3);
+        foreach (PuzzlePiece spot in Object.FindObjectsOfType<PuzzlePiece>())
+        {
+            Game.Drag(Build.Get<CursorObject>(spot, "_piece"), spot.transform.position.x, spot.transform.position.y);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
 }

@@ -347,5 +347,44 @@ namespace GamePlayer
                 game.UsesCursor = true;
             });
         }
+
+        // Drag the pieces into their spots of the picture (one of two puzzles; the second needs three of the four pieces).
+        public static MicroGame Puzzle()
+        {
+            GameObject prefab = Host.Prefab("Puzzle", root =>
+            {
+                MG_Puzzle game = Build.Add<MG_Puzzle>(root, ("_snd", Build.Sounds(root.transform, "correct")));
+                List<CursorObject> pieces = new List<CursorObject>();
+                for (int i = 0; i < 4; i++)
+                {
+                    GameObject piece = Build.Object("Piece " + i, root.transform, i * 3 - 4.5f, -3.2f);
+                    piece.AddComponent<BoxCollider2D>().size = new Vector2(1.8f, 1.8f);
+                    Build.Renderer(piece);
+                    pieces.Add(Build.Add<CursorObject>(piece, ("CanDragAndDrop", true)));
+                    Build.Get<List<GameObject>>(game, "_pieces").Add(piece);
+                }
+                float[][] spots = { new float[] { -1, 2.5f, 1, 2.5f, -1, 0.5f, 1, 0.5f }, new float[] { -3, 1, -1, 1, 1, 1, 3, 1 } };
+                for (int p = 0; p < spots.Length; p++)
+                {
+                    GameObject puzzle = Build.Object("Puzzle " + p, root.transform);
+                    for (int i = 0; i < 4; i++)
+                    {
+                        GameObject spot = Build.Object("Spot " + i, puzzle.transform, spots[p][i * 2], spots[p][i * 2 + 1]);
+                        Build.Add<PuzzlePiece>(spot, ("_piece", pieces[i]));
+                        spot.SetActive(p == 0 || i < 3);
+                    }
+                    puzzle.SetActive(false);
+                    Build.Get<List<GameObject>>(game, "_puzzles").Add(puzzle);
+                }
+            });
+            return Build.MicroGame("Puzzle", prefab, game =>
+            {
+                game.Action = "SOLVE THE PUZZLE!";
+                game.WinText = "COMPLETE";
+                game.LoseText = "IN PIECES";
+                game.Time = 10;
+                game.UsesCursor = true;
+            });
+        }
     }
 }
