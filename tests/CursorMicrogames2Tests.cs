@@ -197,4 +197,40 @@ public class CursorMicrogames2Tests
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
+
+    // Holds the click on the bone and pulls it through the points (x, y, ...), waiting at each until the bone is there or placed.
+    private static void PullBone(MG_SkeletonBoss_Piece bone, params float[] points)
+    {
+        Game.MoveCursorTo(bone);
+        Game.Player.SetAxis("Mouse Click", 1);
+        for (int i = 0; i < points.Length; i += 2)
+        {
+            Vector3 point = new Vector3(points[i], points[i + 1]);
+            Game.MoveCursorTo(() => point);
+            Host.RunUntil(() => !bone.gameObject.activeSelf || Vector2.Distance(bone.transform.position, point) < 0.8f, 2);
+        }
+        Game.Player.SetAxis("Mouse Click", 0);
+        Host.Step();
+    }
+
+    [Fact]
+    public void SkeletonBossIsWonByPullingEachBoneIntoItsPlace()
+    {
+        Play(Microgames.SkeletonBoss);
+        foreach (MG_SkeletonBoss_Piece bone in Object.FindObjectsOfType<MG_SkeletonBoss_Piece>())
+        {
+            Transform place = Build.Get<SpriteRenderer[]>(MG_SkeletonBoss.Instance, "_completeSprites").First(x => x.name == bone.name).transform;
+            PullBone(bone, place.position.x, place.position.y);
+        }
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+        Assert.Equal(3, Game.Controller.GetHealth());
+    }
+
+    [Fact]
+    public void SkeletonBossIsLostByBumpingTheBonesIntoTheWalls()
+    {
+        Play(Microgames.SkeletonBoss);
+        PullBone(Object.FindObjectOfType<MG_SkeletonBoss_Piece>(), -8.5f, -2, -4, -2, -8.5f, -2, -4, -2, -8.5f, -2);
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
+    }
 }

@@ -386,5 +386,59 @@ namespace GamePlayer
                 game.UsesCursor = true;
             });
         }
+
+        // Boss: pull the bones by the cursor into their places of the skeleton without bumping them into the walls.
+        public static MicroGame SkeletonBoss()
+        {
+            GameObject prefab = Host.Prefab("SkeletonBoss", root =>
+            {
+                Build.Sounds(root.transform, "pickup", "release", "hit", "place");
+                GameObject edge = Build.Object("Edge", root.transform);
+                foreach ((float x, float y, float w, float h) in new[] { (-8f, 0f, 1f, 10f), (8f, 0f, 1f, 10f), (0f, 4.6f, 17f, 1f), (0f, -4.6f, 17f, 1f) })
+                {
+                    Build.Object("Wall", edge.transform, x, y).AddComponent<BoxCollider2D>().size = new Vector2(w, h);
+                }
+                string[] bones = { "Skull", "Ribs", "Pelvis" };
+                SpriteRenderer[] places = new SpriteRenderer[bones.Length];
+                for (int i = 0; i < bones.Length; i++)
+                {
+                    GameObject place = Build.Object(bones[i], root.transform, 4, 2.5f - i * 2.2f);
+                    place.AddComponent<BoxCollider2D>().isTrigger = true;
+                    place.AddComponent<Squishy3D>();
+                    places[i] = Build.Renderer(place);
+                    places[i].enabled = false;
+
+                    GameObject bone = Build.Object(bones[i], root.transform, -5 + i * 2, -2);
+                    bone.AddComponent<BoxCollider2D>();
+                    Build.Renderer(bone);
+                    Rigidbody2D rb = bone.AddComponent<Rigidbody2D>();
+                    rb.gravityScale = 0;
+                    rb.drag = 6;
+                    rb.angularDrag = 6;
+                    CursorObject cursorObject = Build.Add<CursorObject>(bone, ("CanDragAndDrop", true), ("_overrideDragBehaviour", true));
+                    MG_SkeletonBoss_Piece piece = Build.Add<MG_SkeletonBoss_Piece>(bone, ("_force", 30f), ("_cursorObj", cursorObject), ("_rb", rb), ("_shake", bone.AddComponent<ShakeScript>()));
+                    cursorObject._onClickDown.AddPersistentListener(piece.OnDragStart);
+                    cursorObject._onClickUp.AddPersistentListener(piece.OnDragEnd);
+                }
+                GameObject widget = Build.Object("Widget", root.transform);
+                Build.Add<MG_SkeletonBoss>(root,
+                    ("_widget", widget.transform),
+                    ("_widgetRend", Build.Renderer(Build.Object("Widget Sprite", widget.transform))),
+                    ("_widgetLine", widget.AddComponent<LineRenderer>()),
+                    ("_edgeRend", Build.Renderer(edge)),
+                    ("_edgeHitColor", Color.red),
+                    ("_completeSprites", places));
+            });
+            return Build.MicroGame("SkeletonBoss", prefab, game =>
+            {
+                game.Action = "BUILD THE SKELETON!";
+                game.WinText = "IT LIVES";
+                game.LoseText = "BROKEN BONES";
+                game.Time = 20;
+                game.UsesCursor = true;
+                game.UsesHealth = true;
+                game.IsBoss = true;
+            });
+        }
     }
 }
