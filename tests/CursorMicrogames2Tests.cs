@@ -233,4 +233,17 @@ public class CursorMicrogames2Tests
         PullBone(Object.FindObjectOfType<MG_SkeletonBoss_Piece>(), -8.5f, -2, -4, -2, -8.5f, -2, -4, -2, -8.5f, -2);
         Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
     }
+
+    [Fact]
+    public void InspectIsWonByTurningTheCluesSparkleToTheMagnifier()
+    {
+        MicrogameController.MicroGameMessage = "ring";
+        Play(Microgames.Inspect);
+        MicrogameController.MicroGameMessage = "";
+        Game.Player.SetAxis("Mouse Click", 1);
+        Host.Step();
+        Game.Player.SetAxis("Mouse Horizontal", -0.1f);
+        Assert.Equal(GameState.Won, Game.RunUntilOver(4));
+        Assert.True(Find("Hand").gameObject.activeSelf);
+    }
 }

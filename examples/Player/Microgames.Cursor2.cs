@@ -440,5 +440,51 @@ namespace GamePlayer
                 game.IsBoss = true;
             });
         }
+
+        // Hold the click and turn the model with the mouse (or the Move axes) until the clue's sparkle faces the magnifier.
+        // The clue is the one named by MicrogameController.MicroGameMessage: the vase's top with no message (the tester), the ring on the hand with "ring".
+        public static MicroGame Inspect()
+        {
+            GameObject prefab = Host.Prefab("Inspect", root =>
+            {
+                Transform pivot = Build.Object("Model Pivot", root.transform).transform;
+                Type clueType = typeof(MG_Inspect).GetNestedType("InspectClue", BindingFlags.NonPublic);
+                Array clues = Array.CreateInstance(clueType, 2);
+                foreach ((int i, string message, string name, Vector3 spot) in new[] { (0, "", "Vase", Vector3.up), (1, "ring", "Hand", Vector3.right) })
+                {
+                    GameObject model = Build.Object(name, pivot);
+                    model.layer = 8;
+                    model.AddComponent<SphereCollider>().radius = 1.5f;
+                    model.AddComponent<MeshRenderer>();
+                    Transform sparklePivot = Build.Object("Sparkle Pivot", model.transform, spot.x * 1.55f, spot.y * 1.55f).transform;
+                    model.SetActive(false);
+                    clues.SetValue(Build.New(clueType, ("message", message), ("model", model), ("sparklePivot", sparklePivot)), i);
+                }
+                GameObject sparkle = Build.Object("Sparkle", root.transform);
+                Transform cam = Build.Object("Magnifier", Build.Object("Magnifier Pivot", root.transform, 0, 0, -5).transform).transform;
+                Build.Sounds(root.transform, "zoom", "rightangle");
+                Build.Add<MG_Inspect>(root,
+                    ("_inspectClues", clues),
+                    ("_modelPivot", pivot),
+                    ("_rotateSpeed", 10f),
+                    ("_sparkle", sparkle.transform),
+                    ("_microgameLayer", (LayerMask)(1 << 8)),
+                    ("_cam", cam),
+                    ("_magnifyRend", cam.gameObject.AddComponent<MeshRenderer>()),
+                    ("_maxDistance", 1.5f),
+                    ("_accuracy", 0.85f),
+                    ("_sparkleSway", sparkle.AddComponent<SwayScript>()),
+                    ("_sparkleRend", Build.Renderer(sparkle)),
+                    ("_sparkleSquish", sparkle.AddComponent<Squishy3D>()),
+                    ("_soundCutoff", 0.01f));
+            });
+            return Build.MicroGame("Inspect", prefab, game =>
+            {
+                game.Action = "FIND THE CLUE!";
+                game.LoseText = "NOTHING FOUND";
+                game.Time = 8;
+                game.UsesCursor = true;
+            });
+        }
     }
 }
