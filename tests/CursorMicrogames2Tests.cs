@@ -246,4 +246,36 @@ public class CursorMicrogames2Tests
         Assert.Equal(GameState.Won, Game.RunUntilOver(4));
         Assert.True(Find("Hand").gameObject.activeSelf);
     }
+
+    [Fact]
+    public void BossRecipeIsWonByCookingTheRecipeShown()
+    {
+        Play(Microgames.BossRecipe, 5);
+        Game.Click(Find("Faucet"));
+        Game.Click(Find("Stove"));
+        foreach (string step in Object.FindObjectsOfType<TMPro.TextMeshPro>().Select(x => x.text))
+        {
+            MG_BossRecipe_Ingredient ingredient = Object.FindObjectsOfType<MG_BossRecipe_Ingredient>().FirstOrDefault(x => step.EndsWith(" " + x.name.ToUpper()));
+            if (ingredient && step.Contains("CHOPPED"))
+            {
+                Game.Drag(ingredient, -2, -2.5f);
+                Game.Click(Find("Knife"));
+            }
+            if (ingredient)
+            {
+                Game.Drag(ingredient, 3, -1);
+            }
+            Array.FindAll(new[] { "Salt", "Pepper" }, x => step.Contains(x.ToUpper())).ToList().ForEach(x => Game.Click(Find(x)));
+        }
+        Game.Click(Find("Spoon"));
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
+
+    [Fact]
+    public void BossRecipeIsLostByStirringAnotherSoup()
+    {
+        Play(Microgames.BossRecipe);
+        Game.Click(Find("Spoon"));
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
+    }
 }

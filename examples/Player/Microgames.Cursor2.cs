@@ -486,5 +486,102 @@ namespace GamePlayer
                 game.UsesCursor = true;
             });
         }
+
+        // Boss: cook the soup of the recipe shown: water and stove on, each ingredient whole or chopped on the board, salt and pepper, then stir.
+        public static MicroGame BossRecipe()
+        {
+            GameObject prefab = Host.Prefab("BossRecipe", root =>
+            {
+                GameObject recipe = Build.Object("Recipe", root.transform, -6, 3.5f);
+                recipe.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
+                GameObject pot = Area(root.transform, "Pot", 3, -1, 2.5f, 2);
+                GameObject water = Build.Object("Water", pot.transform);
+                water.SetActive(false);
+                Transform soup = Build.Object("Soup", pot.transform, 0, -1.5f).transform;
+                GameObject stream = Build.Object("Stream", pot.transform, 0, 2);
+                stream.SetActive(false);
+                GameObject board = Area(root.transform, "Board", -2, -2.5f, 3, 2);
+                GameObject counter = Area(root.transform, "Counter", -5.5f, 0, 4, 3);
+                Transform knife = Build.Object("Knife Pivot", root.transform, 0.5f, -2.5f).transform;
+                Transform dial = Build.Object("Dial", root.transform, 5.5f, -3).transform;
+                string[] names = { "Carrot", "Potato", "Onion", "Mushroom" };
+                MG_BossRecipe_Ingredient[] ingredients = new MG_BossRecipe_Ingredient[names.Length];
+                for (int i = 0; i < names.Length; i++)
+                {
+                    GameObject ingredient = Build.Object(names[i], counter.transform, i % 2 * 2 - 1, i < 2 ? 0.7f : -0.7f);
+                    ingredient.AddComponent<BoxCollider2D>();
+                    GameObject whole = Build.Object("Whole", ingredient.transform);
+                    GameObject chopped = Build.Object("Chopped", ingredient.transform);
+                    Build.Renderer(whole);
+                    Build.Renderer(chopped);
+                    chopped.SetActive(false);
+                    ingredients[i] = Build.Add<MG_BossRecipe_Ingredient>(ingredient,
+                        ("_squish", ingredient.AddComponent<Squishy3D>()),
+                        ("_normal", whole),
+                        ("_chop", chopped),
+                        ("_chopBoard", board.GetComponent<Collider2D>()),
+                        ("_soup", pot.GetComponent<Collider2D>()),
+                        ("_safeArea", counter.GetComponent<Collider2D>()),
+                        ("_microGameLayer", (LayerMask)(1 << 8)));
+                    CursorObject cursorObject = Build.Add<CursorObject>(ingredient, ("CanDragAndDrop", true));
+                    cursorObject._onClickDown.AddPersistentListener(ingredients[i].OnDragStart);
+                    cursorObject._onClickUp.AddPersistentListener(ingredients[i].OnDragEnd);
+                }
+                Transform knifeDown = Build.Object("Knife Down", root.transform).transform;
+                knifeDown.localEulerAngles = new Vector3(0, 0, -45);
+                Transform dialOn = Build.Object("Dial On", root.transform).transform;
+                dialOn.localEulerAngles = new Vector3(0, 0, -90);
+                GameObject[] smoke = { Build.Object("Smoke", pot.transform, -0.5f, 1.5f), Build.Object("Smoke", pot.transform, 0.5f, 1.5f) };
+                smoke.ForEach(x => x.SetActive(false));
+                MG_BossRecipe game = Build.Add<MG_BossRecipe>(root,
+                    ("_fillSpeed", 3f),
+                    ("_knifePivot", knife),
+                    ("_knifeTarget", knifeDown),
+                    ("_chopPosition", board.transform),
+                    ("_soupContentPivot", soup),
+                    ("_water", water),
+                    ("_stream", stream),
+                    ("_smokeParts", smoke),
+                    ("_dial", dial),
+                    ("_dialTarget", dialOn),
+                    ("_ingredients", ingredients),
+                    ("_instructionPrefab", Host.Prefab("Instruction", p => p.AddComponent<TextMeshPro>())),
+                    ("_instructionContainer", recipe.transform));
+                Button(root.transform, "Faucet", 3, 3).AddPersistentListener(game.ToggleFaucet);
+                Button(dial, "Stove", 0, 0).AddPersistentListener(game.EnableStove);
+                Button(knife, "Knife", 0, 0).AddPersistentListener(game.Chop);
+                Button(root.transform, "Salt", -1, 3.5f).AddPersistentListener(game.AddSalt);
+                Button(root.transform, "Pepper", 0.5f, 3.5f).AddPersistentListener(game.AddPepper);
+                Button(root.transform, "Spoon", 5.5f, 1).AddPersistentListener(game.StirSoup);
+            });
+            return Build.MicroGame("BossRecipe", prefab, game =>
+            {
+                game.Action = "FOLLOW THE RECIPE!";
+                game.WinText = "DELICIOUS";
+                game.LoseText = "DISGUSTING";
+                game.Time = 30;
+                game.UsesCursor = true;
+                game.IsBoss = true;
+            });
+        }
+
+        // A place where things are dropped: a collider on the microgame layer.
+        private static GameObject Area(Transform parent, string name, float x, float y, float width, float height)
+        {
+            GameObject area = Build.Object(name, parent, x, y);
+            area.layer = 8;
+            area.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
+            Build.Renderer(area);
+            return area;
+        }
+
+        // A clickable object; its click-down event is returned.
+        private static UnityEngine.Events.UnityEvent Button(Transform parent, string name, float x, float y)
+        {
+            GameObject button = Build.Object(name, parent, x, y);
+            button.AddComponent<BoxCollider2D>();
+            Build.Renderer(button);
+            return Build.Add<CursorObject>(button)._onClickDown;
+        }
     }
 }
