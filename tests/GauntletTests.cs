@@ -65,7 +65,7 @@ public class GauntletTests
 
         Assert.True(Host.RunUntil(() => Text("Title") == "GAME\nOVER", 40));
         Assert.All(Object.FindObjectsOfType<CouchPlayerScript>(), x => Assert.True(x.Dead));
-        Assert.Equal(3, FileBasedPrefs.GetInt("IntroAlarm_LostCount"));
+        Assert.Equal(3, FileBasedPrefs.GetInt("IntroAlarm_LostCount") + FileBasedPrefs.GetInt("Rat_LostCount"));
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "KillScreen", 10));
     }
 

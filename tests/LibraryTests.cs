@@ -112,6 +112,7 @@ public class LibraryTests
     {
         Game.Start();
         FileBasedPrefs.SetInt("IntroAlarm_WonCount", 1);
+        FileBasedPrefs.SetInt("Rat_WonCount", 1);
         Load("Basement");
         TapeCollectionScript.Instance.OpenMenu();
         Host.Run(1);
@@ -119,7 +120,7 @@ public class LibraryTests
         Move("Move Horizontal", 1);
 
         Assert.Null(GameObject.Find("add to remix"));
-        Assert.Equal("INTROALARM", Text("Tape Title"));
+        Assert.Equal("RAT", Text("Tape Title"));
         Select();
         Move("Move Vertical", -1);
         Select();

@@ -18,7 +18,7 @@ namespace GamePlayer
         public const string BasementCollection = "basement";
 
         // The tapes of the first gauntlet: add each microgame's builder here (bosses, with IsBoss set, in BasementBosses).
-        public static readonly Func<MicroGame>[] BasementTapes = { Microgames.IntroAlarm, Microgames.IntroAlarm };
+        public static readonly Func<MicroGame>[] BasementTapes = { Microgames.IntroAlarm, Microgames.Rat };
         public static readonly Func<MicroGame>[] BasementBosses = { AlarmBoss };
 
         // A stand-in boss until a boss microgame is built: the alarm as its own tape.
