@@ -1,0 +1,56 @@
+using System.Linq;
+using Melnero.MicroGames;
+using UnityEngine;
+
+namespace GamePlayer
+{
+    // Microgames played with the directions, part 1.
+    public static partial class Microgames
+    {
+        // Swing (any direction) as the thrown ball reaches the plate.
+        public static MicroGame Baseball()
+        {
+            GameObject prefab = Host.Prefab("Baseball", root =>
+            {
+                Transform cam = Build.Object("Cam Pivot", root.transform).transform;
+                Transform bat = Build.Object("Bat", cam, -1, -1).transform;
+                GameObject batSprite = Build.Object("Bat Sprite", bat);
+                Build.Renderer(batSprite);
+                Transform ball = Build.Object("Ball", cam, 6, 0).transform;
+                GameObject ballSprite = Build.Object("Ball Sprite", ball);
+                Build.Renderer(ballSprite);
+                GameObject hand = Build.Object("Pitcher Hand", cam, 6, 0);
+                Build.Renderer(hand);
+                GameObject speedLines = Build.Object("Speed Lines", cam);
+                speedLines.SetActive(false);
+                Build.Add<MG_Baseball>(root,
+                    ("_bat", bat),
+                    ("_hitPower", 400f),
+                    ("_rotateDampen", 2f),
+                    ("_maxAngleToHit", 30f),
+                    ("_minAngleToHit", -10f),
+                    ("_ball", ball),
+                    ("_ballDistanceToCatchWindow", 5f),
+                    ("_catchWindowStart", 0.5f),
+                    ("_catchWindowLength", 0.3f),
+                    ("_ballTarget", Build.Object("Ball Target", cam, -6, 0).transform),
+                    ("_ballHitTarget", Build.Object("Ball Hit Target", cam, 8, 6).transform),
+                    ("_speedLines", speedLines),
+                    ("_camPivot", cam),
+                    ("_hand", hand.AddComponent<Squishy3D>()),
+                    ("_intersectPosition", Build.Object("Intersect", cam).transform),
+                    ("_batShake", batSprite.AddComponent<ShakeScript>()),
+                    ("_ballShake", ballSprite.AddComponent<ShakeScript>()),
+                    ("_startAngle", -90f),
+                    ("_snd", Build.Sounds(root.transform, "baseball throw", "swing", "hit", "crowd loosing it")));
+            });
+            return Build.MicroGame("Baseball", prefab, game =>
+            {
+                game.Action = "HIT!";
+                game.WinText = "HOME RUN";
+                game.LoseText = "STRIKE";
+                game.Time = 6;
+            });
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Linq;
+using GamePlayer;
+using UnityEngine;
+using Xunit;
+using GameState = MicrogameController.GameState;
+
+public class DirectionMicrogamesTests
+{
+    private static Rewired.Player Player => Game.Player;
+
+    private static Transform Find(string name)
+    {
+        return Game.Controller.CurrentMicroGameObject.GetComponentsInChildren<Transform>().First(x => x.name == name);
+    }
+
+    [Fact]
+    public void BaseballIsWonBySwingingAsTheBallComes()
+    {
+        Game.Start();
+        Game.Play(Microgames.Baseball());
+        Transform ball = Find("Ball");
+        Assert.True(Host.RunUntil(() => ball.position.x < 4, 4.5f));
+        Player.Press("Move Horizontal");
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
+
+    [Fact]
+    public void BaseballIsLostBySwingingTooEarlyOrNotAtAll()
+    {
+        Game.Start();
+        Game.Play(Microgames.Baseball());
+        Player.Press("Move Vertical");
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
+
+        Game.Start();
+        Game.Play(Microgames.Baseball());
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(5));
+    }
+}
