@@ -37,4 +37,26 @@ public class DirectionMicrogamesTests
         Game.Play(Microgames.Baseball());
         Assert.Equal(GameState.Lost, Game.RunUntilOver(5));
     }
+
+    [Fact]
+    public void ClassroomIsWonByTurningTheHeadUntilTheBell()
+    {
+        Game.Start();
+        Game.Play(Microgames.Classroom());
+        for (int i = 0; i < 20; i++)
+        {
+            Player.SetAxis("Move Horizontal", i % 2 == 0 ? 1 : -1);
+            Host.Run(0.3f);
+        }
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
+
+    [Fact]
+    public void ClassroomIsLostWhenLeftToSleep()
+    {
+        Game.Start();
+        Game.Play(Microgames.Classroom());
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(3));
+    }
 }

@@ -52,5 +52,36 @@ namespace GamePlayer
                 game.Time = 6;
             });
         }
+
+        // Stay awake: keep turning the head (a new direction each time) to push the sleep meter back.
+        public static MicroGame Classroom()
+        {
+            GameObject prefab = Host.Prefab("Classroom", root =>
+            {
+                Transform pivot = Build.Object("Pivot", root.transform).transform;
+                GameObject head = Build.Object("Head Pivot", pivot);
+                GameObject prompts = Build.Object("Prompts", root.transform, 0, -3);
+                Build.Add<MG_Classroom>(root,
+                    ("_driftSpeed", 1.5f),
+                    ("_driftVelRange", new Vector2(-1, 1)),
+                    ("_wakeImpact", 0.6f),
+                    ("_headSprites", new[] { Build.Sprite(), Build.Sprite(), Build.Sprite() }),
+                    ("_headRend", Build.Renderer(head)),
+                    ("_headShake", head.AddComponent<ShakeScript>()),
+                    ("_headPivot", head.transform),
+                    ("_pivot", pivot),
+                    ("_vignettePivot", Build.Object("Vignette", root.transform).transform),
+                    ("_snd", Build.Sounds(root.transform, "sleeping sound")),
+                    ("_prompts", new[] { Build.Renderer(Build.Object("Left", prompts.transform, -1)), Build.Renderer(Build.Object("Right", prompts.transform, 1)) }));
+            });
+            return Build.MicroGame("Classroom", prefab, game =>
+            {
+                game.Action = "STAY AWAKE!";
+                game.WinText = "AWAKE";
+                game.LoseText = "ZZZ...";
+                game.Time = 5;
+                game.IsTimeTrial = true;
+            });
+        }
     }
 }
