@@ -59,4 +59,28 @@ public class DirectionMicrogamesTests
         Game.Play(Microgames.Classroom());
         Assert.Equal(GameState.Lost, Game.RunUntilOver(3));
     }
+
+    [Fact]
+    public void EggIsWonByFlippingItUntilItCracks()
+    {
+        Game.Start();
+        Game.Play(Microgames.Egg());
+        for (int i = 0; i < 3; i++)
+        {
+            Host.Run(1);
+            Player.Press("Move Vertical");
+        }
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
+
+    [Fact]
+    public void EggIsLostWhenItSlidesOffThePan()
+    {
+        Game.Start();
+        Game.Play(Microgames.Egg());
+        Player.SetAxis("Move Horizontal", 1);
+
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(4));
+    }
 }

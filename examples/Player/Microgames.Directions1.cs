@@ -83,5 +83,61 @@ namespace GamePlayer
                 game.IsTimeTrial = true;
             });
         }
+
+        // Flip the egg with Move Vertical up while it is on the pan; tilt the pan with Move Horizontal to keep it there.
+        public static MicroGame Egg()
+        {
+            GameObject prefab = Host.Prefab("Egg", root =>
+            {
+                Transform panPivot = Build.Object("Pan Pivot", root.transform, 0, -2).transform;
+                GameObject pan = Build.Object("Pan", panPivot);
+                pan.AddComponent<BoxCollider2D>().size = new Vector2(4, 0.3f);
+                Build.Renderer(pan);
+                GameObject range = Build.Object("Pan Range", pan.transform, 0, 0.6f);
+                BoxCollider2D rangeBox = range.AddComponent<BoxCollider2D>();
+                rangeBox.size = new Vector2(4, 0.9f);
+                rangeBox.isTrigger = true;
+                GameObject floor = Build.Object("Floor", root.transform, 0, -5);
+                BoxCollider2D floorBox = floor.AddComponent<BoxCollider2D>();
+                floorBox.size = new Vector2(30, 1);
+                floorBox.isTrigger = true;
+
+                GameObject egg = Build.Object("Egg", root.transform, 0, -1.35f);
+                egg.AddComponent<CircleCollider2D>().radius = 0.5f;
+                Rigidbody2D eggBody = egg.AddComponent<Rigidbody2D>();
+                eggBody.gravityScale = 2;
+                GameObject eggSprite = Build.Object("Egg Sprite", egg.transform);
+                GameObject yolk = Build.Object("Yolk", eggSprite.transform);
+                Build.Renderer(yolk);
+                yolk.SetActive(false);
+                SoundManagerScript snd = Build.Sounds(root.transform, "roll", "crack", "land", "jump");
+                MG_Egg game = Build.Add<MG_Egg>(root,
+                    ("_snd", snd),
+                    ("_force", 8f),
+                    ("_panUp", 0.3f),
+                    ("_panDampen", 10f),
+                    ("_panPivot", panPivot),
+                    ("_panRend", pan.transform),
+                    ("_angle", 25f),
+                    ("_egg", eggBody),
+                    ("_rend", Build.Renderer(eggSprite)),
+                    ("_crackSprites", new[] { Build.Sprite(), Build.Sprite(), Build.Sprite(), Build.Sprite() }),
+                    ("_eggSquish", eggSprite.AddComponent<Squishy3D>()),
+                    ("_yolk", yolk.transform),
+                    ("_destabilizeValue", 1f),
+                    ("_rollLoop", snd.transform.Find("roll").GetComponent<AudioSource>()));
+                RemoteBodyScript rangeBody = Build.Add<RemoteBodyScript>(range);
+                Build.Get<OnTrigger2DEvent>(rangeBody, "_onTriggerEnter").AddPersistentListener(game.OnEggInRange);
+                Build.Get<OnTrigger2DEvent>(rangeBody, "_onTriggerExit").AddPersistentListener(game.OnEggOutOfRange);
+                Build.Get<OnTrigger2DEvent>(Build.Add<RemoteBodyScript>(floor), "_onTriggerEnter").AddPersistentListener(game.OutOfRange);
+            });
+            return Build.MicroGame("Egg", prefab, game =>
+            {
+                game.Action = "FLIP!";
+                game.WinText = "CRACKED";
+                game.LoseText = "DROPPED";
+                game.Time = 6;
+            });
+        }
     }
 }
