@@ -83,4 +83,23 @@ public class DirectionMicrogamesTests
 
         Assert.Equal(GameState.Lost, Game.RunUntilOver(4));
     }
+
+    [Fact]
+    public void FingerChopIsWonByChoppingAndDraggingEachFinger()
+    {
+        Game.Start();
+        Game.Play(Microgames.FingerChop());
+        Host.Run(1.5f);
+        for (int i = 0; i < 2; i++)
+        {
+            Player.SetAxis("Move Vertical", -1);
+            Player.SetAxis("Move Horizontal", -1);
+            Host.Run(0.6f);
+            Player.SetAxis("Move Vertical", 0);
+            Player.SetAxis("Move Horizontal", 0);
+            Host.Run(1);
+        }
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
 }

@@ -139,5 +139,47 @@ namespace GamePlayer
                 game.Time = 6;
             });
         }
+
+        // For each hand: chop its finger (Move Vertical down), then hold down and drag it off to the left (Move Horizontal left).
+        public static MicroGame FingerChop()
+        {
+            GameObject splat = Host.Prefab("Splat", root => Build.Renderer(root));
+            GameObject prefab = Host.Prefab("FingerChop", root =>
+            {
+                Transform handPivot = Build.Object("Hand Pivot", root.transform, 8.88f).transform;
+                Transform[] hands = new Transform[2];
+                for (int i = 0; i < hands.Length; i++)
+                {
+                    hands[i] = Build.Object("Hand " + i, handPivot).transform;
+                    Build.Renderer(hands[i].gameObject);
+                    Build.Renderer(Build.Object("fingerPivot", hands[i], 0.5f));
+                    hands[i].gameObject.SetActive(false);
+                }
+                Transform knifeRoot = Build.Object("Knife", root.transform, 0, 1).transform;
+                GameObject knifePivot = Build.Object("Knife Pivot", knifeRoot);
+                GameObject ready = Build.Object("Knife Ready", knifePivot.transform);
+                Build.Renderer(ready);
+                GameObject chop = Build.Object("Knife Chop", knifePivot.transform, 0, -1);
+                Build.Renderer(chop);
+                Build.Add<MG_FingerChop>(root,
+                    ("_snd", Build.Sounds(root.transform, "drag", "chop")),
+                    ("_knifeAcc", 30f),
+                    ("_hands", hands),
+                    ("_handPivot", handPivot),
+                    ("_knifePivot", knifePivot.transform),
+                    ("_knifeReady", ready),
+                    ("_knifeChop", chop),
+                    ("_squishKnife", knifePivot.AddComponent<Squishy3D>()),
+                    ("_squishHand", handPivot.gameObject.AddComponent<Squishy3D>()),
+                    ("_splatPrefab", splat));
+            });
+            return Build.MicroGame("FingerChop", prefab, game =>
+            {
+                game.Action = "CHOP!";
+                game.WinText = "DELICIOUS";
+                game.LoseText = "TOO SLOW";
+                game.Time = 6;
+            });
+        }
     }
 }
