@@ -102,4 +102,32 @@ public class DirectionMicrogamesTests
 
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
+
+    [Fact]
+    public void GhostIsWonByHoppingAroundItUntilTheEnd()
+    {
+        Game.Start();
+        Random.InitState(1);
+        Game.Play(Microgames.Ghost());
+        Host.Run(1.2f);
+        foreach (char c in "RR...D..LLLL...UU..RRRR")
+        {
+            string axis = c == 'L' || c == 'R' ? "Move Horizontal" : "Move Vertical";
+            Player.SetAxis(axis, c == 'R' || c == 'U' ? 1 : c == '.' ? 0 : -1);
+            Host.Step();
+            Player.SetAxis(axis, 0);
+            Host.Run(0.25f);
+        }
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
+
+    [Fact]
+    public void GhostIsLostWhenItCatchesThePawn()
+    {
+        Game.Start();
+        Random.InitState(1);
+        Game.Play(Microgames.Ghost());
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(4));
+    }
 }

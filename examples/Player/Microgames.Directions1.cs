@@ -181,5 +181,56 @@ namespace GamePlayer
                 game.Time = 6;
             });
         }
+
+        // Hop the pawn around the board (one hop per press) away from the ghost until time runs out.
+        public static MicroGame Ghost()
+        {
+            GameObject prefab = Host.Prefab("Ghost", root =>
+            {
+                GameObject pawn = Build.Object("Pawn", root.transform);
+                pawn.AddComponent<CircleCollider2D>().radius = 0.4f;
+                pawn.AddComponent<Rigidbody2D>().isKinematic = true;
+                GameObject anglePivot = Build.Object("Angle Pivot", pawn.transform);
+                GameObject pawnSprite = Build.Object("Pawn Sprite", anglePivot.transform);
+                Build.Renderer(pawnSprite);
+                GameObject ghost = Build.Object("Ghost", root.transform, -4.5f, 1.5f);
+                CircleCollider2D ghostCircle = ghost.AddComponent<CircleCollider2D>();
+                ghostCircle.radius = 0.5f;
+                ghostCircle.isTrigger = true;
+                GameObject flip = Build.Object("Flip Pivot", ghost.transform);
+                Build.Renderer(flip);
+                Transform[] targets = new Transform[15];
+                for (int i = 0; i < targets.Length; i++)
+                {
+                    targets[i] = Build.Object("Ghost Target", root.transform, (i % 5 - 2) * 1.5f, (i / 5 - 1) * 1.5f).transform;
+                }
+                MG_Ghost game = Build.Add<MG_Ghost>(root,
+                    ("_timeBetweenChangeDirectionRange", new Vector2(0.5f, 1)),
+                    ("_ghostSpeed", 3f),
+                    ("_ghostTurnSpeed", 4f),
+                    ("_speedIncrease", 3f),
+                    ("_pawn", pawn.transform),
+                    ("_ghost", ghost.transform),
+                    ("_edges", new Vector2(3, 1.5f)),
+                    ("_center", Vector2.zero),
+                    ("_distancePerHop", 1.5f),
+                    ("_squish", pawnSprite.AddComponent<Squishy3D>()),
+                    ("_bounce", Build.Add<BouncerScript>(pawnSprite, ("_force", 5f), ("_gravity", 40f))),
+                    ("_anglePivot", anglePivot.transform),
+                    ("_ghostTargets", targets),
+                    ("_flipPivot", flip.transform),
+                    ("_shakes", new[] { flip.AddComponent<ShakeScript>() }),
+                    ("_snd", Build.Sounds(root.transform, "boo", "move", "captured")));
+                Build.Get<OnTrigger2DEvent>(Build.Add<RemoteBodyScript>(ghost), "_onTriggerEnter").AddPersistentListener(game.OnTouchGhost);
+            });
+            return Build.MicroGame("Ghost", prefab, game =>
+            {
+                game.Action = "ESCAPE!";
+                game.WinText = "SAFE";
+                game.LoseText = "BOO!";
+                game.Time = 5;
+                game.IsTimeTrial = true;
+            });
+        }
     }
 }
