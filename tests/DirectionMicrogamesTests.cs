@@ -130,4 +130,22 @@ public class DirectionMicrogamesTests
         Game.Play(Microgames.Ghost());
         Assert.Equal(GameState.Lost, Game.RunUntilOver(4));
     }
+
+    [Fact]
+    public void GrabMilkIsWonByLiftingTheMilkWithTheCrane()
+    {
+        Game.Start();
+        Random.InitState(2);
+        Game.Play(Microgames.GrabMilk());
+        Transform crane = Find("Crane"), milk = Find("Milk(Clone)");
+        float side = Mathf.Sign(milk.position.x - crane.position.x);
+        Player.SetAxis("Move Horizontal", side);
+        Assert.True(Host.RunUntil(() => (milk.position.x - crane.position.x) * side < 0.35f, 2));
+        Player.SetAxis("Move Horizontal", 0);
+        Host.Run(0.3f);
+        Player.SetAxis("Move Vertical", -1);
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(2));
+        Assert.Equal(crane, milk.parent.parent.parent);
+    }
 }

@@ -232,5 +232,63 @@ namespace GamePlayer
                 game.IsTimeTrial = true;
             });
         }
+
+        // Move the crane (Move Horizontal) over the milk among the food, lower the claw (Move Vertical down) and lift it out.
+        public static MicroGame GrabMilk()
+        {
+            GameObject milk = Host.Prefab("Milk", root =>
+            {
+                root.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1.2f);
+                Build.Renderer(root);
+            });
+            var foods = new System.Collections.Generic.List<GameObject>
+            {
+                Host.Prefab("Bread", root => Build.Renderer(root)),
+                Host.Prefab("Cheese", root => Build.Renderer(root)),
+            };
+            GameObject prefab = Host.Prefab("GrabMilk", root =>
+            {
+                MG_GrabMilk game = Build.Add<MG_GrabMilk>(root,
+                    ("_milk", milk),
+                    ("_foods", foods),
+                    ("_snd", Build.Sounds(root.transform)),
+                    ("_foodSpawnHeight", -3f),
+                    ("_spawnEdge", 6f),
+                    ("_piecesToSpawn", 9));
+                GameObject crane = Build.Object("Crane", root.transform, -5, 2);
+                GameObject sway = Build.Object("Claw Sway", crane.transform);
+                GameObject bottom = Build.Object("Claw", sway.transform);
+                BoxCollider2D claw = bottom.AddComponent<BoxCollider2D>();
+                claw.size = new Vector2(0.6f, 1);
+                claw.isTrigger = true;
+                bottom.AddComponent<Rigidbody2D>().isKinematic = true;
+                SpriteRenderer grab = Build.Renderer(Build.Object("Claw Grab", bottom.transform));
+                grab.enabled = false;
+                MG_GrabMilk_Crane craneScript = Build.Add<MG_GrabMilk_Crane>(crane,
+                    ("_mg", game),
+                    ("_speed", 40f),
+                    ("_dampen", 10f),
+                    ("_clampArea", true),
+                    ("_edge", 6f),
+                    ("_bottomSway", sway.AddComponent<SwayScript>()),
+                    ("_swayScaleSpeed", 4f),
+                    ("_bottomSquish", sway.AddComponent<Squishy3D>()),
+                    ("_bottomTransform", bottom.transform),
+                    ("_grabHeight", -5f),
+                    ("_grabSpeed", 10f),
+                    ("_grabWaitTime", 0.5f),
+                    ("_snd", Build.Sounds(crane.transform, "crane loop", "move", "grab")),
+                    ("_IdleRender", Build.Renderer(Build.Object("Claw Idle", bottom.transform))),
+                    ("_grabRender", grab));
+                Build.Get<OnTrigger2DEvent>(Build.Add<RemoteBodyScript>(bottom), "_onTriggerEnter").AddPersistentListener(craneScript.GrabMilk);
+            });
+            return Build.MicroGame("GrabMilk", prefab, game =>
+            {
+                game.Action = "GRAB THE MILK!";
+                game.WinText = "GOT MILK";
+                game.LoseText = "NO MILK";
+                game.Time = 6;
+            });
+        }
     }
 }
