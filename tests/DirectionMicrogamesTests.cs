@@ -148,4 +148,20 @@ public class DirectionMicrogamesTests
         Assert.Equal(GameState.Won, Game.RunUntilOver(2));
         Assert.Equal(crane, milk.parent.parent.parent);
     }
+
+    [Fact]
+    public void GraterIsWonByGratingDownAndUpAgain()
+    {
+        Game.Start();
+        Game.Play(Microgames.Grater());
+        for (int i = 0; i < 3; i++)
+        {
+            Player.SetAxis("Move Vertical", -1);
+            Host.Run(0.5f);
+            Player.SetAxis("Move Vertical", 1);
+            Host.Run(0.2f);
+        }
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
 }

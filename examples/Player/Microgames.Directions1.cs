@@ -290,5 +290,43 @@ namespace GamePlayer
                 game.Time = 6;
             });
         }
+
+        // Grate the finger: push the grater down (Move Vertical down), then back up, again and again until it is done.
+        public static MicroGame Grater()
+        {
+            GameObject prefab = Host.Prefab("Grater", root =>
+            {
+                GameObject grater = Build.Object("Grater", root.transform);
+                Build.Renderer(grater);
+                GameObject hand = Build.Object("Hand", root.transform, 0, 2);
+                GameObject finger = Build.Object("Finger", hand.transform);
+                Build.Renderer(finger);
+                Build.Add<MG_Grater>(root,
+                    ("_snd", Build.Sounds(root.transform, "down", "up")),
+                    ("_grater", grater.transform),
+                    ("_finger", finger.transform),
+                    ("_grateDistance", 1f),
+                    ("_fingerDestination", Build.Object("Finger Destination", root.transform, 0, 0.5f).transform),
+                    ("_fingerStart", Build.Object("Finger Start", root.transform, 0, 2).transform),
+                    ("_grateSpeed", 10f),
+                    ("_grateUpspeed", 10f),
+                    ("_progressSpeed", 5f),
+                    ("_progressIncrease", 0.2f),
+                    ("_maxProgress", 0.5f),
+                    ("_grateProgressNeeded", 2f),
+                    ("_graterSquish", grater.AddComponent<Squishy3D>()),
+                    ("_handSquish", hand.AddComponent<Squishy3D>()),
+                    ("_ps", Build.Object("Particles", root.transform).AddComponent<ParticleSystem>()),
+                    ("_bloodMask", Build.Object("Blood Mask", finger.transform).transform),
+                    ("_bloodMaskDestination", new Vector3(0, 0.5f, 0)));
+            });
+            return Build.MicroGame("Grater", prefab, game =>
+            {
+                game.Action = "GRATE!";
+                game.WinText = "GRATED";
+                game.LoseText = "TOO SLOW";
+                game.Time = 5;
+            });
+        }
     }
 }
