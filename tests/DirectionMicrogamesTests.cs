@@ -164,4 +164,20 @@ public class DirectionMicrogamesTests
 
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
+
+    [Fact]
+    public void GraveIsWonByDiggingEachPatch()
+    {
+        Game.Start();
+        Game.Play(Microgames.Grave());
+        for (int i = 0; i < 3; i++)
+        {
+            Player.SetAxis("Move Vertical", -1);
+            Host.Run(0.2f);
+            Player.SetAxis("Move Vertical", 0);
+            Host.Run(0.2f);
+        }
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
 }

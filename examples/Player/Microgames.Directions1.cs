@@ -328,5 +328,36 @@ namespace GamePlayer
                 game.Time = 5;
             });
         }
+
+        // Dig each dirt patch: push the shovel in (Move Vertical down), hold a moment, and let go.
+        public static MicroGame Grave()
+        {
+            GameObject prefab = Host.Prefab("Grave", root =>
+            {
+                MG_Grave_Dirtpatch[] patches = new MG_Grave_Dirtpatch[3];
+                for (int i = 0; i < patches.Length; i++)
+                {
+                    GameObject patch = Build.Object("Dirt Patch " + i, root.transform, 0, -1 - i * 0.3f);
+                    SpriteRenderer rend = Build.Renderer(patch);
+                    rend.sortingOrder = 10 - i;
+                    patches[i] = Build.Add<MG_Grave_Dirtpatch>(patch, ("Rend", rend), ("_shake", patch.AddComponent<ShakeScript>()));
+                }
+                GameObject anglePivot = Build.Object("Angle Pivot", root.transform);
+                GameObject shovel = Build.Object("Shovel", anglePivot.transform, 0, 1.5f);
+                Build.Add<MG_Grave>(root,
+                    ("_snd", Build.Sounds(root.transform, "shovel", "shovelcomplete")),
+                    ("_shovel", Build.Renderer(shovel)),
+                    ("_anglePivot", anglePivot.transform),
+                    ("_patches", patches),
+                    ("_baseCooldown", 0.15f));
+            });
+            return Build.MicroGame("Grave", prefab, game =>
+            {
+                game.Action = "DIG!";
+                game.WinText = "DUG";
+                game.LoseText = "TOO SLOW";
+                game.Time = 4;
+            });
+        }
     }
 }
