@@ -180,4 +180,31 @@ public class DirectionMicrogamesTests
 
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
+
+    [Fact]
+    public void GuillotineIsWonBySlicingEachMelonUnderTheBlade()
+    {
+        Game.Start();
+        Random.InitState(3);
+        Game.Play(Microgames.Guillotine());
+        for (int i = 0; i < 400 && Game.Controller.IsGameBusy(); i++)
+        {
+            if (Object.FindObjectsOfType<MG_Guillotine_Melon>().Any(x => !x.Sliced && Mathf.Abs(x.transform.position.x) < 0.3f))
+            {
+                Player.Press("Move Horizontal");
+            }
+            Host.Step();
+        }
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(0));
+        Assert.True(Object.FindObjectsOfType<MG_Guillotine_Melon>().Count(x => x.Sliced) >= 2);
+    }
+
+    [Fact]
+    public void GuillotineIsLostWhenAMelonGetsThrough()
+    {
+        Game.Start();
+        Game.Play(Microgames.Guillotine());
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(4));
+    }
 }

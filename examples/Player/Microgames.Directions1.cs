@@ -359,5 +359,58 @@ namespace GamePlayer
                 game.Time = 4;
             });
         }
+
+        // Drop the blade (any direction) on each melon as it passes under it; an unsliced melon that gets through loses.
+        public static MicroGame Guillotine()
+        {
+            GameObject melon = Host.Prefab("Melon", root =>
+            {
+                root.transform.position = new Vector3(-8, 0, 0);
+                root.AddComponent<CircleCollider2D>().radius = 0.5f;
+                root.AddComponent<Rigidbody2D>().isKinematic = true;
+                GameObject unsliced = Build.Object("Unsliced", root.transform);
+                Build.Renderer(unsliced);
+                GameObject left = Build.Object("Sliced Left", root.transform);
+                Build.Renderer(left);
+                left.SetActive(false);
+                GameObject right = Build.Object("Sliced Right", root.transform);
+                Build.Renderer(right);
+                right.SetActive(false);
+                Build.Add<MG_Guillotine_Melon>(root,
+                    ("_speedRange", new Vector2(3.5f, 4.5f)),
+                    ("_unsliced", unsliced),
+                    ("_slicedLeft", left),
+                    ("_slicedRight", right),
+                    ("_maxX", 2f),
+                    ("_squish", unsliced.AddComponent<Squishy3D>()),
+                    ("_shake", unsliced.AddComponent<ShakeScript>()));
+            });
+            GameObject prefab = Host.Prefab("Guillotine", root =>
+            {
+                BoxCollider2D zone = root.AddComponent<BoxCollider2D>();
+                zone.size = new Vector2(1.6f, 2);
+                zone.isTrigger = true;
+                GameObject blade = Build.Object("Blade", root.transform, 0, 3);
+                Build.Renderer(blade);
+                GameObject flash = Build.Object("Flash", root.transform);
+                flash.SetActive(false);
+                Build.Add<MG_Guillotine>(root,
+                    ("_snd", Build.Sounds(root.transform, "meloncut", "blade")),
+                    ("_timeBetweenMelonsRange", new Vector2(1.2f, 1.8f)),
+                    ("_cooldown", 0.3f),
+                    ("_melons", new[] { melon }),
+                    ("_guillotine", blade.transform),
+                    ("_guillotineTarget", Build.Object("Blade Target", root.transform, 0, 0.5f).transform),
+                    ("_flash", flash));
+            });
+            return Build.MicroGame("Guillotine", prefab, game =>
+            {
+                game.Action = "SLICE!";
+                game.WinText = "SLICED";
+                game.LoseText = "MISSED";
+                game.Time = 6;
+                game.IsTimeTrial = true;
+            });
+        }
     }
 }
