@@ -207,4 +207,18 @@ public class DirectionMicrogamesTests
         Game.Play(Microgames.Guillotine());
         Assert.Equal(GameState.Lost, Game.RunUntilOver(4));
     }
+
+    [Fact]
+    public void HangmanMovesTheChalkToTheLetterAndIsWonAtTheEnd()
+    {
+        Game.Start();
+        Game.Play(Microgames.Hangman());
+        Player.Press("Move Horizontal");
+        Host.Run(0.2f);
+        Player.Press("Move Horizontal");
+        Host.Run(1);
+
+        Assert.Equal(Find("Letter 2").position.x, Find("Chalk").position.x, 0.1);
+        Assert.Equal(GameState.Won, Game.RunUntilOver(4));
+    }
 }

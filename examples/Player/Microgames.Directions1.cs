@@ -412,5 +412,34 @@ namespace GamePlayer
                 game.IsTimeTrial = true;
             });
         }
+
+        // Move the chalk between the letters (Move Horizontal); the code sets no result, so it is won at time-out.
+        public static MicroGame Hangman()
+        {
+            GameObject prefab = Host.Prefab("Hangman", root =>
+            {
+                Squishy3D[] letters = new Squishy3D[3];
+                for (int i = 0; i < letters.Length; i++)
+                {
+                    GameObject letter = Build.Object("Letter " + i, root.transform, (i - 1) * 2, -2);
+                    Build.Renderer(letter);
+                    letters[i] = letter.AddComponent<Squishy3D>();
+                }
+                GameObject chalk = Build.Object("Chalk", root.transform);
+                Build.Renderer(chalk);
+                Build.Add<MG_Hangman>(root,
+                    ("_letterOptions", letters),
+                    ("_chalk", chalk.transform),
+                    ("_chalkSquish", chalk.AddComponent<Squishy3D>()));
+            });
+            return Build.MicroGame("Hangman", prefab, game =>
+            {
+                game.Action = "GUESS!";
+                game.WinText = "SAVED";
+                game.LoseText = "HANGED";
+                game.Time = 4;
+                game.IsTimeTrial = true;
+            });
+        }
     }
 }
