@@ -221,4 +221,16 @@ public class DirectionMicrogamesTests
         Assert.Equal(Find("Letter 2").position.x, Find("Chalk").position.x, 0.1);
         Assert.Equal(GameState.Won, Game.RunUntilOver(4));
     }
+
+    [Fact]
+    public void HotDogIsWonByPushingTheScissorsAlongTheCut()
+    {
+        Game.Start();
+        Game.Play(Microgames.HotDog());
+        Host.Run(1.5f);
+        Player.SetAxis("Move Horizontal", 1);
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(3));
+        Assert.True(Find("Scissor").position.x > 2);
+    }
 }

@@ -441,5 +441,55 @@ namespace GamePlayer
                 game.IsTimeTrial = true;
             });
         }
+
+        // Push the scissors along the cut (Move Horizontal right) until the hot dog is cut open.
+        public static MicroGame HotDog()
+        {
+            GameObject droplet = Host.Prefab("Droplet", root => Build.Add<MG_HotDog_Droplet>(root,
+                ("_fadeSpeedRange", new Vector2(2, 4)),
+                ("_lifeTimeRange", new Vector2(0.3f, 0.6f)),
+                ("_speed", 5f),
+                ("_rend", Build.Renderer(root))));
+            GameObject prefab = Host.Prefab("HotDog", root =>
+            {
+                System.Type scissorType = typeof(MG_HotDog).GetNestedType("ScissorObject", System.Reflection.BindingFlags.NonPublic);
+                GameObject scissor = Build.Object("Scissor", root.transform, -3, 2);
+                GameObject scissorSprite = Build.Object("Scissor Sprite", scissor.transform);
+                Transform[] path = new Transform[4];
+                for (int i = 0; i < path.Length; i++)
+                {
+                    path[i] = Build.Object("Cut Point " + i, root.transform, -3 + i * 2, 0).transform;
+                }
+                Transform lacMask = Build.Object("Laceration Mask", root.transform, -3, 0).transform;
+                Transform lacMaskTarget = Build.Object("Laceration Mask Target", root.transform, 3, 0).transform;
+                System.Array scissorObjects = System.Array.CreateInstance(scissorType, 1);
+                scissorObjects.SetValue(Build.New(scissorType, ("transf", lacMask), ("positions", new[] { lacMaskTarget })), 0);
+                Build.Add<MG_HotDog>(root,
+                    ("_speed", 3f),
+                    ("_dampen", 2f),
+                    ("_cutDampenRange", new Vector2(1, 4)),
+                    ("_maxTimePerCut", 3f),
+                    ("_snd", Build.Sounds(root.transform, "hit", "cutloop", "drop")),
+                    ("_scissor", Build.New(scissorType, ("transf", scissor.transform), ("positions", path))),
+                    ("_scissorObjects", scissorObjects),
+                    ("_lacMask", lacMask),
+                    ("_lacMaskTarget", lacMaskTarget),
+                    ("_scissorTarget", path[0]),
+                    ("_scissorSway", scissorSprite.AddComponent<SwayScript>()),
+                    ("_scissorRend", Build.Renderer(scissorSprite)),
+                    ("_scissorBloody", Build.Sprite()),
+                    ("_dropletFreq", 5),
+                    ("_dropletRange", 0.3f),
+                    ("_dropletPrefab", droplet),
+                    ("_dropletSpawn", scissor.transform));
+            });
+            return Build.MicroGame("HotDog", prefab, game =>
+            {
+                game.Action = "CUT!";
+                game.WinText = "";
+                game.LoseText = "TOO SLOW";
+                game.Time = 5;
+            });
+        }
     }
 }
