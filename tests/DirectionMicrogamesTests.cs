@@ -233,4 +233,29 @@ public class DirectionMicrogamesTests
         Assert.Equal(GameState.Won, Game.RunUntilOver(3));
         Assert.True(Find("Scissor").position.x > 2);
     }
+
+    [Fact]
+    public void IcecubeIsWonByDroppingTheCubeIntoTheDrink()
+    {
+        Game.Start();
+        Game.Play(Microgames.Icecube());
+        Transform hand = Find("Hand");
+        Player.SetAxis("Move Horizontal", 1);
+        Assert.True(Host.RunUntil(() => hand.position.x > 1.5f, 2));
+        Player.SetAxis("Move Horizontal", 0);
+        Host.Run(0.5f);
+        Player.SetAxis("Move Vertical", -1);
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(2));
+    }
+
+    [Fact]
+    public void IcecubeIsLostWhenTheCubeMissesTheGlass()
+    {
+        Game.Start();
+        Game.Play(Microgames.Icecube());
+        Player.SetAxis("Move Vertical", -1);
+
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(3));
+    }
 }

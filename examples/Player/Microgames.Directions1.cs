@@ -491,5 +491,51 @@ namespace GamePlayer
                 game.Time = 5;
             });
         }
+
+        // Move the hand (Move Horizontal) over the glass and drop the ice cube in (Move Vertical down).
+        public static MicroGame Icecube()
+        {
+            GameObject prefab = Host.Prefab("Icecube", root =>
+            {
+                GameObject hand = Build.Object("Hand", root.transform, -2, 3);
+                GameObject handSprite = Build.Object("Hand Sprite", hand.transform);
+                Build.Renderer(handSprite);
+                GameObject cube = Build.Object("Ice Cube", hand.transform, 0, -0.5f);
+                cube.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+                Rigidbody2D cubeBody = cube.AddComponent<Rigidbody2D>();
+                cubeBody.isKinematic = true;
+                Build.Renderer(cube);
+                GameObject glass = Build.Object("Glass", root.transform, 2, -3);
+                Wall(glass.transform, "glass left", -0.9f, 0, 0.2f, 1.6f);
+                Wall(glass.transform, "glass right", 0.9f, 0, 0.2f, 1.6f);
+                Wall(glass.transform, "glass bottom", 0, -0.9f, 2, 0.2f);
+                Wall(glass.transform, "drink", 0, -0.3f, 1.6f, 0.8f).isTrigger = true;
+                SoundManagerScript snd = Build.Sounds(root.transform, "drop", "water", "glass");
+                Build.Add<MG_icecube_cube>(cube, ("_snd", snd));
+                Build.Add<MG_Icecube>(root,
+                    ("_pivot", hand.transform),
+                    ("_speed", 30f),
+                    ("_dampen", 8f),
+                    ("_sway", handSprite.AddComponent<SwayScript>()),
+                    ("_iceRB", cubeBody),
+                    ("_velIncrease", 0.5f),
+                    ("_snd", snd),
+                    ("_squish", handSprite.AddComponent<Squishy3D>()));
+            });
+            return Build.MicroGame("Icecube", prefab, game =>
+            {
+                game.Action = "DROP!";
+                game.WinText = "REFRESHING";
+                game.LoseText = "MISSED";
+                game.Time = 5;
+            });
+        }
+
+        private static BoxCollider2D Wall(Transform parent, string name, float x, float y, float width, float height)
+        {
+            BoxCollider2D box = Build.Object(name, parent, x, y).AddComponent<BoxCollider2D>();
+            box.size = new Vector2(width, height);
+            return box;
+        }
     }
 }

@@ -54,6 +54,7 @@ public class MG_Icecube : MonoBehaviour {
 
             _snd.PlaySound("drop");
             _squish.Squish();
+            yield return null;
         }
     }
 }
