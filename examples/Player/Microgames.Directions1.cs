@@ -1,4 +1,4 @@
-using System.Linq;
+using System.Collections.Generic;
 using Melnero.MicroGames;
 using UnityEngine;
 
@@ -241,7 +241,7 @@ namespace GamePlayer
                 root.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1.2f);
                 Build.Renderer(root);
             });
-            var foods = new System.Collections.Generic.List<GameObject>
+            List<GameObject> foods = new List<GameObject>
             {
                 Host.Prefab("Bread", root => Build.Renderer(root)),
                 Host.Prefab("Cheese", root => Build.Renderer(root)),
@@ -251,7 +251,6 @@ namespace GamePlayer
                 MG_GrabMilk game = Build.Add<MG_GrabMilk>(root,
                     ("_milk", milk),
                     ("_foods", foods),
-                    ("_snd", Build.Sounds(root.transform)),
                     ("_foodSpawnHeight", -3f),
                     ("_spawnEdge", 6f),
                     ("_piecesToSpawn", 9));
