@@ -154,10 +154,11 @@ public class DirectionMicrogamesTests
     {
         Game.Start();
         Game.Play(Microgames.Grater());
+        Host.Run(0.2f);
         for (int i = 0; i < 3; i++)
         {
             Player.SetAxis("Move Vertical", -1);
-            Host.Run(0.5f);
+            Host.Run(0.9f);
             Player.SetAxis("Move Vertical", 1);
             Host.Run(0.2f);
         }
@@ -254,6 +255,7 @@ public class DirectionMicrogamesTests
     {
         Game.Start();
         Game.Play(Microgames.Icecube());
+        Host.Run(0.2f);
         Player.SetAxis("Move Vertical", -1);
 
         Assert.Equal(GameState.Lost, Game.RunUntilOver(3));

@@ -54,7 +54,6 @@ public class MG_Icecube : MonoBehaviour {
 
             _snd.PlaySound("drop");
             _squish.Squish();
-            yield return null;
         }
     }
 }
