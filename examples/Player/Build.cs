@@ -75,7 +75,7 @@ namespace GamePlayer
                 foreach (FieldInfo info in type.GetFields(AnyInstance | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = info.IsPublic || info.GetCustomAttribute<SerializeField>() != null;
-                    if (!serialized || info.IsNotSerialized || info.IsInitOnly || info.GetValue(target) != null)
+                    if (!serialized || info.GetCustomAttribute<NonSerializedAttribute>() != null || info.IsInitOnly || info.GetValue(target) != null)
                     {
                         continue;
                     }
@@ -93,7 +93,7 @@ namespace GamePlayer
                         info.SetValue(target, Activator.CreateInstance(fieldType));
                     }
                     else if (fieldType.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(fieldType)
-                        && fieldType.IsSerializable && !fieldType.IsAbstract && fieldType.GetConstructor(Type.EmptyTypes) != null)
+                        && fieldType.GetCustomAttribute<SerializableAttribute>() != null && !fieldType.IsAbstract && fieldType.GetConstructor(Type.EmptyTypes) != null)
                     {
                         object value = Activator.CreateInstance(fieldType);
                         FillSerialized(value);
