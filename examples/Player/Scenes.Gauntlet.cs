@@ -42,7 +42,7 @@ namespace GamePlayer
                     bossMicroGames = BasementBosses.Select(x => x()).ToList(),
                 },
                 new GameInfo.MicroGameCollection { collectionName = "remix" },
-                new GameInfo.MicroGameCollection { collectionName = RestaurantCollection, microGames = RestaurantTapes.Select(x => x()).ToList() },
+                new GameInfo.MicroGameCollection { collectionName = RestaurantCollection, microGames = RestaurantTapes.Select(Tape).ToList() },
             };
         }
 
@@ -249,7 +249,7 @@ namespace GamePlayer
             vcr.AddClip(new AnimationClip { name = "libraryinserttape" }, "libraryinserttape");
             vcr.AddClip(new AnimationClip { name = "librarytakeouttape" }, "librarytakeouttape");
             TapeCollectionScript tapes = Build.Add<TapeCollectionScript>(library,
-                ("_includedMicrogames", gameInfo._microGameCollections.Where(x => x.collectionName != "remix").SelectMany(x => x.microGames.Concat(x.bossMicroGames)).ToArray()),
+                ("_includedMicrogames", gameInfo._microGameCollections.Where(x => x.collectionName != "remix").SelectMany(x => x.microGames.Concat(x.bossMicroGames)).Distinct().ToArray()),
                 ("_menu", menu),
                 ("_canvas", Hidden(ui.gameObject.AddComponent<CanvasGroup>())),
                 ("_vcrPivot", Lerper("VCR Pivot", library.transform, "up")),

@@ -17,7 +17,13 @@ namespace GamePlayer
         public const string RestaurantCollection = "restaurant";
 
         // The cooking tapes the orders are played on (the recipes the hall's quest counts).
-        public static readonly Func<MicroGame>[] RestaurantTapes = { Microgames.Garlic, Microgames.Rat, Microgames.Octopus, Microgames.MeatGrinder, Microgames.Skewer };
+        public static readonly Func<MicroGame>[] RestaurantTapes = { Microgames.Garlic, Microgames.Rat, Microgames.Grater, Microgames.Octopus, Microgames.MeatGrinder, Microgames.Skewer };
+
+        // One asset per tape, as in Unity: a tape an earlier collection holds is shared, not built again.
+        private static MicroGame Tape(Func<MicroGame> builder)
+        {
+            return Resources.Load<MicroGame>("Microgames/" + builder.Method.Name) ?? builder();
+        }
 
         // World cursor layers: what it points at, and the floor a dragged thing follows.
         private const int CursorLayer = 9, DragLayer = 10;
