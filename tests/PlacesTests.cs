@@ -143,19 +143,35 @@ public class PlacesTests
         Assert.Empty(Host.Errors);
     }
 
+    private static bool Opens(MG_Pipes_Pipe pipe, MG_Pipes_Pipe to)
+    {
+        return Build.Get<Transform[]>(pipe, "_directions").Any(d => Vector2.Distance(d.position, to.transform.position) < 0.5f);
+    }
+
     [Fact]
-    public void TheSewerDrainsOnceTheMicrogameThatLinkedThePipesIsOverAndStaysDrained()
+    public void TheSewerDrainsAfterItsPipesAreLinkedWhileTheValveWaitsAndStaysDrained()
     {
         Load(Scenes.Sewer);
         Transform water = WaterScript.Instance.transform;
         InteractableScript valve = GameObject.Find("Valve").GetComponent<InteractableScript>();
-        MainCameraScript.Instance.ShowMicroGameDuringGameplay(Microgames.IntroAlarm(), 1, false, false, 0, 0, null);
-        Host.Run(0.5f);
-        WaterScript.Instance.SetWaterLevelAfterMicroGame(1); // what MG_SewerPipes does when its pipes link up
+        Use("Valve");
+        Read("THE PIPES ARE ALL MIXED UP.");
+        Assert.True(Host.RunUntil(() => Game.Controller && Game.Controller.IsGameBusy(), 2));
+        MG_Pipes_Pipe[] pipes = MG_SewerPipes.Instance.CurrentPipes; // the turning pipes, then the start and the end
+        for (int i = 0; i < pipes.Length - 2; i++)
+        {
+            MG_Pipes_Pipe from = i == 0 ? pipes[^2] : pipes[i - 1], to = i == pipes.Length - 3 ? pipes[^1] : pipes[i + 1];
+            while (!Opens(pipes[i], from) || !Opens(pipes[i], to))
+            {
+                Game.Click(pipes[i]);
+                Host.Run(0.3f);
+            }
+        }
         Host.Run(1);
         Assert.Equal(0, water.position.y);
-        Assert.True(Host.RunUntil(() => !MainCameraScript.Instance.ShowingMicroGameDuringGameplay, 10));
-        Host.Run(0.5f);
+        Game.Click(Game.Controller.ReturnButton);
+        Assert.True(Host.RunUntil(() => !MainCameraScript.Instance.ShowingMicroGameDuringGameplay, 3));
+        Host.Run(0.2f);
         Assert.Equal(1, FileBasedPrefs.GetInt("SewerWaterLevel"));
         Assert.False(Build.Get<bool>(valve, "_canInteract"));
         Assert.True(Host.RunUntil(() => water.position.y < -1.99f, 3));

@@ -212,7 +212,7 @@ namespace GamePlayer
             Place.Arrival("FromManhole", party, 0, 0, null, null);
             Build.Add<LightingGroup>(Build.Object("Lighting"));
             DialogueChunk pipes = Chunk("THE PIPES ARE ALL MIXED UP.");
-            pipes.extraOptions.doMicrogameAfterText = (MicroGame)typeof(Microgames).GetMethod("SewerPipes")?.Invoke(null, null);
+            pipes.extraOptions.doMicrogameAfterText = Microgames.SewerPipes();
             InteractableScript valve = Place.Talk("Valve", 0, 0, Chunks(pipes));
             GameObject flooded = Build.Object("Flooded Tunnel");
             GameObject drained = Build.Object("Drained Tunnel");
