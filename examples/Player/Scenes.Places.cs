@@ -92,7 +92,7 @@ namespace GamePlayer
         [Scene("ClassroomDream")]
         public static void ClassroomDreamScene()
         {
-            Place.Dream(Classroom, "");
+            Place.Dream(Classroom, "-1");
         }
 
         [Scene("CabinDream")]
