@@ -267,7 +267,7 @@ namespace GamePlayer
             Place.Arrival("From" + SchoolOutside, party, 2, 3, Place.Point("Stall Front", 2, 1), () => toilets.SaveWarpInfo(SchoolOutside));
         }
 
-        // The mansion's entrance hall: the door swings open and the party walks in.
+        // The mansion's entrance hall: the door swings open and the party walks in; it shuts and the player walks on (EntranceHallScript's walk keeps the control).
         [Scene(EntranceHall)]
         public static void EntranceHallScene()
         {
