@@ -45,6 +45,10 @@ namespace GamePlayer
             Interactable("Stairs", null, new Vector3(0, 0, -3),
                 ("_type", InteractType(2)),
                 ("_warp", Build.New(typeof(WarpSettings), ("sceneName", Basement), ("warpMessage", "FromStairs"))));
+            Build.Add<WarpScript>(Build.Object("Arrival From Graveyard", null, -6, 0, 0),
+                ("_warpMessage", "FromGraveyard"),
+                ("_playerGroup", party.gameObject),
+                ("_playerTarget", Build.Object("Graveyard Arrival Target", null, -6, 0, 2).transform));
             Build.Add<WarpScript>(Build.Object("Arrival From Stairs", null, 6, 0, 0),
                 ("_warpMessage", "FromStairs"),
                 ("_playerGroup", party.gameObject),
