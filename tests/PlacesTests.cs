@@ -191,7 +191,8 @@ public class PlacesTests
         Load(Scenes.Graveyard);
         Use("Tomb Stone");
         Assert.True(Host.RunUntil(() => Scene == Scenes.Basement, 8));
-        Assert.Equal("FromGraveyard", MainCameraScript.LastWarpMessage);
+        Assert.Equal("-1", MainCameraScript.LastWarpMessage);
+        Assert.True(Host.RunUntil(() => Vector3.Distance(PlayerScript.Instance.transform.position, new Vector3(-6, 0, 2)) < 0.5f, 3));
         Assert.Empty(Host.Errors);
     }
 
