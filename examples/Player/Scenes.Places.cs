@@ -153,6 +153,7 @@ namespace GamePlayer
                     down.SetActive(true);
                 })), ("_snd", Build.Sounds(roll, "newspaper")));
             Place.Use("Newspaper", 2, 1, paper.ShowNewsPaper);
+            Place.Door("Restaurant Door", -3, -4, RestaurantHall, "FromCity");
         }
 
         // Outside the temple: arrival by bus from the city, the bus back, the temple's door.
