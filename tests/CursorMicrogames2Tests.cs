@@ -10,14 +10,6 @@ using Random = UnityEngine.Random;
 
 public class CursorMicrogames2Tests
 {
-    private static Transform Find(string name) => GameObject.Find(name).transform;
-
-    private static void Play(Func<Melnero.MicroGames.MicroGame> game, int seed = 1)
-    {
-        Game.Start();
-        Random.InitState(seed);
-        Game.Play(game());
-    }
 
     private static GameState HoldUntilOver(Component target)
     {
@@ -29,22 +21,22 @@ public class CursorMicrogames2Tests
     [Fact]
     public void StealIsWonByHoldingTheClickInThePurseWhileSheLooksAway()
     {
-        Play(Microgames.Steal);
-        Assert.Equal(GameState.Won, HoldUntilOver(Find("Purse")));
+        Game.Play(Microgames.Steal);
+        Assert.Equal(GameState.Won, HoldUntilOver(Game.Find("Purse")));
     }
 
     [Fact]
     public void StealIsLostBySearchingWhenSheLooks()
     {
-        Play(Microgames.Steal);
-        Host.RunUntil(() => Find("Woman").Find("Alert").gameObject.activeSelf, 4);
-        Assert.Equal(GameState.Lost, HoldUntilOver(Find("Purse")));
+        Game.Play(Microgames.Steal);
+        Host.RunUntil(() => Game.Find("Woman").Find("Alert").gameObject.activeSelf, 4);
+        Assert.Equal(GameState.Lost, HoldUntilOver(Game.Find("Purse")));
     }
 
     [Fact]
     public void VirusIsWonByZappingEveryVirus()
     {
-        Play(Microgames.Virus);
+        Game.Play(Microgames.Virus);
         foreach (MG_Virus_Enemy virus in Object.FindObjectsOfType<MG_Virus_Enemy>())
         {
             Game.Click(virus);
@@ -55,7 +47,7 @@ public class CursorMicrogames2Tests
     [Fact]
     public void MemoryIsWonByTurningThePairs()
     {
-        Play(Microgames.Memory);
+        Game.Play(Microgames.Memory);
         foreach (Polaroid polaroid in Object.FindObjectsOfType<Polaroid>().OrderBy(x => x.Type))
         {
             Game.Click(polaroid);
@@ -74,7 +66,7 @@ public class CursorMicrogames2Tests
     [Fact]
     public void SimonSaysIsWonByRepeatingBothRounds()
     {
-        Play(Microgames.SimonSays);
+        Game.Play(Microgames.SimonSays);
         for (int round = 0; round < 2; round++)
         {
             WatchSimon().ToList().ForEach(Game.Click);
@@ -85,7 +77,7 @@ public class CursorMicrogames2Tests
     [Fact]
     public void SimonSaysIsLostByAWrongSkull()
     {
-        Play(Microgames.SimonSays);
+        Game.Play(Microgames.SimonSays);
         SimonSkull first = WatchSimon()[0];
         Game.Click(Object.FindObjectsOfType<SimonSkull>().First(x => x != first));
         Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
@@ -93,7 +85,7 @@ public class CursorMicrogames2Tests
 
     private static GameState CountGhosts(int extra)
     {
-        Play(Microgames.GhostCounting);
+        Game.Play(Microgames.GhostCounting);
         HashSet<MovingGhost> ghosts = new HashSet<MovingGhost>();
         Host.RunUntil(() =>
         {
@@ -102,7 +94,7 @@ public class CursorMicrogames2Tests
         }, 10);
         for (int i = 0; i < ghosts.Count + extra; i++)
         {
-            Game.Click(Find("Plus"));
+            Game.Click(Game.Find("Plus"));
         }
         return Game.RunUntilOver(3);
     }
@@ -116,7 +108,7 @@ public class CursorMicrogames2Tests
     [Fact]
     public void LockIsWonByMatchingTheKeyToTheLock()
     {
-        Play(Microgames.Lock);
+        Game.Play(Microgames.Lock);
         MG_Lock game = Object.FindObjectOfType<MG_Lock>();
         MG_Lock_FingerBit[] key = Build.Get<MG_Lock_FingerBit[]>(game, "_fingerBits"), parts = Build.Get<MG_Lock_FingerBit[]>(game, "_lockParts");
         for (int i = 0; i < key.Length; i++)
@@ -126,15 +118,15 @@ public class CursorMicrogames2Tests
                 Game.Click(key[i]);
             }
         }
-        Game.Click(Find("Padlock"));
+        Game.Click(Game.Find("Padlock"));
         Assert.Equal(GameState.Won, Game.RunUntilOver(2));
     }
 
     [Fact]
     public void LockIsLostByTryingAKeyThatDoesNotMatch()
     {
-        Play(Microgames.Lock);
-        Game.Click(Find("Padlock"));
+        Game.Play(Microgames.Lock);
+        Game.Click(Game.Find("Padlock"));
         Assert.Equal(GameState.Lost, Game.RunUntilOver(2));
     }
 
@@ -156,7 +148,7 @@ public class CursorMicrogames2Tests
     [Fact]
     public void PipesIsWonByLinkingTheStartToTheEnd()
     {
-        Play(Microgames.Pipes, 2);
+        Game.Play(Microgames.Pipes, 2);
         LinkPipes(MG_Pipes.Instance.CurrentPipes);
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
@@ -190,7 +182,7 @@ public class CursorMicrogames2Tests
     [Fact]
     public void PuzzleIsWonByPuttingThePiecesInTheirSpots()
     {
-        Play(Microgames.Puzzle, 3);
+        Game.Play(Microgames.Puzzle, 3);
         foreach (PuzzlePiece spot in Object.FindObjectsOfType<PuzzlePiece>())
         {
             Game.Drag(Build.Get<CursorObject>(spot, "_piece"), spot.transform.position.x, spot.transform.position.y);
@@ -216,7 +208,7 @@ public class CursorMicrogames2Tests
     [Fact]
     public void SkeletonBossIsWonByPullingEachBoneIntoItsPlace()
     {
-        Play(Microgames.SkeletonBoss);
+        Game.Play(Microgames.SkeletonBoss);
         foreach (MG_SkeletonBoss_Piece bone in Object.FindObjectsOfType<MG_SkeletonBoss_Piece>())
         {
             Transform place = Build.Get<SpriteRenderer[]>(MG_SkeletonBoss.Instance, "_completeSprites").First(x => x.name == bone.name).transform;
@@ -229,7 +221,7 @@ public class CursorMicrogames2Tests
     [Fact]
     public void SkeletonBossIsLostByBumpingTheBonesIntoTheWalls()
     {
-        Play(Microgames.SkeletonBoss);
+        Game.Play(Microgames.SkeletonBoss);
         PullBone(Object.FindObjectOfType<MG_SkeletonBoss_Piece>(), -8.5f, -2, -4, -2, -8.5f, -2, -4, -2, -8.5f, -2);
         Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
     }
@@ -238,44 +230,44 @@ public class CursorMicrogames2Tests
     public void InspectIsWonByTurningTheCluesSparkleToTheMagnifier()
     {
         MicrogameController.MicroGameMessage = "ring";
-        Play(Microgames.Inspect);
+        Game.Play(Microgames.Inspect);
         MicrogameController.MicroGameMessage = "";
         Game.Player.SetAxis("Mouse Click", 1);
         Host.Step();
         Game.Player.SetAxis("Mouse Horizontal", -0.1f);
         Assert.Equal(GameState.Won, Game.RunUntilOver(4));
-        Assert.True(Find("Hand").gameObject.activeSelf);
+        Assert.True(Game.Find("Hand").gameObject.activeSelf);
     }
 
     [Fact]
     public void BossRecipeIsWonByCookingTheRecipeShown()
     {
-        Play(Microgames.BossRecipe, 5);
-        Game.Click(Find("Faucet"));
-        Game.Click(Find("Stove"));
+        Game.Play(Microgames.BossRecipe, 5);
+        Game.Click(Game.Find("Faucet"));
+        Game.Click(Game.Find("Stove"));
         foreach (string step in Object.FindObjectsOfType<TMPro.TextMeshPro>().Select(x => x.text))
         {
             MG_BossRecipe_Ingredient ingredient = Object.FindObjectsOfType<MG_BossRecipe_Ingredient>().FirstOrDefault(x => step.EndsWith(" " + x.name.ToUpper()));
             if (ingredient && step.Contains("CHOPPED"))
             {
                 Game.Drag(ingredient, -2, -2.5f);
-                Game.Click(Find("Knife"));
+                Game.Click(Game.Find("Knife"));
             }
             if (ingredient)
             {
                 Game.Drag(ingredient, 3, -1);
             }
-            Array.FindAll(new[] { "Salt", "Pepper" }, x => step.Contains(x.ToUpper())).ToList().ForEach(x => Game.Click(Find(x)));
+            Array.FindAll(new[] { "Salt", "Pepper" }, x => step.Contains(x.ToUpper())).ToList().ForEach(x => Game.Click(Game.Find(x)));
         }
-        Game.Click(Find("Spoon"));
+        Game.Click(Game.Find("Spoon"));
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
 
     [Fact]
     public void BossRecipeIsLostByStirringAnotherSoup()
     {
-        Play(Microgames.BossRecipe);
-        Game.Click(Find("Spoon"));
+        Game.Play(Microgames.BossRecipe);
+        Game.Click(Game.Find("Spoon"));
         Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
     }
 }

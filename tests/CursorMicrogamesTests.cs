@@ -11,19 +11,11 @@ using Random = UnityEngine.Random;
 
 public class CursorMicrogamesTests
 {
-    private static Transform Find(string name) => GameObject.Find(name).transform;
-
-    private static void Play(Func<Melnero.MicroGames.MicroGame> game, int seed = 1)
-    {
-        Game.Start();
-        Random.InitState(seed);
-        Game.Play(game());
-    }
 
     [Fact]
     public void TheCursorAlsoMovesWithTheMoveAxesAndStopsAtTheScreenEdge()
     {
-        Play(Microgames.Differences);
+        Game.Play(Microgames.Differences);
         Transform cursor = Game.Controller.Cursor.transform;
         Game.Player.SetAxis("Move Horizontal", 1);
         Host.Run(0.5f);
@@ -35,10 +27,10 @@ public class CursorMicrogamesTests
     [Fact]
     public void BurgerIsWonByStackingThePiecesShownOnTheClipboard()
     {
-        Play(Microgames.Burger);
-        foreach (Transform shown in Find("Preview"))
+        Game.Play(Microgames.Burger);
+        foreach (Transform shown in Game.Find("Preview"))
         {
-            Game.Click(Find(shown.GetComponent<SpriteRenderer>().sprite.name));
+            Game.Click(Game.Find(shown.GetComponent<SpriteRenderer>().sprite.name));
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
@@ -46,15 +38,15 @@ public class CursorMicrogamesTests
     [Fact]
     public void BurgerIsLostByAPieceOutOfOrder()
     {
-        Play(Microgames.Burger);
-        Game.Click(Find("Top"));
+        Game.Play(Microgames.Burger);
+        Game.Click(Game.Find("Top"));
         Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
     }
 
     [Fact]
     public void ChalkIsWonByTracingTheOutline()
     {
-        Play(Microgames.Chalk);
+        Game.Play(Microgames.Chalk);
         Game.MoveCursorTo(-1.5f, -1);
         Game.Hold(1.5f, -1, 1.5f, 1, -1.5f, 1, -1.5f, -1);
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
@@ -63,7 +55,7 @@ public class CursorMicrogamesTests
     [Fact]
     public void ChalkIsLostByDrawingOffTheOutline()
     {
-        Play(Microgames.Chalk);
+        Game.Play(Microgames.Chalk);
         Game.MoveCursorTo(-3, 2);
         Game.Hold(-3, -2);
         Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
@@ -71,7 +63,7 @@ public class CursorMicrogamesTests
 
     private static void DropMummy(bool onItsCoffin)
     {
-        Play(Microgames.Coffin);
+        Game.Play(Microgames.Coffin);
         MG_Coffin_Mummy mummy = Object.FindObjectOfType<MG_Coffin_Mummy>();
         Vector3 coffin = Object.FindObjectsOfType<MG_Coffin_Coffin>().First(c => (c.Index == mummy.Index) == onItsCoffin).transform.position;
         Game.Drag(mummy, coffin.x, coffin.y);
@@ -94,7 +86,7 @@ public class CursorMicrogamesTests
     [Fact]
     public void DifferencesIsWonByClickingEveryDifference()
     {
-        Play(Microgames.Differences);
+        Game.Play(Microgames.Differences);
         foreach (CursorObject spot in Object.FindObjectsOfType<CursorObject>())
         {
             Game.Click(spot);
@@ -104,9 +96,9 @@ public class CursorMicrogamesTests
 
     private static void SolveEquation(bool right)
     {
-        Play(Microgames.Equation, 3);
-        bool plus = Find("Sign Text").GetComponent<TMP_Text>().text == "+";
-        int target = int.Parse(Find("Target Number").GetComponent<TMP_Text>().text);
+        Game.Play(Microgames.Equation, 3);
+        bool plus = Game.Find("Sign Text").GetComponent<TMP_Text>().text == "+";
+        int target = int.Parse(Game.Find("Target Number").GetComponent<TMP_Text>().text);
         int a = plus ? Math.Min(9, target) : Math.Max(target, 0), b = plus ? target - a : a - target;
         NumberBlock[] blocks = Object.FindObjectsOfType<NumberBlock>();
         Game.Drag(blocks.First(x => x.Number == a), -2, 1);
@@ -130,15 +122,15 @@ public class CursorMicrogamesTests
     [Fact]
     public void FootstepsIsWonByWipingTheFloor()
     {
-        Play(Microgames.Footsteps);
-        Game.Drag(Find("Wiper"), -1, -0.5f, 1, -0.5f, 1, 0.3f, -1, 0.3f);
+        Game.Play(Microgames.Footsteps);
+        Game.Drag(Game.Find("Wiper"), -1, -0.5f, 1, -0.5f, 1, 0.3f, -1, 0.3f);
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
 
     [Fact]
     public void ForestPapersIsWonByTakingTheNoteFromEachTrunk()
     {
-        Play(Microgames.ForestPapers);
+        Game.Play(Microgames.ForestPapers);
         for (int i = 0; i < 3; i++)
         {
             Game.Click(Object.FindObjectsOfType<CursorObject>().First(x => x.IsClickable));
@@ -149,12 +141,12 @@ public class CursorMicrogamesTests
     [Fact]
     public void HeartMonitorIsWonByMatchingBothFadersToTheTargetLine()
     {
-        Play(Microgames.HeartMonitor);
+        Game.Play(Microgames.HeartMonitor);
         MG_Heart_Monitor monitor = Object.FindObjectOfType<MG_Heart_Monitor>();
         foreach ((string fader, string target) in new[] { ("Frequency Fader", "_targetFreq"), ("Amplitude Fader", "_targetAmpl") })
         {
-            Vector3 p = Find(fader).position;
-            Game.Drag(Find(fader).Find("Knob"), p.x, p.y - 2 + 4 * Build.Get<float>(monitor, target));
+            Vector3 p = Game.Find(fader).position;
+            Game.Drag(Game.Find(fader).Find("Knob"), p.x, p.y - 2 + 4 * Build.Get<float>(monitor, target));
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
@@ -162,17 +154,17 @@ public class CursorMicrogamesTests
     [Fact]
     public void PaintingIsSavedAndLoadedBack()
     {
-        Play(Microgames.Painting);
-        Game.Click(Find("Colour 1"));
+        Game.Play(Microgames.Painting);
+        Game.Click(Game.Find("Colour 1"));
         Game.MoveCursorTo(-3, 0);
         Game.Hold(-1, 0);
-        Game.Click(Find("Save"));
+        Game.Click(Game.Find("Save"));
         Game.Click(Game.Controller.ReturnButton);
         Assert.Equal(GameState.Exited, Game.RunUntilOver(1));
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Painting.png")));
 
         Game.Play(Microgames.Painting());
-        Texture2D painting = Find("Canvas").GetComponent<SpriteRenderer>().sprite.texture;
+        Texture2D painting = Game.Find("Canvas").GetComponent<SpriteRenderer>().sprite.texture;
         Assert.Equal(Color.red, painting.GetPixel(50, 50));
         Assert.Equal(Color.white, painting.GetPixel(50, 80));
         Assert.Empty(Host.Errors);

@@ -28,6 +28,16 @@ public static class Game
         return game;
     }
 
+    // Starts afresh with a seed for the random layout and plays the microgame the builder makes.
+    public static void Play(Func<MicroGame> builder, int seed = 1)
+    {
+        Start();
+        UnityEngine.Random.InitState(seed);
+        Play(builder());
+    }
+
+    public static Transform Find(string name) => GameObject.Find(name).transform;
+
     // Runs until the microgame has ended (or maxSeconds passed) and gives its result.
     public static GameState RunUntilOver(float maxSeconds)
     {
