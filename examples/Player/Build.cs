@@ -151,6 +151,18 @@ namespace GamePlayer
             return renderer;
         }
 
+        // A TransformLerper on the object (its own start is the node "default") with named nodes to move to.
+        public static TransformLerper Lerper(GameObject gameObject, float defaultSpeed, float nodeSpeed, params (string node, Transform target)[] nodes)
+        {
+            TransformLerper lerper = Add<TransformLerper>(gameObject, ("_defaultLerpSpeed", defaultSpeed));
+            Type nodeType = typeof(TransformLerper).GetNestedType("TransformLerpNode", BindingFlags.NonPublic);
+            foreach ((string node, Transform target) in nodes)
+            {
+                Get<IList>(lerper, "_nodes").Add(Activator.CreateInstance(nodeType, node, target, nodeSpeed));
+            }
+            return lerper;
+        }
+
         public static CameraTarget Target(string name, Transform parent, float x, float y, float z)
         {
             return Object(name, parent, x, y, z).AddComponent<CameraTarget>();

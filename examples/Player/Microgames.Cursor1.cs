@@ -18,10 +18,7 @@ namespace GamePlayer
             GameObject prefab = Host.Prefab("Burger", root =>
             {
                 GameObject clipboard = Build.Object("Clipboard", root.transform, -5, -8);
-                TransformLerper lerper = Build.Add<TransformLerper>(clipboard, ("_defaultLerpSpeed", 8f));
-                Transform dest = Build.Object("Clipboard Dest", root.transform, -5, 0).transform;
-                Type nodeType = typeof(TransformLerper).GetNestedType("TransformLerpNode", System.Reflection.BindingFlags.NonPublic);
-                Build.Get<IList>(lerper, "_nodes").Add(Activator.CreateInstance(nodeType, "dest", dest, 8f));
+                TransformLerper lerper = Build.Lerper(clipboard, 8, 8, ("dest", Build.Object("Clipboard Dest", root.transform, -5, 0).transform));
                 Sprite[] sprites = new Sprite[pieces.Length];
                 for (int i = 0; i < pieces.Length; i++)
                 {

@@ -241,11 +241,9 @@ namespace GamePlayer
             {
                 GameObject board = Build.Object("Board", root.transform);
                 Build.Renderer(board);
-                TransformLerper lerper = Build.Add<TransformLerper>(board, ("_defaultLerpSpeed", 10f));
-                System.Type nodeType = typeof(TransformLerper).GetNestedType("TransformLerpNode", System.Reflection.BindingFlags.NonPublic);
-                System.Collections.IList nodes = Build.Get<System.Collections.IList>(lerper, "_nodes");
-                nodes.Add(System.Activator.CreateInstance(nodeType, "pos", Build.Object("pos", root.transform, -5.5f).transform, 15f));
-                nodes.Add(System.Activator.CreateInstance(nodeType, "fail", Build.Object("fail", root.transform, -5.5f, -4).transform, 15f));
+                Build.Lerper(board, 10, 15,
+                    ("pos", Build.Object("pos", root.transform, -5.5f).transform),
+                    ("fail", Build.Object("fail", root.transform, -5.5f, -4).transform));
             });
             GameObject prefab = Host.Prefab("RaiseDesk", root =>
             {

@@ -264,11 +264,7 @@ namespace GamePlayer
         // A TransformLerper with a node (default "pos") at (x, y) beside its own start ("default").
         private static TransformLerper KeyLerperOn(GameObject mover, float x, float y, string nodeName = "pos")
         {
-            TransformLerper lerper = Build.Add<TransformLerper>(mover, ("_defaultLerpSpeed", 10f));
-            Transform pos = Build.Object(mover.name + "_" + nodeName, mover.transform.parent, x, y).transform;
-            Type node = typeof(TransformLerper).GetNestedType("TransformLerpNode", BindingFlags.NonPublic);
-            Build.Get<IList>(lerper, "_nodes").Add(Activator.CreateInstance(node, nodeName, pos, 10f));
-            return lerper;
+            return Build.Lerper(mover, 10, 10, (nodeName, Build.Object(mover.name + "_" + nodeName, mover.transform.parent, x, y).transform));
         }
     }
 }

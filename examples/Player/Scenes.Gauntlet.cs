@@ -307,10 +307,7 @@ namespace GamePlayer
         // A TransformLerper that starts where it is ("default") and can move to one other node.
         private static TransformLerper Lerper(string name, Transform parent, string node)
         {
-            TransformLerper lerper = Build.Add<TransformLerper>(Build.Object(name, parent), ("_defaultLerpSpeed", 10f));
-            Type nodeType = typeof(TransformLerper).GetNestedType("TransformLerpNode", BindingFlags.NonPublic);
-            Build.Get<IList>(lerper, "_nodes").Add(Activator.CreateInstance(nodeType, node, Build.Object(name + "_" + node, parent, 0, 1).transform, 10f));
-            return lerper;
+            return Build.Lerper(Build.Object(name, parent), 10, 10, (node, Build.Object(name + "_" + node, parent, 0, 1).transform));
         }
 
         // The projector: the credits roll; Start skips them once the skip text shows.

@@ -49,7 +49,7 @@ namespace GamePlayer
             PlayerGroupScript party = Place.Party(0, -5, out _);
             GameObject sitting = Build.Object("Sitting Boys", null, 0, 0, -3);
             sitting.SetActive(false);
-            Place.Flags("schoolprogress", "class", ("gotogym", sitting, party.gameObject));
+            Flags("schoolprogress", "class", ("gotogym", sitting, party.gameObject));
             ClassRoom1AScript classroom = Build.Add<ClassRoom1AScript>(Build.Object("Classroom"),
                 ("_dialogue", Talk(Actor.NONE, "TAKE YOUR SEATS, CLASS.")),
                 ("_wakeUpDialogue", Talk(Actor.NONE, "WAKE UP, OFF TO THE GYM.")),
@@ -66,14 +66,10 @@ namespace GamePlayer
             Npc("Teacher", null, new Vector3(0, 0, 5), NPCScript.Category.SchoolTeacher, "SchoolStaff", ("_dialogue", Talk(Actor.NONE, "BACK TO YOUR DESK.")));
 
             GameObject remark = Place.Talk("Tall Desk Remark", 3, -5, Talk(Actor.NONE, "THAT DESK IS TOO HIGH!")).gameObject;
-            SaveZone heights = Place.Flags("deskheight", "base", ("high", remark, null));
-            TransformLerper lerper = Build.Add<TransformLerper>(Build.Object("Desk", null, 3, 0, -3), ("_defaultLerpSpeed", 5f));
-            Type nodeType = typeof(TransformLerper).GetNestedType("TransformLerpNode", System.Reflection.BindingFlags.NonPublic);
-            for (int i = -1; i <= 5; i++)
-            {
-                string node = i < 0 ? "posLoss" : "pos" + i;
-                Build.Get<System.Collections.IList>(lerper, "_nodes").Add(Activator.CreateInstance(nodeType, node, Place.Point("Desk " + node, 3, -3, 0.3f * i), 5f));
-            }
+            SaveZone heights = Flags("deskheight", "base", ("high", remark, null));
+            TransformLerper lerper = Build.Lerper(Build.Object("Desk", null, 3, 0, -3), 5, 5, Enumerable.Range(-1, 7)
+                .Select(i => i < 0 ? "posLoss" : "pos" + i)
+                .Select((node, i) => (node, Place.Point("Desk " + node, 3, -3, 0.3f * (i - 1)))).ToArray());
             DeskRaise desk = Build.Add<DeskRaise>(lerper.gameObject, ("_lerper", lerper), ("_maxWins", 5), ("_sz", heights));
             DialogueChunk raise = Chunk("BET YOU CAN'T RAISE YOUR DESK.");
             raise.extraOptions.doMicrogameAfterText = Microgames.RaiseDesk();
@@ -389,22 +385,6 @@ namespace GamePlayer
                     script.ArriveVoid(false);
                 });
                 return script;
-            }
-
-            // Story flags: each flag of the key turns its object on (and another off).
-            public static SaveZone Flags(string key, string defaultFlag, params (string flag, GameObject on, GameObject off)[] flags)
-            {
-                Type keyType = typeof(SaveZone).GetNestedType("SaveKey", System.Reflection.BindingFlags.NonPublic);
-                Type flagType = typeof(SaveZone).GetNestedType("SaveFlag", System.Reflection.BindingFlags.NonPublic);
-                Array all = Array.CreateInstance(flagType, flags.Length + 1);
-                all.SetValue(Build.New(flagType, ("flag", defaultFlag)), 0);
-                for (int i = 0; i < flags.Length; i++)
-                {
-                    all.SetValue(Build.New(flagType, ("flag", flags[i].flag), ("activeIfFlag", flags[i].on), ("inActiveIfFlag", flags[i].off)), i + 1);
-                }
-                Array keys = Array.CreateInstance(keyType, 1);
-                keys.SetValue(Build.New(keyType, ("key", key), ("defaultFlag", Build.New(flagType, ("flag", defaultFlag))), ("flags", all)), 0);
-                return Build.Add<SaveZone>(Build.Object("Save Zone " + key), ("_saveKeys", keys));
             }
 
             // A dream: a glitching picture, then back to where the dream began.

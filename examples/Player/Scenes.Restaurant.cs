@@ -255,16 +255,7 @@ namespace GamePlayer
         // Story flags (key, flag, the object shown while the key holds that flag), one flag per key.
         private static SaveZone Flags(params (string key, string flag, GameObject shown)[] keys)
         {
-            Type keyType = typeof(SaveZone).GetNestedType("SaveKey", BindingFlags.NonPublic);
-            Type flagType = typeof(SaveZone).GetNestedType("SaveFlag", BindingFlags.NonPublic);
-            Array saveKeys = Array.CreateInstance(keyType, keys.Length);
-            for (int i = 0; i < keys.Length; i++)
-            {
-                Array flags = Array.CreateInstance(flagType, 1);
-                flags.SetValue(Build.New(flagType, ("flag", keys[i].flag), ("activeIfFlag", keys[i].shown)), 0);
-                saveKeys.SetValue(Build.New(keyType, ("key", keys[i].key), ("flags", flags)), i);
-            }
-            return Build.Add<SaveZone>(Build.Object("Save Zone"), ("_saveKeys", saveKeys));
+            return FlagKeys(keys.Select(x => FlagKey(x.key, "", (x.flag, x.shown, (GameObject)null))).ToArray());
         }
 
         private static DialogueChunkCollection Said(string text, UnityAction onEnded = null, Actor actor = Actor.NONE)

@@ -38,9 +38,7 @@ namespace GamePlayer
             GameObject logo = Build.Object("Logo", root.transform, 0, 2);
             logo.SetActive(false);
             GameObject logoArt = Build.Object("Logo Art", logo.transform);
-            TransformLerper lerper = Build.Add<TransformLerper>(logo, ("_defaultLerpSpeed", 5f));
-            System.Type nodeType = typeof(TransformLerper).GetNestedType("TransformLerpNode", System.Reflection.BindingFlags.NonPublic);
-            Build.Get<IList>(lerper, "_nodes").Add(System.Activator.CreateInstance(nodeType, "pos", Build.Object("Logo Top", root.transform, 0, 3).transform, 5f));
+            TransformLerper lerper = Build.Lerper(logo, 5, 5, ("pos", Build.Object("Logo Top", root.transform, 0, 3).transform));
 
             TitleScreenScript title = null;
             MenuControllerScript mainMenu = null;

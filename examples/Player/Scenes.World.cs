@@ -26,14 +26,7 @@ namespace GamePlayer
                 ("_target", party.Player.transform), ("_minLimits", new Vector3(0, -30, -1)), ("_maxLimits", new Vector3(60, 30, 1)));
 
             GameObject lamp = Build.Object("Lamp", null, 4, 2, 0);
-            SaveZone saveZone = Build.Add<SaveZone>(Build.Object("Save Zone"));
-            System.Type keyType = typeof(SaveZone).GetNestedType("SaveKey", System.Reflection.BindingFlags.NonPublic);
-            System.Type flagType = typeof(SaveZone).GetNestedType("SaveFlag", System.Reflection.BindingFlags.NonPublic);
-            System.Array keys = System.Array.CreateInstance(keyType, 1);
-            System.Array flags = System.Array.CreateInstance(flagType, 1);
-            flags.SetValue(Build.New(flagType, ("flag", "on"), ("activeIfFlag", lamp)), 0);
-            keys.SetValue(Build.New(keyType, ("key", "basement_light"), ("defaultFlag", Build.New(flagType, ("flag", "off"))), ("flags", flags)), 0);
-            Build.Set(saveZone, "_saveKeys", keys);
+            SaveZone saveZone = Flags("basement_light", "off", ("on", lamp, null));
             GameObject lightSwitch = Build.Object("Light Switch", null, 4, 0, 0);
             lightSwitch.AddComponent<BoxCollider>().isTrigger = true;
             Build.Get<UnityEngine.Events.UnityEvent>(Build.Add<PlayerTrigger>(lightSwitch, ("_doOnce", true)), "_event")
@@ -174,6 +167,33 @@ namespace GamePlayer
             area.isTrigger = true;
             area.size = new Vector3(2, 2, 2);
             return Build.Add<InteractableScript>(thing, fields);
+        }
+
+        // Story flags: a SaveZone with one key whose flags each turn an object on (and another off).
+        public static SaveZone Flags(string key, string defaultFlag, params (string flag, GameObject on, GameObject off)[] flags)
+        {
+            return FlagKeys(FlagKey(key, defaultFlag, flags));
+        }
+
+        public static SaveZone FlagKeys(params object[] keys)
+        {
+            System.Array saveKeys = System.Array.CreateInstance(typeof(SaveZone).GetNestedType("SaveKey", System.Reflection.BindingFlags.NonPublic), keys.Length);
+            System.Array.Copy(keys, saveKeys, keys.Length);
+            return Build.Add<SaveZone>(Build.Object("Save Zone"), ("_saveKeys", saveKeys));
+        }
+
+        // One key of a SaveZone: its default flag and the flags that show and hide objects.
+        public static object FlagKey(string key, string defaultFlag, params (string flag, GameObject on, GameObject off)[] flags)
+        {
+            System.Type flagType = typeof(SaveZone).GetNestedType("SaveFlag", System.Reflection.BindingFlags.NonPublic);
+            System.Array all = System.Array.CreateInstance(flagType, flags.Length + 1);
+            all.SetValue(Build.New(flagType, ("flag", defaultFlag)), 0);
+            for (int i = 0; i < flags.Length; i++)
+            {
+                all.SetValue(Build.New(flagType, ("flag", flags[i].flag), ("activeIfFlag", flags[i].on), ("inActiveIfFlag", flags[i].off)), i + 1);
+            }
+            return Build.New(typeof(SaveZone).GetNestedType("SaveKey", System.Reflection.BindingFlags.NonPublic),
+                ("key", key), ("defaultFlag", Build.New(flagType, ("flag", defaultFlag))), ("flags", all));
         }
 
         public static DialogueChunkCollection Chunks(params DialogueChunk[] chunks)
