@@ -13,7 +13,18 @@ namespace GamePlayer
         public static NPCScript Npc(string name, Transform parent, Vector3 position, NPCScript.Category category, string color, params (string field, object value)[] interact)
         {
             InteractableScript interactable = Interactable(name, parent, position, interact);
-            Transform flipPivot = Build.Object("Flip Pivot", interactable.transform).transform;
+            NPCScript npc = NpcLook(interactable.gameObject, category, color);
+            npc.Randomize();
+            Build.Set(interactable, "_customTalkSway", Build.Get<SwayScript>(npc, "_talkSway"));
+            Build.Get<UnityEvent>(interactable, "_onInteract").AddPersistentListener(npc.TurnToPlayer);
+            Build.Get<UnityEvent>(interactable, "_onInteractEnd").AddPersistentListener(npc.TurnToDefault);
+            return npc;
+        }
+
+        // An NPC's look: the sprites of every category and the colour modes, on pivots that flip, squish and talk.
+        public static NPCScript NpcLook(GameObject gameObject, NPCScript.Category category, string color)
+        {
+            Transform flipPivot = Build.Object("Flip Pivot", gameObject.transform).transform;
             Transform squish = Build.Object("Squish", flipPivot).transform;
             Transform talkPivot = Build.Object("Talk Pivot", squish).transform;
             SwayScript talkSway = Build.Add<SwayScript>(talkPivot.gameObject, ("TotalScale", 0f));
@@ -54,7 +65,7 @@ namespace GamePlayer
                     ("threeColorsCol", trios)), Convert.ToInt32(each));
             }
 
-            NPCScript npc = Build.Add<NPCScript>(interactable.gameObject,
+            return Build.Add<NPCScript>(gameObject,
                 ("_category", category),
                 ("_color", Enum.Parse(colorCategory, color)),
                 ("_categories", categories),
@@ -70,11 +81,6 @@ namespace GamePlayer
                 ("_npcHueColorMaterial", new Material(Shader.Find("NPC Hue"))),
                 ("_noColoringMaterial", new Material(Shader.Find("Sprites/Default"))),
                 ("_threeColorMaterial", new Material(Shader.Find("NPC Three Colors"))));
-            npc.Randomize();
-            Build.Set(interactable, "_customTalkSway", talkSway);
-            Build.Get<UnityEvent>(interactable, "_onInteract").AddPersistentListener(npc.TurnToPlayer);
-            Build.Get<UnityEvent>(interactable, "_onInteractEnd").AddPersistentListener(npc.TurnToDefault);
-            return npc;
         }
 
         private static Sprite[] NpcSprites(string name)

@@ -211,39 +211,7 @@ namespace GamePlayer
         // A city citizen's look, standing, sitting and held up.
         private static NPCScript Customer(Transform parent)
         {
-            Transform flip = Build.Object("Flip Pivot", parent).transform;
-            Transform talk = Build.Object("Talk Pivot", flip).transform;
-            Type setups = typeof(NPCScript).GetNestedType("CategorySetups", BindingFlags.NonPublic);
-            NPCScript.Category[] kinds = { NPCScript.Category.CityCitizen, NPCScript.Category.CityCitizenSitting, NPCScript.Category.CityCitizenPickedUp };
-            Array categories = Array.CreateInstance(setups, kinds.Length);
-            for (int i = 0; i < kinds.Length; i++)
-            {
-                GameObject[] bodies = Enumerable.Range(0, 2).Select(b => Host.Prefab(kinds[i] + " body " + b, body =>
-                {
-                    Build.Renderer(body);
-                    Build.Object("Head Point", body.transform, 0, 1);
-                })).ToArray();
-                categories.SetValue(Build.New(setups, ("category", kinds[i]), ("bodies", bodies), ("heads", new[] { Build.Sprite() })), i);
-            }
-            Type colorSetups = typeof(NPCScript).GetNestedType("ColorSetups", BindingFlags.NonPublic);
-            Type colorCategory = typeof(NPCScript).GetNestedType("ColorCategory", BindingFlags.NonPublic);
-            Array colors = Array.CreateInstance(colorSetups, 1);
-            colors.SetValue(Build.New(colorSetups, ("category", Enum.Parse(colorCategory, "CityCitizen")),
-                ("colorMode", Enum.Parse(typeof(NPCScript).GetNestedType("ColorMode", BindingFlags.NonPublic), "NoColoring"))), 0);
-            return Build.Add<NPCScript>(parent.gameObject,
-                ("_category", NPCScript.Category.CityCitizen),
-                ("_color", Enum.Parse(colorCategory, "CityCitizen")),
-                ("_categories", categories),
-                ("_colors", colors),
-                ("_flipPivot", flip),
-                ("_squish", flip.gameObject.AddComponent<Squishy3D>()),
-                ("_talkSway", talk.gameObject.AddComponent<SwayScript>()),
-                ("_body", Build.Renderer(Build.Object("Body", flip))),
-                ("_head", Build.Renderer(Build.Object("Head", talk))),
-                ("_eyes", Build.Renderer(Build.Object("Eyes", talk))),
-                ("_hat", Build.Renderer(Build.Object("Hat", talk))),
-                ("_talkPivot", talk),
-                ("_noColoringMaterial", new Material(Shader.Find("Sprites/Default"))));
+            return NpcLook(parent.gameObject, NPCScript.Category.CityCitizen, "CityCitizen");
         }
 
         private static GameObject Hidden(GameObject go)
