@@ -113,7 +113,7 @@ namespace GamePlayer
         public static InteractableScript Poster(string name, Transform parent, Vector3 position, UIDisplayImage overlay)
         {
             InteractableScript poster = Interactable(name, parent, position,
-                ("_type", Enum.Parse(typeof(InteractableScript).GetNestedType("InteractType", BindingFlags.NonPublic), "Event")));
+                ("_type", InteractType(1)));
             Build.Get<UnityEvent>(poster, "_event").AddPersistentListener(() => overlay.DisplayImage(true));
             return poster;
         }

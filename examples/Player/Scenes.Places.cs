@@ -24,8 +24,8 @@ namespace GamePlayer
                 ("_skeleCar", Place.Car(party)), ("_player", party.Player.gameObject), ("_boysTarget", Build.Target("Boys Camera", null, 0, 4, -6)), ("_bgmFade", bgm));
             Place.Arrival("FromSchool", party, 0, 6, Place.Point("School Steps", 0, 4), school.OnWarped);
             Place.Arrival("FromBathroom", party, -4, 5, Place.Point("Bathroom Steps", -4, 4.2f), school.OnWarped);
-            Place.Door("School Door", 0, 6, Classroom, "FromOutside");
-            Place.Door("Bathroom Door", -4, 5, Bathroom, "From" + SchoolOutside);
+            Door("School Door", 0, 6, Classroom, "FromOutside");
+            Door("Bathroom Door", -4, 5, Bathroom, "From" + SchoolOutside);
 
             Transform npc = Build.Object("Tree Guy", null, 6, 3, 4).transform;
             GameObject body = Build.Object("Body", npc);
@@ -133,7 +133,7 @@ namespace GamePlayer
             Transform cover = Build.Object("Cover", manhole).transform;
             Build.Renderer(cover.gameObject);
             ManholeCoverScript manholeCover = Build.Add<ManholeCoverScript>(manhole.gameObject, ("_cover", cover), ("_coverTarget", Place.Point("Cover Aside", 5.5f, 6)), ("_shake", cover.gameObject.AddComponent<ShakeScript>()));
-            GameObject down = Place.Door("Manhole Ladder", 4, 6, Sewer, "FromManhole").gameObject;
+            GameObject down = Door("Manhole Ladder", 4, 6, Sewer, "FromManhole").gameObject;
             down.SetActive(false);
 
             GameObject paperUI = Build.Object("Newspaper UI");
@@ -149,7 +149,7 @@ namespace GamePlayer
                     down.SetActive(true);
                 })), ("_snd", Build.Sounds(roll, "newspaper")));
             Place.Use("Newspaper", 2, 1, paper.ShowNewsPaper);
-            Place.Door("Restaurant Door", -3, -4, RestaurantHall, "FromCity");
+            Door("Restaurant Door", -3, -4, RestaurantHall, "FromCity");
         }
 
         // Outside the temple: arrival by bus from the city, the bus back, the temple's door.
@@ -162,7 +162,7 @@ namespace GamePlayer
                 ("_playerCam", Build.Target("Camera", null, 0, 5, -10)), ("_playerGroup", party), ("_bgm", bgm), ("_playerStartPos", Place.Point("Bus Door", -6, 3)));
             Place.Arrival("FromCity", null, 0, 0, null, temple.WarpFromCity);
             Place.Arrival("FromTempleInside", party, 0, 6, Place.Point("Temple Steps", 0, 4), null);
-            Place.Door("Temple Door", 0, 6, TempleInside, "FromOutside");
+            Door("Temple Door", 0, 6, TempleInside, "FromOutside");
         }
 
         // Inside the temple: the elevator's button takes the bros up floor by floor (each with its own music and its tape), behind sliding doors.
@@ -180,7 +180,7 @@ namespace GamePlayer
                 Transform floor = Build.Object(name, floorsRoot).transform;
                 if (i == 0)
                 {
-                    Place.Door("Temple Exit", 0, -6, TempleOutside, "FromTempleInside").transform.SetParent(floor, true);
+                    Door("Temple Exit", 0, -6, TempleOutside, "FromTempleInside").transform.SetParent(floor, true);
                 }
                 else
                 {
@@ -214,7 +214,7 @@ namespace GamePlayer
             GameObject flooded = Build.Object("Flooded Tunnel");
             GameObject drained = Build.Object("Drained Tunnel");
             drained.SetActive(false);
-            InteractableScript ladder = Place.Door("Ladder", 0, 4, CityOutside, "FromSewer");
+            InteractableScript ladder = Door("Ladder", 0, 4, CityOutside, "FromSewer");
             ladder.transform.SetParent(drained.transform, true);
             GameObject draining = Build.Object("Draining");
             draining.SetActive(false);
@@ -248,7 +248,7 @@ namespace GamePlayer
             Place.Arrival("FromBasement", null, 0, 0, null, graveyard.OnWarpFromBasement);
             Place.Arrival("FromEntranceHall", party, 6, 4, Place.Point("Mansion Steps", 6, 2), null);
             Place.Use("Tomb Stone", 0, 1, graveyard.EnterBasement);
-            Place.Door("Mansion Door", 6, 4, EntranceHall, "FromOutside");
+            Door("Mansion Door", 6, 4, EntranceHall, "FromOutside");
             Build.Add<DestroyAfterPlay>(Build.Sound(null, "Crow", 0.5f).gameObject);
         }
 
@@ -260,7 +260,7 @@ namespace GamePlayer
             GameObject left = Build.Object("Left Toilet", null, -2, 0, 3), right = Build.Object("Right Toilet", null, 2, 0, 3);
             left.SetActive(false);
             right.SetActive(false);
-            ToiletScript toilets = Build.Add<ToiletScript>(Build.Object("Toilets"), ("_interactInfo", Place.Door("Exit", 2, 0.5f, "", "FromBathroom")), ("_leftToilet", left), ("_rightToilet", right));
+            ToiletScript toilets = Build.Add<ToiletScript>(Build.Object("Toilets"), ("_interactInfo", Door("Exit", 2, 0.5f, "", "FromBathroom")), ("_leftToilet", left), ("_rightToilet", right));
             Place.Arrival("From" + SchoolOutside, party, 2, 3, Place.Point("Stall Front", 2, 1), () => toilets.SaveWarpInfo(SchoolOutside));
         }
 
@@ -281,7 +281,7 @@ namespace GamePlayer
                 doorEvents.ExecuteEvent(1);
                 PlayerScript.Instance.ResumeControlAfterMove();
             })));
-            Place.Door("Front Door Out", 0, -6, Graveyard, "FromEntranceHall");
+            Door("Front Door Out", 0, -6, Graveyard, "FromEntranceHall");
         }
 
         // The trailer's shot (F): the bros take their places and a TV spins in; Space steps the director's lines.
@@ -334,11 +334,6 @@ namespace GamePlayer
             public static InteractableScript Talk(string name, float x, float z, DialogueChunkCollection dialogue)
             {
                 return Interactable(name, null, new Vector3(x, 0, z), ("_dialogue", dialogue));
-            }
-
-            public static InteractableScript Door(string name, float x, float z, string scene, string message)
-            {
-                return Interactable(name, null, new Vector3(x, 0, z), ("_type", InteractType(2)), ("_warp", Build.New(typeof(WarpSettings), ("sceneName", scene), ("warpMessage", message))));
             }
 
             // Where a warp with this message arrives: the party is put here and walks on; the calls run on arrival.

@@ -246,10 +246,8 @@ namespace GamePlayer
             WorldUI(null);
             PlayerGroup(null, new Vector3(0, 0, -4));
 
-            InteractableScript Door(string name, float x, string scene) =>
-                Interactable(name, null, new Vector3(x, 0, 2), ("_type", InteractType(2)), ("_warp", Build.New(typeof(WarpSettings), ("sceneName", scene))));
-            InteractableScript kitchen = Door("Kitchen Door", 0, Restaurant), kitchen2 = Door("Kitchen Door 2", 4, "Restaurant2");
-            Door("Street Door", -4, CityOutside);
+            InteractableScript kitchen = Door("Kitchen Door", 0, 2, Restaurant, ""), kitchen2 = Door("Kitchen Door 2", 4, 2, "Restaurant2", "");
+            Door("Street Door", -4, 2, CityOutside, "");
             SaveZone saveZone = Flags(("lvl1_sequence", "ready", kitchen.gameObject), ("lvl1", "done", kitchen2.gameObject), ("recipe_rat", "learned", null));
             RestaurantScript restaurant = Build.Add<RestaurantScript>(Build.Object("Restaurant"),
                 ("_lvl0EnterDialogue", Said("WELCOME! LEARN THREE RECIPES AND THE KITCHEN IS YOURS.")),

@@ -35,9 +35,7 @@ namespace GamePlayer
             lampView.AddComponent<BoxCollider>().isTrigger = true;
             Build.Add<CameraZone>(lampView, ("PositionStrength", 1f), ("RotationStrength", 1f), ("Target", Build.Target("Lamp View", null, 4, 3, -3)));
 
-            Interactable("Stairs", null, new Vector3(0, 0, -3),
-                ("_type", InteractType(2)),
-                ("_warp", Build.New(typeof(WarpSettings), ("sceneName", Basement), ("warpMessage", "FromStairs"))));
+            Door("Stairs", 0, -3, Basement, "FromStairs");
             Build.Add<WarpScript>(Build.Object("Arrival From Graveyard", null, -6, 0, 0),
                 ("_warpMessage", "FromGraveyard"),
                 ("_playerGroup", party.gameObject),
@@ -113,6 +111,12 @@ namespace GamePlayer
                 ("Followers", new[] { followerScript }),
                 ("Player", playerScript),
                 ("Rigs", new[] { playerRig, followerRig }));
+        }
+
+        // A door (or stairs) the player uses to warp to a scene with a message for the arrival there.
+        public static InteractableScript Door(string name, float x, float z, string scene, string message)
+        {
+            return Interactable(name, null, new Vector3(x, 0, z), ("_type", InteractType(2)), ("_warp", Build.New(typeof(WarpSettings), ("sceneName", scene), ("warpMessage", message))));
         }
 
         // InteractableScript's private kinds: 0 dialogue, 1 event, 2 warp.
