@@ -22,8 +22,8 @@ namespace GamePlayer
             bgm._playOnAwake = false;
             SchoolOutsideScript school = Build.Add<SchoolOutsideScript>(Build.Object("School Outside"),
                 ("_skeleCar", Place.Car(party)), ("_player", party.Player.gameObject), ("_boysTarget", Build.Target("Boys Camera", null, 0, 4, -6)), ("_bgmFade", bgm));
-            Place.Arrival("FromSchool", party, 0, 6, Place.Point("School Steps", 0, 4), school.OnWarped);
-            Place.Arrival("FromBathroom", party, -4, 5, Place.Point("Bathroom Steps", -4, 4.2f), school.OnWarped);
+            Arrival("FromSchool", party, 0, 6, Place.Point("School Steps", 0, 4), school.OnWarped);
+            Arrival("FromBathroom", party, -4, 5, Place.Point("Bathroom Steps", -4, 4.2f), school.OnWarped);
             Door("School Door", 0, 6, Classroom, "FromOutside");
             Door("Bathroom Door", -4, 5, Bathroom, "From" + SchoolOutside);
 
@@ -55,7 +55,7 @@ namespace GamePlayer
                 ("_wakeUpDialogue", Talk(Actor.NONE, "WAKE UP, OFF TO THE GYM.")),
                 ("_playerGroupWakeUp", party.gameObject), ("_sittingBoys", sitting));
             Build.Set(classroom, "_sittingDownDialogue", Talk(Actor.NONE, "TODAY: THE HISTORY OF DUST...", null, classroom.FallAsleep));
-            Build.Get<UnityEvent>(Place.Arrival("FromOutside", party, 0, -7, Place.Point("Seat Spot", 0, -3), null), "_onPlayerReachedTarget")
+            Build.Get<UnityEvent>(Arrival("FromOutside", party, 0, -7, Place.Point("Seat Spot", 0, -3), null), "_onPlayerReachedTarget")
                 .AddPersistentListener(classroom.DoEnterFirstTime);
             Place.Use("Seat", 0, -3, () =>
             {
@@ -102,7 +102,7 @@ namespace GamePlayer
         public static void CruiseDeckScene()
         {
             PlayerGroupScript party = Place.Party(0, 0, out _);
-            Place.Arrival("FromCabin", party, 0, 0, null, null);
+            Arrival("FromCabin", party, 0, 0, null, null);
             CabinBoysScript cabin = Build.Add<CabinBoysScript>(Build.Object("Cabin Boys"));
             Place.Use("Cabin Door", 0, 0, cabin.LoadDream);
             GameObject man = Build.Object("Secret Man", null, 8, 0, 6);
@@ -126,8 +126,8 @@ namespace GamePlayer
             BusScript bus = Place.Bus(party, -6, 4, TempleOutside, "FromCity");
             CH3OutsideScript city = Build.Add<CH3OutsideScript>(Build.Object("City Outside"), ("_skeleCar", Place.Car(party)), ("_player", party.gameObject), ("_bgmFade", bgm),
                 ("_bus", bus), ("_playerGroup", party), ("_arrivePlayerTarget", Place.Point("Bus Stop Spot", -4, 2)));
-            Place.Arrival("FromTemple", null, 0, 0, null, () => party.gameObject.SetActive(false), city.WarpFromTemple);
-            Place.Arrival("FromSewer", party, 4, 6, null, city.OnWarped);
+            Arrival("FromTemple", null, 0, 0, null, () => party.gameObject.SetActive(false), city.WarpFromTemple);
+            Arrival("FromSewer", party, 4, 6, null, city.OnWarped);
 
             Transform manhole = Build.Object("Manhole", null, 4, 0, 6).transform;
             Transform cover = Build.Object("Cover", manhole).transform;
@@ -160,8 +160,8 @@ namespace GamePlayer
             TempleOutsideScript temple = Build.Add<TempleOutsideScript>(Build.Object("Temple Outside"), ("_bus", Place.Bus(party, -6, 4, CityOutside, "FromTemple")),
                 ("_arrivePlayerTarget", Place.Point("Bus Stop Spot", -4, 2)), ("_camArrivePos", Build.Target("Bus Camera", null, -6, 4, -4)),
                 ("_playerCam", Build.Target("Camera", null, 0, 5, -10)), ("_playerGroup", party), ("_bgm", bgm), ("_playerStartPos", Place.Point("Bus Door", -6, 3)));
-            Place.Arrival("FromCity", null, 0, 0, null, temple.WarpFromCity);
-            Place.Arrival("FromTempleInside", party, 0, 6, Place.Point("Temple Steps", 0, 4), null);
+            Arrival("FromCity", null, 0, 0, null, temple.WarpFromCity);
+            Arrival("FromTempleInside", party, 0, 6, Place.Point("Temple Steps", 0, 4), null);
             Door("Temple Door", 0, 6, TempleInside, "FromOutside");
         }
 
@@ -170,7 +170,7 @@ namespace GamePlayer
         public static void TempleInsideScene()
         {
             PlayerGroupScript party = Place.Party(0, -1, out _);
-            Place.Arrival("FromOutside", party, 0, -6, Place.Point("Entrance Spot", 0, -1), null);
+            Arrival("FromOutside", party, 0, -6, Place.Point("Entrance Spot", 0, -1), null);
             Build.Add<LightingGroup>(Build.Object("Lighting"));
             Transform floorsRoot = Build.Object("Floors").transform;
             string[] names = { "Lobby", "Salt", "Sour", "Sweet", "Umami", "Bitter" };
@@ -206,7 +206,7 @@ namespace GamePlayer
         public static void SewerScene()
         {
             PlayerGroupScript party = Place.Party(0, 0, out _);
-            Place.Arrival("FromManhole", party, 0, 0, null, null);
+            Arrival("FromManhole", party, 0, 0, null, null);
             Build.Add<LightingGroup>(Build.Object("Lighting"));
             DialogueChunk pipes = Chunk("THE PIPES ARE ALL MIXED UP.");
             pipes.extraOptions.doMicrogameAfterText = Microgames.SewerPipes();
@@ -245,8 +245,8 @@ namespace GamePlayer
                 ("_bouncer", Build.Add<BouncerScript>(party.Player.Rig.gameObject, ("_force", 5f), ("_gravity", 30f))), ("_playerGroup", party.gameObject),
                 ("_playerGroupStartPos", Place.Point("In Tomb", 0, 4)), ("_targetPlayerPos", Place.Point("Tomb Front", 0, 1)),
                 ("_snd", Build.Sounds(tomb, "stone door", "jump", "close door")));
-            Place.Arrival("FromBasement", null, 0, 0, null, graveyard.OnWarpFromBasement);
-            Place.Arrival("FromEntranceHall", party, 6, 4, Place.Point("Mansion Steps", 6, 2), null);
+            Arrival("FromBasement", null, 0, 0, null, graveyard.OnWarpFromBasement);
+            Arrival("FromEntranceHall", party, 6, 4, Place.Point("Mansion Steps", 6, 2), null);
             Place.Use("Tomb Stone", 0, 1, graveyard.EnterBasement);
             Door("Mansion Door", 6, 4, EntranceHall, "FromOutside");
             Build.Add<DestroyAfterPlay>(Build.Sound(null, "Crow", 0.5f).gameObject);
@@ -261,7 +261,7 @@ namespace GamePlayer
             left.SetActive(false);
             right.SetActive(false);
             ToiletScript toilets = Build.Add<ToiletScript>(Build.Object("Toilets"), ("_interactInfo", Door("Exit", 2, 0.5f, "", "FromBathroom")), ("_leftToilet", left), ("_rightToilet", right));
-            Place.Arrival("From" + SchoolOutside, party, 2, 3, Place.Point("Stall Front", 2, 1), () => toilets.SaveWarpInfo(SchoolOutside));
+            Arrival("From" + SchoolOutside, party, 2, 3, Place.Point("Stall Front", 2, 1), () => toilets.SaveWarpInfo(SchoolOutside));
         }
 
         // The mansion's entrance hall: the door swings open and the party walks in; it shuts and the player walks on (EntranceHallScript's walk keeps the control).
@@ -275,7 +275,7 @@ namespace GamePlayer
                 ("_snd", Build.Sounds(door, "open", "close")));
             ChildEvent doorEvents = Build.Add<ChildEvent>(door.gameObject, ("_events", new[] { Event(() => frontDoor.Open(true)), Event(() => frontDoor.Open(false)) }));
             Transform inside = Place.Point("Inside Door", 0, -3);
-            Place.Arrival("FromOutside", party, 0, -6, null, () => hall.OnWarp(inside), () => doorEvents.ExecuteEvent(0));
+            Arrival("FromOutside", party, 0, -6, null, () => hall.OnWarp(inside), () => doorEvents.ExecuteEvent(0));
             Build.Add<DoEventAfterDelay>(hall.gameObject, ("_executeOnEnable", true), ("_delay", 2f), ("_event", Event(() =>
             {
                 doorEvents.ExecuteEvent(1);
@@ -337,16 +337,6 @@ namespace GamePlayer
             }
 
             // Where a warp with this message arrives: the party is put here and walks on; the calls run on arrival.
-            public static WarpScript Arrival(string message, PlayerGroupScript party, float x, float z, Transform walkTo, params UnityAction[] onWarp)
-            {
-                WarpScript warp = Build.Add<WarpScript>(Build.Object("Arrival " + message, null, x, 0, z), ("_warpMessage", message), ("_playerGroup", party ? party.gameObject : null), ("_playerTarget", walkTo));
-                foreach (UnityAction call in onWarp ?? new UnityAction[0])
-                {
-                    Build.Get<UnityEvent>(warp, "_onWarp").AddPersistentListener(call);
-                }
-                return warp;
-            }
-
             // The bros' car, driving in from the left to stop by the party's spot.
             public static SkeleBrosCarScript Car(PlayerGroupScript party)
             {

@@ -36,14 +36,8 @@ namespace GamePlayer
             Build.Add<CameraZone>(lampView, ("PositionStrength", 1f), ("RotationStrength", 1f), ("Target", Build.Target("Lamp View", null, 4, 3, -3)));
 
             Door("Stairs", 0, -3, Basement, "FromStairs");
-            Build.Add<WarpScript>(Build.Object("Arrival From Graveyard", null, -6, 0, 0),
-                ("_warpMessage", "FromGraveyard"),
-                ("_playerGroup", party.gameObject),
-                ("_playerTarget", Build.Object("Graveyard Arrival Target", null, -6, 0, 2).transform));
-            Build.Add<WarpScript>(Build.Object("Arrival From Stairs", null, 6, 0, 0),
-                ("_warpMessage", "FromStairs"),
-                ("_playerGroup", party.gameObject),
-                ("_playerTarget", Build.Object("Arrival Target", null, 6, 0, 2).transform));
+            Arrival("FromGraveyard", party, -6, 0, Build.Object("Graveyard Arrival Target", null, -6, 0, 2).transform);
+            Arrival("FromStairs", party, 6, 0, Build.Object("Stairs Arrival Target", null, 6, 0, 2).transform);
 
             DialogueChunk tape = Chunk("Try this tape.");
             tape.extraOptions.doMicrogameAfterText = Microgames.IntroAlarm();
@@ -117,6 +111,17 @@ namespace GamePlayer
         public static InteractableScript Door(string name, float x, float z, string scene, string message)
         {
             return Interactable(name, null, new Vector3(x, 0, z), ("_type", InteractType(2)), ("_warp", Build.New(typeof(WarpSettings), ("sceneName", scene), ("warpMessage", message))));
+        }
+
+        // Where a warp with this message arrives: the party is put here and walks on; the calls run on arrival.
+        public static WarpScript Arrival(string message, PlayerGroupScript party, float x, float z, Transform walkTo, params UnityEngine.Events.UnityAction[] onWarp)
+        {
+            WarpScript warp = Build.Add<WarpScript>(Build.Object("Arrival " + message, null, x, 0, z), ("_warpMessage", message), ("_playerGroup", party ? party.gameObject : null), ("_playerTarget", walkTo));
+            foreach (UnityEngine.Events.UnityAction call in onWarp ?? new UnityEngine.Events.UnityAction[0])
+            {
+                Build.Get<UnityEngine.Events.UnityEvent>(warp, "_onWarp").AddPersistentListener(call);
+            }
+            return warp;
         }
 
         // InteractableScript's private kinds: 0 dialogue, 1 event, 2 warp.
