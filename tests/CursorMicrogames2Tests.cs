@@ -131,49 +131,21 @@ public class CursorMicrogames2Tests
     }
 
     // Turns each pipe between the start pipe and the end pipe (the last two) until it opens onto the pipes before and after it.
-    private static void LinkPipes(MG_Pipes_Pipe[] pipes)
-    {
-        List<MG_Pipes_Pipe> path = pipes.SkipLast(2).Prepend(pipes[^2]).Append(pipes[^1]).ToList();
-        bool Opens(MG_Pipes_Pipe pipe, MG_Pipes_Pipe to) => Build.Get<Transform[]>(pipe, "_directions").Any(d => Vector2.Distance(d.position, to.transform.position) < 0.5f);
-        for (int i = 1; i < path.Count - 1; i++)
-        {
-            while (!Opens(path[i], path[i - 1]) || !Opens(path[i], path[i + 1]))
-            {
-                Game.Click(path[i]);
-                Host.Run(0.3f);
-            }
-        }
-    }
-
     [Fact]
     public void PipesIsWonByLinkingTheStartToTheEnd()
     {
         Game.Play(Microgames.Pipes, 2);
-        LinkPipes(MG_Pipes.Instance.CurrentPipes);
+        Game.LinkPipes(MG_Pipes.Instance.CurrentPipes);
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
     }
 
     [Fact]
-    public void SewerPipesLinkedDrainTheSewerAndAreKeptWhenLeft()
+    public void SewerPipesLinkedAndLeftAreKeptForNextTime()
     {
-        Game.Start();
-        Type levelType = typeof(WaterScript).GetNestedType("WaterLevel", System.Reflection.BindingFlags.NonPublic);
-        Array levels = Array.CreateInstance(levelType, 2);
-        for (int i = 0; i < 2; i++)
-        {
-            levels.SetValue(Build.New(levelType, ("height", -2f * i), ("active", new GameObject("Level " + i))), i);
-        }
-        Transform water = null;
-        Host.Build(() => water = Build.Add<WaterScript>(new GameObject("Sewer"), ("_levels", levels), ("_drainSpeed", 4f),
-            ("_water", new GameObject("Water").transform), ("_snd", Build.Sounds(null, "empty", "fill"))).transform);
-        MainCameraScript.Instance.ShowMicroGameDuringGameplay(Microgames.SewerPipes(), 1, false, false, 0, 0, null);
-        Host.RunUntil(() => Game.Controller && Game.Controller.IsGameBusy(), 1);
-        LinkPipes(MG_SewerPipes.Instance.CurrentPipes);
+        Game.Play(Microgames.SewerPipes);
+        Game.LinkPipes(MG_SewerPipes.Instance.CurrentPipes);
         Game.Click(Game.Controller.ReturnButton);
         Assert.Equal(GameState.Exited, Game.RunUntilOver(1));
-        Host.Run(3);
-        Assert.Equal(-2, water.position.y);
-        Assert.Equal(1, FileBasedPrefs.GetInt("SewerWaterLevel"));
 
         Game.Play(Microgames.SewerPipes());
         Assert.True(MG_SewerPipes.Instance.LinkedUp);

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using GamePlayer;
 using Melnero.MicroGames;
 using Rewired;
@@ -34,6 +36,22 @@ public static class Game
         Start();
         UnityEngine.Random.InitState(seed);
         Play(builder());
+    }
+
+    // Turns each pipe (clicking it) until it opens onto the pipe before and after it;
+    // the pipes are the turning ones in order, then the start and the end.
+    public static void LinkPipes(MG_Pipes_Pipe[] pipes)
+    {
+        List<MG_Pipes_Pipe> path = pipes.SkipLast(2).Prepend(pipes[^2]).Append(pipes[^1]).ToList();
+        bool Opens(MG_Pipes_Pipe pipe, MG_Pipes_Pipe to) => Build.Get<Transform[]>(pipe, "_directions").Any(d => Vector2.Distance(d.position, to.transform.position) < 0.5f);
+        for (int i = 1; i < path.Count - 1; i++)
+        {
+            while (!Opens(path[i], path[i - 1]) || !Opens(path[i], path[i + 1]))
+            {
+                Click(path[i]);
+                Host.Run(0.3f);
+            }
+        }
     }
 
     public static Transform Find(string name) => GameObject.Find(name).transform;

@@ -143,11 +143,6 @@ public class PlacesTests
         Assert.Empty(Host.Errors);
     }
 
-    private static bool Opens(MG_Pipes_Pipe pipe, MG_Pipes_Pipe to)
-    {
-        return Build.Get<Transform[]>(pipe, "_directions").Any(d => Vector2.Distance(d.position, to.transform.position) < 0.5f);
-    }
-
     [Fact]
     public void TheSewerDrainsAfterItsPipesAreLinkedWhileTheValveWaitsAndStaysDrained()
     {
@@ -157,16 +152,7 @@ public class PlacesTests
         Use("Valve");
         Read("THE PIPES ARE ALL MIXED UP.");
         Assert.True(Host.RunUntil(() => Game.Controller && Game.Controller.IsGameBusy(), 2));
-        MG_Pipes_Pipe[] pipes = MG_SewerPipes.Instance.CurrentPipes; // the turning pipes, then the start and the end
-        for (int i = 0; i < pipes.Length - 2; i++)
-        {
-            MG_Pipes_Pipe from = i == 0 ? pipes[^2] : pipes[i - 1], to = i == pipes.Length - 3 ? pipes[^1] : pipes[i + 1];
-            while (!Opens(pipes[i], from) || !Opens(pipes[i], to))
-            {
-                Game.Click(pipes[i]);
-                Host.Run(0.3f);
-            }
-        }
+        Game.LinkPipes(MG_SewerPipes.Instance.CurrentPipes);
         Host.Run(1);
         Assert.Equal(0, water.position.y);
         Game.Click(Game.Controller.ReturnButton);
