@@ -80,8 +80,8 @@ namespace GamePlayer
                 ("_remix", remix));
 
             GameObject win = Build.Object("Win Screen");
-            MenuButtonScript toBasement = Button(win.transform, "continue");
-            MenuButtonScript toCredits = Button(win.transform, "credits");
+            MenuButtonScript toBasement = MenuButton(win.transform, "continue");
+            MenuButtonScript toCredits = MenuButton(win.transform, "credits");
             MenuControllerScript winMenu = Menu(win, "Move Vertical", -1, toBasement, toCredits);
             win.SetActive(false);
             GameObject[] medals = { Build.Object("Gold"), Build.Object("Silver"), Build.Object("Bronze"), Build.Object("Perfect") };
@@ -134,16 +134,16 @@ namespace GamePlayer
             return couchPlayer;
         }
 
-        // A menu button: its text, and what selecting it does (the inspector's listener).
-        private static MenuButtonScript Button(Transform parent, string text, UnityAction onSelected = null)
+        // A menu button: its text, and what selecting it does (the inspector's listeners).
+        public static MenuButtonScript MenuButton(Transform parent, string text, params UnityAction[] onSelected)
         {
             GameObject go = Build.Object(text, parent);
             TextMeshProUGUI label = go.AddComponent<TextMeshProUGUI>();
             label.text = text;
             MenuButtonScript button = Build.Add<MenuButtonScript>(go, ("_text", label), ("_hoverPrefix", "> "), ("CursorPivot", go.transform));
-            if (onSelected != null)
+            foreach (UnityAction call in onSelected)
             {
-                Listen(button, onSelected);
+                Listen(button, call);
             }
             return button;
         }
@@ -156,12 +156,6 @@ namespace GamePlayer
         private static MenuControllerScript Menu(GameObject go, string axis, int axisDir, params MenuSelectable[] buttons)
         {
             return Build.Add<MenuControllerScript>(go, ("_axis", axis), ("_axisDir", axisDir), ("_controlDelay", 0.1f), ("_selectables", buttons), ("_defaultSelected", buttons.FirstOrDefault()));
-        }
-
-        // The world's dialogue box with the letters its text is shown with and the menu its options are chosen in.
-        private static DialogueScript DialogueBox(SoundManagerScript snd)
-        {
-            return Dialogue(null, false, snd);
         }
 
         // A dialogue line; its events run when it shows and when it closes; options are chosen after it.
@@ -190,7 +184,7 @@ namespace GamePlayer
         {
             CameraRig();
             SoundManagerScript snd = Build.Sounds(null, "death enter", "explosion", "talk", "bleep_notalk", "appear", "disappear", "skip", "paper");
-            DialogueBox(snd);
+            Dialogue(null, false, snd);
             KIllScreen_MicrogameSlot[] slots = new KIllScreen_MicrogameSlot[3];
             for (int i = 0; i < slots.Length; i++)
             {
@@ -223,13 +217,13 @@ namespace GamePlayer
             GameObject library = Build.Object("Tape Library");
             Transform ui = Build.Object("Library UI", library.transform).transform;
             Func<string, TextMeshProUGUI> text = name => Build.Child<TextMeshProUGUI>(ui, name);
-            MenuButtonScript remixButton = Button(ui, "add to remix");
-            MenuButtonScript tryButton = Button(ui, "try tape");
-            MenuButtonScript statsButton = Button(ui, "show stats");
-            MenuButtonScript remixOptions = Button(ui, "remix options");
-            MenuButtonScript play = Button(ui, "play tapes");
-            MenuButtonScript selectAll = Button(ui, "select all");
-            MenuButtonScript back = Button(ui, "back");
+            MenuButtonScript remixButton = MenuButton(ui, "add to remix");
+            MenuButtonScript tryButton = MenuButton(ui, "try tape");
+            MenuButtonScript statsButton = MenuButton(ui, "show stats");
+            MenuButtonScript remixOptions = MenuButton(ui, "remix options");
+            MenuButtonScript play = MenuButton(ui, "play tapes");
+            MenuButtonScript selectAll = MenuButton(ui, "select all");
+            MenuButtonScript back = MenuButton(ui, "back");
             play.IsButtonSelectable = false;
             MenuControllerScript menu = Menu(Build.Object("Options", ui), "Move Vertical", -1, remixButton, tryButton, statsButton, remixOptions);
             MenuControllerScript remixMenu = Menu(Build.Object("Remix Menu", ui), "Move Vertical", -1, play, selectAll, back);
@@ -370,7 +364,7 @@ namespace GamePlayer
         {
             CameraRig();
             SoundManagerScript snd = Build.Sounds(null, "jump", "direction", "direction locked", "honk", "select", "talk", "bleep_notalk", "appear", "disappear", "skip", "paper");
-            DialogueBox(snd);
+            Dialogue(null, false, snd);
             GameObject map = Build.Object("Map");
             Type chapterType = typeof(MapScreenScript).GetNestedType("Chapter", BindingFlags.NonPublic);
             Func<string, RectTransform> rect = name => Build.Object(name, map.transform).AddComponent<RectTransform>();

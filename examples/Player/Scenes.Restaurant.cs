@@ -93,7 +93,7 @@ namespace GamePlayer
 
             SaveZone flags = Flags(doneFlags.Select(x => (x.Split(':')[0], x.Split(':')[1], (GameObject)null)).ToArray());
             GameObject win = Build.Object("Win Screen");
-            MenuControllerScript winMenu = Menu(win, "Move Vertical", -1, Button(win.transform, "continue", () =>
+            MenuControllerScript winMenu = Menu(win, "Move Vertical", -1, MenuButton(win.transform, "continue", () =>
             {
                 doneFlags.ForEach(flags.SetFlagSimple);
                 MainCameraScript.Instance.SimpleLoadLevelWithDefaultExitTransition("RestaurantCutscene");

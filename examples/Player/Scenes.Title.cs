@@ -45,10 +45,10 @@ namespace GamePlayer
             MenuControllerScript confirm = null;
             Transform settings = rig.transform.Find("Settings");
             Transform menuRoot = Build.Object("Main Menu", logo.transform, 0, -3).transform;
-            MenuButtonScript continueButton = Button(menuRoot, "CONTINUE", () => title.Continue());
+            MenuButtonScript continueButton = MenuButton(menuRoot, "CONTINUE", () => title.Continue());
             mainMenu = Menu(menuRoot.gameObject, continueButton,
-                Button(menuRoot, "NEW GAME", () => title.PressNewGameButton()),
-                Button(menuRoot, "SETTINGS", () => title.OnOpenSettingsScreen(), () => mainMenu.Deactivate(), () => settings.gameObject.SetActive(true), () => settings.GetComponent<MenuControllerScript>().Activate()));
+                MenuButton(menuRoot, "NEW GAME", () => title.PressNewGameButton()),
+                MenuButton(menuRoot, "SETTINGS", () => title.OnOpenSettingsScreen(), () => mainMenu.Deactivate(), () => settings.gameObject.SetActive(true), () => settings.GetComponent<MenuControllerScript>().Activate()));
             GameObject cursor = Build.Object("Cursor", menuRoot);
             Build.Set(mainMenu, "_cursor", Build.Add<UICursorScript>(cursor, ("_speed", 10f), ("_menu", mainMenu), ("_squish", cursor.AddComponent<Squishy3D>())));
 
@@ -56,8 +56,8 @@ namespace GamePlayer
             question.SetActive(false);
             Text(question.transform, "A NEW GAME ERASES YOUR SAVE. START OVER?");
             confirm = Menu(question,
-                Button(question.transform, "NO", () => confirm.Deactivate(), () => question.SetActive(false), () => mainMenu.Activate()),
-                Button(question.transform, "YES", () => confirm.Deactivate(), () => title.NewGame()));
+                MenuButton(question.transform, "NO", () => confirm.Deactivate(), () => question.SetActive(false), () => mainMenu.Activate()),
+                MenuButton(question.transform, "YES", () => confirm.Deactivate(), () => title.NewGame()));
 
             title = Build.Add<TitleScreenScript>(root,
                 ("_fadeSpeed", 4f),
@@ -108,7 +108,7 @@ namespace GamePlayer
                 MenuDropdownScript dropdown = null;
                 MenuButtonScript resolution = null;
                 MenuButtonScript sensitivity = null;
-                sensitivity = Button(root.transform, "MOUSE SENSITIVITY", () => sensitivity.ChangeValue());
+                sensitivity = MenuButton(root.transform, "MOUSE SENSITIVITY", () => sensitivity.ChangeValue());
                 Build.Set(sensitivity, "_valueType", MenuButtonScript.ValueType.Slider);
                 sensitivity.PlayerPrefValue = "MouseSensitivity";
                 Build.Set(sensitivity, "_defaultValue", 100);
@@ -123,12 +123,12 @@ namespace GamePlayer
                 Transform viewport = Build.Child<ScrollRect>(list.transform, "Viewport").transform;
                 foreach (TMP_Dropdown.OptionData option in options.options)
                 {
-                    Button(viewport, option.text, () => dropdown.SetPlayerPref(null), () => dropdown.Deactivate(), () => menu.Activate(resolution));
+                    MenuButton(viewport, option.text, () => dropdown.SetPlayerPref(null), () => dropdown.Deactivate(), () => menu.Activate(resolution));
                 }
                 dropdown = Build.Add<MenuDropdownScript>(list, ("_axisDir", -1), ("PlayerPrefValue", "Resolution"));
-                resolution = Button(root.transform, "RESOLUTION", () => menu.Deactivate(), () => dropdown.Activate());
+                resolution = MenuButton(root.transform, "RESOLUTION", () => menu.Deactivate(), () => dropdown.Activate());
 
-                menu = Menu(root, sensitivity, resolution, Button(root.transform, "BACK", () => menu.Deactivate(), () => root.SetActive(false)));
+                menu = Menu(root, sensitivity, resolution, MenuButton(root.transform, "BACK", () => menu.Deactivate(), () => root.SetActive(false)));
             });
         }
 
@@ -142,20 +142,6 @@ namespace GamePlayer
                 ("_selectables", options),
                 ("_defaultSelected", options[0]),
                 ("_showMenuFadeSpeed", 10f));
-        }
-
-        private static MenuButtonScript Button(Transform parent, string text, params UnityAction[] onSelected)
-        {
-            GameObject button = Build.Object(text, parent);
-            MenuButtonScript script = Build.Add<MenuButtonScript>(button,
-                ("_text", Text(button.transform, text)),
-                ("_hoverPrefix", "> "),
-                ("CursorPivot", button.transform));
-            foreach (UnityAction call in onSelected)
-            {
-                Build.Get<UnityEvent>(script, "_onSelected").AddPersistentListener(call);
-            }
-            return script;
         }
 
         private static TextMeshProUGUI Text(Transform parent, string text)

@@ -85,7 +85,7 @@ namespace GamePlayer
                 ("_groundLayer", (LayerMask)1),
                 ("_col", capsule),
                 ("_frictionMat", new PhysicMaterial()),
-                ("_snd", Sounds(player.transform, "step")));
+                ("_snd", Build.Sounds(player.transform, "step")));
 
             GameObject follower = Build.Object("Follower", group.transform, -1, 0, 0);
             SkelebroRigScript followerRig = Rig(follower.transform, Actor.NONE);
@@ -144,16 +144,11 @@ namespace GamePlayer
                 ("_headSquish", Build.Child<Squishy3D>(body, "Head")));
         }
 
-        private static SoundManagerScript Sounds(Transform parent, params string[] names)
-        {
-            return Build.Sounds(parent, names);
-        }
-
         // The world's dialogue box and the interact prompt over things in the world.
         public static DialogueScript WorldUI(Transform parent)
         {
             GameObject ui = Build.Object("World UI", parent);
-            SoundManagerScript snd = Sounds(ui.transform, "appear", "disappear", "skip", "paper", "talk", "bleep_notalk", "pop up", "pop down", "interact");
+            SoundManagerScript snd = Build.Sounds(ui.transform, "appear", "disappear", "skip", "paper", "talk", "bleep_notalk", "pop up", "pop down", "interact");
             Build.Add<InteractBoxUIScript>(Build.Object("Interact Box", ui.transform),
                 ("_boxSize", new Vector2(100, 50)),
                 ("_rect", Build.Object("Rect", ui.transform).AddComponent<RectTransform>()),
