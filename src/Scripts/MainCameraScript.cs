@@ -139,9 +139,7 @@ public class MainCameraScript : MonoBehaviour
         yield return new WaitForSecondsRealtime(delay);
         yield return DoTransition(speed, 0, 1, 0.01f, false, mask);
         Time.timeScale = 1;
-        _zones.Clear();
         SceneManager.LoadScene(sceneName);
-        yield return DoTransition(speed, 1, 0, 0.01f, false);
     }
 
     public Coroutine ShowMicroGameDuringGameplay(MicroGame microGame, float bgmVolume, bool needToWin, bool waitBeforeShowing, float showDelay, float hideDelay, Action onScreenHide)
