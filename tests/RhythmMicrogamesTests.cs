@@ -93,7 +93,7 @@ public class RhythmMicrogamesTests
     {
         Game.Start();
         Game.Play(Microgames.GhostFlash());
-        Drum(("Drum Left", 0.7f), ("Drum Right", 1.5f));
+        Drum(("Drum Left", 0.5f), ("Drum Right", 1f), ("Drum Left", 1.5f));
         Survive(5);
     }
 
@@ -128,7 +128,7 @@ public class RhythmMicrogamesTests
     {
         Game.Start();
         Game.Play(Microgames.SpiderDrums());
-        Drum(("Drum Left", 1.3f), ("Drum Right", 1.6f));
+        Drum(("Drum Left", 1.2f), ("Drum Right", 1.5f), ("Drum Left", 1.8f));
         Survive(5);
         Assert.False(RhythmNote.CantFail);
     }
@@ -138,7 +138,7 @@ public class RhythmMicrogamesTests
     {
         Game.Start();
         Game.Play(Microgames.Xylophone());
-        Drum(("Drum Left", 1.3f), ("Drum Right", 1.6f));
+        Drum(("Drum Left", 1.2f), ("Drum Right", 1.5f), ("Drum Left", 1.8f));
         Survive(5);
         Assert.False(RhythmNote.CantFail);
     }
@@ -148,7 +148,7 @@ public class RhythmMicrogamesTests
     {
         Game.Start();
         Game.Play(Microgames.StopLight());
-        Drum(("Drum Left", 0.8f), ("Drum Right", 1.6f));
+        Drum(("Drum Left", 0.5f), ("Drum Right", 1f), ("Drum Left", 1.5f));
         Survive(5);
     }
 

@@ -185,7 +185,7 @@ namespace GamePlayer
         {
             GameObject prefab = Host.Prefab("GhostFlash", root =>
             {
-                Rhythm(root, 2.5f, "appear 0.2", "Left 0.7", "appear 1", "Right 1.5");
+                Rhythm(root, 2.5f, "appear 0.2", "Left 0.5", "appear 0.7", "Right 1", "appear 1.2", "Left 1.5");
                 GameObject ghost = Build.Object("Ghost", root.transform, 0, 1);
                 GameObject whiteFlash = Build.Object("White Flash", root.transform);
                 whiteFlash.SetActive(false);
@@ -339,7 +339,7 @@ namespace GamePlayer
         }
     
         // The call-and-response beats: the CPU plays a pattern, then the player copies it.
-        private static readonly string[] CallAndResponse = { "showcpu 0.1", "cpuleft 0.4", "cpuright 0.7", "showplayer 1", "Left 1.3", "Right 1.6" };
+        private static readonly string[] CallAndResponse = { "showcpu 0.1", "cpuleft 0.3", "cpuright 0.6", "cpuleft 0.9", "showplayer 1", "Left 1.2", "Right 1.5", "Left 1.8" };
 
         private static AnimatedScript Leg(Transform parent, string name, float x)
         {
@@ -398,7 +398,7 @@ namespace GamePlayer
         {
             GameObject prefab = Host.Prefab("StopLight", root =>
             {
-                Rhythm(root, 2.5f, "red 0.1", "sign left 0.3", "orange 0.5", "Left 0.8", "red 1", "sign right 1.1", "orange 1.3", "Right 1.6");
+                Rhythm(root, 2.5f, "red 0.1", "sign left 0.2", "orange 0.3", "Left 0.5", "red 0.6", "sign right 0.7", "orange 0.8", "Right 1", "red 1.1", "sign left 1.2", "orange 1.3", "Left 1.5");
                 Build.Sounds(root.transform, "drive");
                 GameObject signs = Build.Object("Signs", root.transform);
                 GameObject deer = Build.Object("Deer", root.transform, 5);
