@@ -8,7 +8,7 @@ using Xunit;
 public class PlacesTests
 {
     // Enters a place as a warp with this message would (after the saves are set).
-    private static void Load(string scene, string message = "-1", Action saves = null)
+    internal static void Load(string scene, string message = "-1", Action saves = null)
     {
         Game.Start();
         saves?.Invoke();
@@ -26,7 +26,7 @@ public class PlacesTests
     private static bool Party => GameObject.Find("PlayerGroup");
 
     // Walks (on the axis) until the prompt shows over the thing, stops and presses Confirm.
-    private static void Use(string name, string axis = "Move Horizontal", float value = 0)
+    internal static void Use(string name, string axis = "Move Horizontal", float value = 0)
     {
         Game.Player.SetAxis(axis, value);
         Assert.True(Host.RunUntil(() => InteractBoxUIScript.Instance.Target && InteractBoxUIScript.Instance.Target.name == name, 8), "no prompt over " + name);
@@ -36,7 +36,7 @@ public class PlacesTests
     }
 
     // Waits for the line, reads it a moment and closes it.
-    private static void Read(string text)
+    internal static void Read(string text)
     {
         Assert.True(Host.RunUntil(() => Shown == text, 5), "shown: " + Shown);
         Host.Run(1);
@@ -48,6 +48,9 @@ public class PlacesTests
     {
         Assert.True(Host.RunUntil(() => new Vector2(PlayerAt.x - x, PlayerAt.z - z).magnitude < 0.5f, maxSeconds), "the player is at " + PlayerAt);
     }
+
+    // Whether the camera is at the shot of this camera target (the one an arrival chose, not the scene's opening shot).
+    private static bool ShotFrom(string target) => Vector3.Distance(MainCameraScript.Instance.transform.position, GameObject.Find(target).transform.position) < 0.01f;
 
     private static AudioSource[] Music => BGMCrossFadeScript.Instance.GetComponents<AudioSource>();
 
@@ -201,6 +204,7 @@ public class PlacesTests
     {
         Load(Scenes.TempleOutside, "FromCity");
         Assert.False(Party);
+        Assert.True(ShotFrom("Bus Camera"));
         Assert.DoesNotContain(Music, x => x.isPlaying);
         Assert.True(Host.RunUntil(() => Party, 6));
         Assert.True(Host.RunUntil(() => Music.Any(x => x.isPlaying), 4));
@@ -219,6 +223,7 @@ public class PlacesTests
         Use("Exit");
         Assert.True(Host.RunUntil(() => Scene == Scenes.SchoolOutside, 4));
         Near(-4, 4.2f, 3);
+        Assert.True(ShotFrom("Boys Camera"));
         Assert.Empty(Host.Errors);
     }
 

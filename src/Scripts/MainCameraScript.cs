@@ -40,9 +40,10 @@ public class MainCameraScript : MonoBehaviour
         Instance = this;
     }
 
+    // The scene's opening shot, unless an arrival on load (a warp's script) has already chosen one.
     private void Start()
     {
-        if (_startTarget)
+        if (_startTarget && !_target)
         {
             SetToTarget(_startTarget);
         }
