@@ -61,6 +61,16 @@ public class CursorMicrogamesTests
         Assert.Equal(GameState.Lost, Game.RunUntilOver(1));
     }
 
+    [Fact]
+    public void ChalkShowsTheBodyPartOfEachCollectedCruiseClueOnly()
+    {
+        Game.Start();
+        MainCameraScript.Instance.GameInfo.SetClue("apron", true);
+        Game.Play(Microgames.Chalk());
+        Assert.True(GameObject.Find("apron"));
+        Assert.False(GameObject.Find("ticket"));
+    }
+
     private static void DropMummy(bool onItsCoffin)
     {
         Game.Play(Microgames.Coffin);

@@ -55,7 +55,7 @@ namespace GamePlayer
             });
         }
 
-        // Hold the click and trace the body outline with the chalk.
+        // Hold the click and trace the body outline with the chalk; the parts of the collected cruise clues show on it.
         public static MicroGame Chalk()
         {
             GameObject prefab = Host.Prefab("Chalk", root =>
@@ -73,8 +73,9 @@ namespace GamePlayer
                             Mathf.Lerp(outline[i], outline[i + 2], k / 6f), Mathf.Lerp(outline[i + 1], outline[i + 3], k / 6f)).transform);
                     }
                 }
-                GameObject hand = Build.Object("Hand", body.transform, 2, 0);
-                Build.Renderer(hand);
+                // A part of the body for each cruise clue (named after it), shown once that clue is collected.
+                GameObject[] parts = CruiseClues().Select((clue, i) => Build.Object(clue.clueName, body.transform, 2 - 2 * i, 0)).ToArray();
+                Array.ForEach(parts, part => Build.Renderer(part));
                 Build.Sounds(root.transform, "chalk");
                 Build.Add<MG_Chalk>(root,
                     ("_points", points.ToArray()),
@@ -82,7 +83,7 @@ namespace GamePlayer
                     ("_minDistance", 0.6f),
                     ("_maxWrongPlacements", 10),
                     ("_percentageToClear", 90f),
-                    ("_bodyParts", new[] { hand }));
+                    ("_bodyParts", parts));
             });
             return Build.MicroGame("Chalk", prefab, game =>
             {
