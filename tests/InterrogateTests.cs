@@ -11,7 +11,7 @@ public class InterrogateTests
     {
         Game.Start();
         MainCameraScript.Instance.GameInfo.SetClue(collectedClue, true);
-        MicrogameController.MicroGameMessage = "";
+        MicrogameController.MicroGameMessage = "chef";
         Game.Play(Microgames.Interrogate());
         Next("Click the gavel on a lie, then show the clue that proves it");
         Next("I was cooking in the galley all evening");
@@ -50,25 +50,6 @@ public class InterrogateTests
     }
 
     [Fact]
-    public void TheRightClueOnTheLieWinsIt()
-    {
-        Start("ticket");
-        ObjectAndPresentFirstClue();
-        Next("Your ticket to the deck party says otherwise");
-        Assert.Equal(GameState.Won, Game.RunUntilOver(2));
-        Assert.Equal("true", FileBasedPrefs.GetString("HasDoneInterrogateAtLeastOnce"));
-    }
-
-    [Fact]
-    public void AWrongClueLosesIt()
-    {
-        Start("apron");
-        ObjectAndPresentFirstClue();
-        Next("What does that have to do with anything");
-        Assert.Equal(GameState.Lost, Game.RunUntilOver(2));
-    }
-
-    [Fact]
     public void TestimonyEndingWithNoObjectionLosesIt()
     {
         Start("ticket");
@@ -76,5 +57,34 @@ public class InterrogateTests
         Next("Ask anyone in the kitchen");
         Next("Something in the suitcase could have caught that lie");
         Assert.Equal(GameState.Lost, Game.RunUntilOver(2));
+    }
+
+    // On the cruise deck, the clue picked up there is in the suitcase when the chef's talk plays his case after its line;
+    // the talk goes on by the result: lost with the apron, won with the ticket.
+    [Fact]
+    public void TheChefsTalkOnTheDeckIsLostWithTheApronFoundThereAndWonWithTheTicket()
+    {
+        PlacesTests.Load(GamePlayer.Scenes.CruiseDeck);
+        PlacesTests.Use("BURNT APRON", "Move Horizontal", -1);
+        PlacesTests.Read("FOUND: BURNT APRON");
+        PlacesTests.Use("Chef", "Move Horizontal", 1);
+        PlacesTests.Read("I NEVER LEFT THE GALLEY, PROVE ME WRONG IN COURT!");
+        Next("Click the gavel on a lie, then show the clue that proves it");
+        Next("I was cooking in the galley all evening");
+        ObjectAndPresentFirstClue();
+        Next("What does that have to do with anything");
+        PlacesTests.Read("THE CHEF WALKS FREE.");
+        Assert.Equal(GameState.Lost, MicrogameController.LastGameState);
+
+        PlacesTests.Use("DECK PARTY TICKET", "Move Horizontal", -1);
+        PlacesTests.Read("FOUND: DECK PARTY TICKET");
+        PlacesTests.Use("Chef", "Move Horizontal", 1);
+        PlacesTests.Read("I NEVER LEFT THE GALLEY, PROVE ME WRONG IN COURT!");
+        Next("I was cooking in the galley all evening");
+        ObjectAndPresentFirstClue();
+        Next("Your ticket to the deck party says otherwise");
+        PlacesTests.Read("ALL RIGHT, I WAS ON THE DECK.");
+        Assert.Equal(GameState.Won, MicrogameController.LastGameState);
+        Assert.Empty(Host.Errors);
     }
 }

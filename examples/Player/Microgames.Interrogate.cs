@@ -20,6 +20,7 @@ namespace GamePlayer
         }
 
         // The cruise's court: click the gavel on the lie in the testimony, then present the clue that proves it.
+        // The case is the one named by MicrogameController.MicroGameMessage: the chef's with "chef".
         public static MicroGame Interrogate()
         {
             GameObject prefab = Host.Prefab("Interrogate", root =>
@@ -80,6 +81,7 @@ namespace GamePlayer
                 Type setupType = typeof(MG_Interrogate).GetNestedType("InterrogationSetup", BindingFlags.NonPublic);
                 Array setups = Array.CreateInstance(setupType, 1);
                 setups.SetValue(Build.New(setupType,
+                    ("message", "chef"),
                     ("bg", Build.Sprite()),
                     ("suspect", suspect),
                     ("clueName", "ticket"),

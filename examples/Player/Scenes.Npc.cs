@@ -93,6 +93,18 @@ namespace GamePlayer
             return sprites;
         }
 
+        // A line after which a tape plays (with its message: the case or clue it is about); the next line depends on whether it was won.
+        public static DialogueChunk TapeChunk(string text, Melnero.MicroGames.MicroGame tape, string message, string onWin, string onLose)
+        {
+            DialogueChunk chunk = Chunk(text);
+            chunk.extraOptions.doMicrogameAfterText = tape;
+            chunk.extraOptions.MicroGameMessage = message;
+            chunk.extraOptions.bgmVolume = 0.5f;
+            chunk.extraOptions.dialogueOnWin = Build.Child<ExtraDialogue>(null, "On Win", ("Dialogue", Chunks(Chunk(onWin))));
+            chunk.extraOptions.dialogueOnLose = Build.Child<ExtraDialogue>(null, "On Lose", ("Dialogue", Chunks(Chunk(onLose))));
+            return chunk;
+        }
+
         // A picture over the screen (a poster, a note): shown by an event, closed with Confirm.
         public static UIDisplayImage ImageOverlay(Transform parent)
         {

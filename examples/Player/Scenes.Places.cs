@@ -97,7 +97,8 @@ namespace GamePlayer
             Place.Dream(CruiseDeck, "FromCabin");
         }
 
-        // The cruise's deck: the cabin where the bros nap into their dream, the starry sky, the sea, and a man who shows up at the dock after a while.
+        // The cruise's deck: the cabin where the bros nap into their dream, the starry sky, the sea, and a man who shows up at the dock after a while;
+        // the clues to pick up (to the left) and the case (to the right): the chef to take to court, a ring to inspect, the body's outline to chalk.
         [Scene(CruiseDeck)]
         public static void CruiseDeckScene()
         {
@@ -115,6 +116,23 @@ namespace GamePlayer
             GameObject sea = Build.Object("Sea", null, 0, -1, 10);
             sea.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
             Build.Add<ParallaxMesh>(sea, ("_speed", new Vector2(0.1f, 0)));
+
+            GameInfo info = CameraRig().GameInfo;
+            for (int i = 0; i < info.CruiseClues.Length; i++)
+            {
+                GameInfo.Clue clue = info.CruiseClues[i];
+                InteractableScript found = null;
+                found = Place.Use(clue.displayName, -4 - 4 * i, 0, () =>
+                {
+                    info.SetClue(clue.clueName, true);
+                    found.SimpleInteractDialogue(found.GetComponent<ExtraDialogue>());
+                });
+                Build.Add<ExtraDialogue>(found.gameObject, ("Dialogue", Chunks(Chunk("FOUND: " + clue.displayName))));
+            }
+            Npc("Chef", null, new Vector3(4, 0, 0), NPCScript.Category.CruiseStaff, "CruiseStaff",
+                ("_dialogue", Chunks(TapeChunk("I NEVER LEFT THE GALLEY, PROVE ME WRONG IN COURT!", Microgames.Interrogate(), "chef", "ALL RIGHT, I WAS ON THE DECK.", "THE CHEF WALKS FREE."))));
+            Place.Talk("Ring", 8, 0, Chunks(TapeChunk("A RING LIES BY THE RAIL.", Microgames.Inspect(), "ring", "THERE IS FLOUR ON IT.", "JUST A RING.")));
+            Place.Talk("Body Outline", 12, 0, Chunks(TapeChunk("SOMEONE LAY HERE, TRACE THE BODY.", Microgames.Chalk(), "", "THE OUTLINE IS DRAWN.", "TOO SMUDGED.")));
         }
 
         // The city: arrival by car from the map or by bus from the temple; the bus to the temple; a newspaper; the manhole down to the sewer.
