@@ -152,24 +152,69 @@ public class RestaurantTests
         Assert.Empty(Host.Errors);
     }
 
+    // Walks along the cooks until the prompt is over this one, talks, plays its tape (the input given) and wins it.
+    private static void Learn(string cook, float direction, Action play)
+    {
+        Player.SetAxis("Move Horizontal", direction);
+        Assert.True(Host.RunUntil(() => InteractBoxUIScript.Instance.Target && InteractBoxUIScript.Instance.Target.name == cook, 5), "no prompt over " + cook);
+        Player.SetAxis("Move Horizontal", 0);
+        ConfirmUntil(() => Game.Controller && Game.Controller.IsGameBusy(), 5);
+        Host.Run(0.2f);
+        play();
+        Assert.True(Host.RunUntil(() => !MainCameraScript.Instance.ShowingMicroGameDuringGameplay, 10));
+        Assert.Equal(MicrogameController.GameState.Won, MicrogameController.LastGameState);
+        Host.Run(1);
+    }
+
+    private static void Hold(string axis, float value, float seconds)
+    {
+        Player.SetAxis(axis, value);
+        Host.Run(seconds);
+        Player.SetAxis(axis, 0);
+    }
+
+    // Turns the rat on the spit until the tape is over.
+    private static void Roast()
+    {
+        Player.SetAxis("Move Vertical", 1);
+        Host.RunUntil(() => !Game.Controller.IsGameBusy(), 6);
+        Player.SetAxis("Move Vertical", 0);
+    }
+
+    // Grates down and up again, three times.
+    private static void Grate()
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            Hold("Move Vertical", -1, 0.9f);
+            Hold("Move Vertical", 1, 0.2f);
+        }
+    }
+
+    // Cranks the handle up, right, down and left, three turns.
+    private static void Grind()
+    {
+        for (int i = 0; i < 12; i++)
+        {
+            Hold(i % 2 == 0 ? "Move Vertical" : "Move Horizontal", i % 4 < 2 ? 1 : -1, 0.02f);
+        }
+    }
+
     [Fact]
-    public void TheThirdRecipeLearnedOpensTheKitchenWithTheQuestDialogueOnce()
+    public void ThreeRecipesLearnedByWinningTheirTapesOpenTheKitchenWithTheQuestDialogueOnce()
     {
         Game.Start();
         FileBasedPrefs.SetString("DidArriveDialogueIn_" + Scenes.RestaurantHall, "true");
-        FileBasedPrefs.SetString("recipe_garlic", "learned");
-        FileBasedPrefs.SetString("recipe_octopus", "learned");
         Load(Scenes.RestaurantHall);
-        Player.SetAxis("Move Horizontal", -1);
-        Assert.True(Host.RunUntil(() => InteractBoxUIScript.Instance.Target, 3));
-        Player.SetAxis("Move Horizontal", 0);
+        Learn("Grater Cook", 1, Grate);
+        Learn("MeatGrinder Cook", 1, Grind);
+        Assert.Equal("learned", FileBasedPrefs.GetString("recipe_meatgrinder"));
+        Assert.False(GameObject.Find("Kitchen Door"));
+        Assert.NotEqual("ready", FileBasedPrefs.GetString("lvl1_sequence"));
+
         foreach (string said in new[] { "THREE RECIPES! THE KITCHEN IS OPEN.", "WANT MY RAT RECIPE? ROAST IT EVENLY!" })
         {
-            ConfirmUntil(() => Game.Controller && Game.Controller.IsGameBusy(), 5);
-            Player.SetAxis("Move Vertical", 1);
-            Assert.True(Host.RunUntil(() => !MainCameraScript.Instance.ShowingMicroGameDuringGameplay, 10));
-            Player.SetAxis("Move Vertical", 0);
-            Host.Run(1);
+            Learn("Rat Cook", -1, Roast);
             Assert.Equal(said, Shown);
             Assert.Equal("ready", FileBasedPrefs.GetString("lvl1_sequence"));
             ConfirmUntil(() => InteractBoxUIScript.Instance.Target, 5);

@@ -248,7 +248,9 @@ namespace GamePlayer
 
             InteractableScript kitchen = Door("Kitchen Door", 0, 2, Restaurant, ""), kitchen2 = Door("Kitchen Door 2", 4, 2, "Restaurant2", "");
             Door("Street Door", -4, 2, CityOutside, "");
-            SaveZone saveZone = Flags(("lvl1_sequence", "ready", kitchen.gameObject), ("lvl1", "done", kitchen2.gameObject), ("recipe_rat", "learned", null));
+            string[] recipes = { "garlic", "rat", "grater", "octopus", "meatgrinder", "eyeskewer" };
+            SaveZone saveZone = Flags(recipes.Select(x => ("recipe_" + x, "learned", (GameObject)null))
+                .Prepend(("lvl1", "done", kitchen2.gameObject)).Prepend(("lvl1_sequence", "ready", kitchen.gameObject)).ToArray());
             RestaurantScript restaurant = Build.Add<RestaurantScript>(Build.Object("Restaurant"),
                 ("_lvl0EnterDialogue", Said("WELCOME! LEARN THREE RECIPES AND THE KITCHEN IS YOURS.")),
                 ("_lvl1EnterPostCutsceneDialogue", Said("WHAT A NIGHT! THE KITCHEN IS OPEN AGAIN WHEN YOU ARE.")),
@@ -258,22 +260,30 @@ namespace GamePlayer
             entrance.AddComponent<BoxCollider>().isTrigger = true;
             Build.Get<UnityEvent>(Build.Add<PlayerTrigger>(entrance, ("_doOnce", true)), "_event").AddPersistentListener(restaurant.DolvlZeroEnter);
 
-            // The cook teaches the rat on a tape; each recipe learned counts the recipes for the quest.
+            // The cooks teach their recipes, each on its tape (the restaurant's, in the quest's order); each recipe learned counts the recipes for the quest.
             GameObject quest = Build.Object("Recipe Quest");
             Build.Add<EventOnQuestCompleted>(quest, ("_playerPrefKey", "restaurant_recipes"),
                 ("_completedDialogue", Said("THREE RECIPES! THE KITCHEN IS OPEN.", () => saveZone.SetFlagSimpleInstantly("lvl1_sequence:ready"))));
-            CheckCollectedRecipes recipes = quest.AddComponent<CheckCollectedRecipes>();
-            DialogueChunkCollection lesson = Said("WANT MY RAT RECIPE? ROAST IT EVENLY!");
-            DialogueChunk chunk = lesson.Value[0];
-            chunk.customTitle = "Cook";
-            chunk.extraOptions.doMicrogameAfterText = Microgames.Rat();
-            chunk.extraOptions.bgmVolume = 0.5f;
-            chunk.extraOptions.dialogueOnWin = Build.Child<ExtraDialogue>(quest.transform, "Learned", ("doEventInstead", true), ("onEvent", Event(() =>
+            CheckCollectedRecipes check = quest.AddComponent<CheckCollectedRecipes>();
+            string[] lessons = { "WANT MY GARLIC RECIPE? KEEP THE VAMPIRE OFF IT!", "WANT MY RAT RECIPE? ROAST IT EVENLY!", "WANT MY GRATER RECIPE? GRATE IT FINE!",
+                "WANT MY OCTOPUS RECIPE? CUT EVERY TENTACLE!", "WANT MY MEAT GRINDER RECIPE? CRANK IT ROUND!", "WANT MY EYE SKEWER RECIPE? SKEWER THREE EYES!" };
+            float[] spots = { -6, -3, 3, -9, 6, 9 };
+            for (int i = 0; i < recipes.Length; i++)
             {
-                saveZone.SetFlagSimple("recipe_rat:learned");
-                recipes.CheckRecipesCollected();
-            })));
-            Npc("Cook", null, new Vector3(-3, 0, -4), NPCScript.Category.CityCitizen, "CityCitizen", ("_dialogue", lesson), ("_secondDialogue", lesson));
+                string recipe = recipes[i];
+                MicroGame tape = Tape(RestaurantTapes[i]);
+                DialogueChunkCollection lesson = Said(lessons[i]);
+                DialogueChunk chunk = lesson.Value[0];
+                chunk.customTitle = "Cook";
+                chunk.extraOptions.doMicrogameAfterText = tape;
+                chunk.extraOptions.bgmVolume = 0.5f;
+                chunk.extraOptions.dialogueOnWin = Build.Child<ExtraDialogue>(quest.transform, "Learned " + recipe, ("doEventInstead", true), ("onEvent", Event(() =>
+                {
+                    saveZone.SetFlagSimple("recipe_" + recipe + ":learned");
+                    check.CheckRecipesCollected();
+                })));
+                Npc(tape.name + " Cook", null, new Vector3(spots[i], 0, -4), NPCScript.Category.CityCitizen, "CityCitizen", ("_dialogue", lesson), ("_secondDialogue", lesson));
+            }
         }
 
         // After a won night: coins fill the sack, the chef speaks, and the party goes back to the hall.
