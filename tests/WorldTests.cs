@@ -98,21 +98,88 @@ public class WorldTests
         Assert.Equal(MicrogameController.GameState.Lost, MicrogameController.LastGameState);
     }
 
+    // Walks (on the axis) until the prompt is over the thing, stops and presses Confirm.
+    private static void Use(string name, string axis, float value, float seconds = 0.3f)
+    {
+        Game.Player.SetAxis(axis, value);
+        Assert.True(Host.RunUntil(() => InteractBoxUIScript.Instance.Target && InteractBoxUIScript.Instance.Target.name == name, 3), "no prompt over " + name);
+        Game.Player.SetAxis(axis, 0);
+        Press("Confirm", seconds);
+    }
+
+    private static bool Near(Vector3 position) => Vector3.Distance(position, PlayerScript.Instance.transform.position) < 0.5f;
+
     [Fact]
-    public void AWarpLoadsItsSceneAndThePartyArrivesAtTheMatchingPoint()
+    public void TheStairsWarpToTheGraveyardWhereThePartyClimbsOutOfTheTomb()
     {
         Basement();
         int loads = 0;
         SceneManager.sceneLoaded += (scene, mode) => loads++;
-        Game.Player.SetAxis("Move Vertical", -1);
-        Assert.True(Host.RunUntil(() => InteractBoxUIScript.Instance.Target, 2));
-        Game.Player.SetAxis("Move Vertical", 0);
-        Press("Confirm", 3);
+        Use("Stairs", "Move Vertical", -1, 3);
 
         Assert.Equal(1, loads);
+        Assert.Equal(Scenes.Graveyard, SceneManager.GetActiveScene().name);
         Assert.Equal("-1", MainCameraScript.LastWarpMessage);
-        Assert.True(Host.RunUntil(() => !PlayerScript.Instance.IsMovingToTarget(), 3));
-        Assert.True(Vector3.Distance(new Vector3(6, 0, 2), PlayerScript.Instance.transform.position) < 0.5f);
+        Assert.False(GameObject.Find("PlayerGroup"));
+        Assert.True(Host.RunUntil(() => MainCameraScript.Instance.transform.position.z > -2, 4));
+        Assert.True(Host.RunUntil(() => GameObject.Find("PlayerGroup") && Near(new Vector3(0, 0, 1)), 8));
+        Transform lid = GameObject.Find("Lid").transform;
+        Assert.True(Host.RunUntil(() => lid.rotation == Quaternion.identity, 5));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void ThePosterShowsInTheBasementUntilConfirmWhileThePartyWaits()
+    {
+        Transform player = Basement().transform;
+        Use("Poster", "Move Horizontal", -1, 1);
+        CanvasGroup overlay = GameObject.Find("Image Overlay").GetComponent<CanvasGroup>();
+        Assert.True(overlay.alpha > 0.9f);
+        Game.Player.SetAxis("Move Horizontal", 1);
+        float x = player.position.x;
+        Host.Run(0.5f);
+        Assert.Equal(x, player.position.x, 2);
+
+        Press("Confirm", 1);
+        Assert.True(overlay.alpha < 0.1f);
+        Assert.True(player.position.x - x > 1);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheClassroomDoorLeadsOutToTheSchoolyard()
+    {
+        Game.Start();
+        SceneManager.LoadScene(Scenes.Classroom);
+        Host.Run(0.5f);
+        Use("Classroom Door", "Move Vertical", -1, 3);
+        Assert.Equal(Scenes.SchoolOutside, SceneManager.GetActiveScene().name);
+        Assert.True(Host.RunUntil(() => Near(new Vector3(0, 0, 4)), 3));
+        Assert.Empty(Host.Errors);
+    }
+
+    // Outside the temple the camera follows the party along the path from the bus stop to the temple's door.
+    [Fact]
+    public void TheTemplesCameraFollowsThePartyAlongThePathToTheDoor()
+    {
+        Game.Start();
+        SceneManager.LoadScene(Scenes.TempleOutside);
+        Game.Player.SetAxis("Move Horizontal", -1);
+        Assert.True(Host.RunUntil(() => PlayerScript.Instance.transform.position.x < -4, 3));
+        Game.Player.SetAxis("Move Horizontal", 0);
+        Host.Run(1);
+        Transform camera = MainCameraScript.Instance.transform;
+        Assert.True(Vector3.Distance(camera.position, new Vector3(-6, 5, -7)) < 0.2f, "camera at " + camera.position);
+        Assert.Equal(15, camera.eulerAngles.y, 0);
+
+        Game.Player.SetAxis("Move Horizontal", 1);
+        Game.Player.SetAxis("Move Vertical", 1);
+        Assert.True(Host.RunUntil(() => PlayerScript.Instance.transform.position.x + PlayerScript.Instance.transform.position.z > 6.5f, 3));
+        Game.Player.SetAxis("Move Horizontal", 0);
+        Game.Player.SetAxis("Move Vertical", 0);
+        Host.Run(1);
+        Assert.True(Vector3.Distance(camera.position, new Vector3(0, 4, -2)) < 0.2f, "camera at " + camera.position);
+        Assert.Equal(0, camera.eulerAngles.y, 0);
         Assert.Empty(Host.Errors);
     }
 

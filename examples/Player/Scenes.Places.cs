@@ -42,7 +42,7 @@ namespace GamePlayer
             })));
         }
 
-        // The classroom: seated on arrival, the bros fall asleep in class into the dream and wake up for the gym; the desk as high as RaiseDesk took it.
+        // The classroom: seated on arrival, the bros fall asleep in class into the dream and wake up for the gym; the desk as high as RaiseDesk took it; the door out to the schoolyard.
         [Scene(Classroom)]
         public static void ClassroomScene()
         {
@@ -57,6 +57,7 @@ namespace GamePlayer
             Build.Set(classroom, "_sittingDownDialogue", Talk(Actor.NONE, "TODAY: THE HISTORY OF DUST...", null, classroom.FallAsleep));
             Build.Get<UnityEvent>(Arrival("FromOutside", party, 0, -7, Place.Point("Seat Spot", 0, -3), null), "_onPlayerReachedTarget")
                 .AddPersistentListener(classroom.DoEnterFirstTime);
+            Door("Classroom Door", 0, -7, SchoolOutside, "FromSchool");
             Place.Use("Seat", 0, -3, () =>
             {
                 party.gameObject.SetActive(false);
@@ -163,6 +164,12 @@ namespace GamePlayer
             Arrival("FromCity", null, 0, 0, null, temple.WarpFromCity);
             Arrival("FromTempleInside", party, 0, 6, Place.Point("Temple Steps", 0, 4), null);
             Door("Temple Door", 0, 6, TempleInside, "FromOutside");
+            // The party's camera follows it along the path from the bus stop up to the temple's door, turning to face the door.
+            CameraTarget playerCam = Build.Get<CameraTarget>(temple, "_playerCam");
+            Build.Set(CameraRig(), "_startTarget", playerCam);
+            Build.Add<CameraPivot>(playerCam.gameObject, ("_target", party.Player.transform), ("_startPoint", Place.Point("Path Start", -4, 2)), ("_endPoint", Place.Point("Path End", 0, 6)),
+                ("_curve", AnimationCurve.EaseInOut(0, 0, 1, 1)), ("_startAngle", new Vector3(25, 15, 0)), ("_endAngle", new Vector3(20, 0, 0)),
+                ("_trackPosition", true), ("_startPosition", Place.Point("Path Start Camera", -6, -7, 5)), ("_endPosition", Place.Point("Path End Camera", 0, -2, 4)));
         }
 
         // Inside the temple: the elevator's button takes the bros up floor by floor (each with its own music and its tape), behind sliding doors.

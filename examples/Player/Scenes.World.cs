@@ -35,9 +35,12 @@ namespace GamePlayer
             lampView.AddComponent<BoxCollider>().isTrigger = true;
             Build.Add<CameraZone>(lampView, ("PositionStrength", 1f), ("RotationStrength", 1f), ("Target", Build.Target("Lamp View", null, 4, 3, -3)));
 
-            Door("Stairs", 0, -3, Basement, "FromStairs");
+            Door("Stairs", 0, -3, Graveyard, "FromBasement");
             Arrival("FromGraveyard", party, -6, 0, Build.Object("Graveyard Arrival Target", null, -6, 0, 2).transform);
-            Arrival("FromStairs", party, 6, 0, Build.Object("Stairs Arrival Target", null, 6, 0, 2).transform);
+            // The poster: its picture (a blank one, and its title) over the screen until Confirm.
+            UIDisplayImage overlay = ImageOverlay(null);
+            Build.Child<TMPro.TextMeshProUGUI>(overlay.transform.Find("Image"), "Caption").text = "SKELEBROS";
+            Poster("Poster", null, new Vector3(-3, 0, 0), overlay);
 
             DialogueChunk tape = Chunk("Try this tape.");
             tape.extraOptions.doMicrogameAfterText = Microgames.IntroAlarm();
