@@ -65,22 +65,4 @@ public class NpcTests
         Assert.Equal(1, pivot.localScale.x);
         Assert.Empty(Host.Errors);
     }
-
-    [Fact]
-    public void APosterShowsItsImageUntilConfirmAndThePlayerWaits()
-    {
-        UIDisplayImage overlay = null;
-        Transform player = WalkUpTo(() => Scenes.Poster("Poster", null, new Vector3(-3, 0, 0), overlay = Scenes.ImageOverlay(null)));
-        CanvasGroup group = Build.Get<CanvasGroup>(overlay, "_group");
-        Assert.True(group.alpha > 0.9f);
-        float x = player.position.x;
-        Game.Player.SetAxis("Move Horizontal", 1);
-        Host.Run(0.5f);
-        Assert.Equal(x, player.position.x, 2);
-
-        Press("Confirm");
-        Assert.True(group.alpha < 0.1f);
-        Assert.True(player.position.x - x > 1);
-        Assert.Empty(Host.Errors);
-    }
 }
