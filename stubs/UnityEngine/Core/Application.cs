@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Application (Unity is not available here): a writable persistentDataPath the host can set.
+// Stand-in for UnityEngine.Application (Unity is not available here): persistentDataPath is the folder Unity gives
+// on Linux, $XDG_CONFIG_HOME (else ~/.config)/unity3d/COMPANY/PRODUCT, kept between launches; the host can set another.
 using System;
 using System.IO;
 
@@ -6,7 +7,9 @@ namespace UnityEngine
 {
     public class Application
     {
-        private static readonly string s_DefaultPath = Path.Combine(Path.GetTempPath(), "unity-standin-" + Environment.ProcessId);
+        private const string CompanyName = "Melnero";
+        private const string ProductName = "MicroGames";
+        private static readonly string s_ResetPath = Path.Combine(Path.GetTempPath(), "unity-standin-" + Environment.ProcessId);
         private static string s_Path;
         private static bool s_CleanupRegistered;
 
@@ -14,16 +17,9 @@ namespace UnityEngine
         {
             get
             {
-                string path = s_Path ?? s_DefaultPath;
-                if (!Directory.Exists(path))
-                {
-                    Directory.CreateDirectory(path);
-                }
-                if (s_Path == null && !s_CleanupRegistered)
-                {
-                    s_CleanupRegistered = true;
-                    AppDomain.CurrentDomain.ProcessExit += (sender, args) => DeleteDefaultFolder();
-                }
+                // ApplicationData is $XDG_CONFIG_HOME, else ~/.config, on Linux.
+                string path = s_Path ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity3d", CompanyName, ProductName);
+                Directory.CreateDirectory(path);
                 return path;
             }
             set
@@ -51,30 +47,28 @@ namespace UnityEngine
             Debug.Log("Application.Quit");
         }
 
+        // Host.Reset: an empty temporary folder of the process's own (deleted at exit), so no test reads or writes the user's save.
         internal static void ResetDataPath()
         {
-            s_Path = null;
-            if (!Directory.Exists(s_DefaultPath))
+            s_Path = s_ResetPath;
+            if (Directory.Exists(s_ResetPath))
             {
-                return;
+                Directory.Delete(s_ResetPath, true);
             }
-            foreach (string file in Directory.GetFiles(s_DefaultPath))
+            if (!s_CleanupRegistered)
             {
-                File.Delete(file);
-            }
-            foreach (string dir in Directory.GetDirectories(s_DefaultPath))
-            {
-                Directory.Delete(dir, true);
+                s_CleanupRegistered = true;
+                AppDomain.CurrentDomain.ProcessExit += (sender, args) => DeleteResetFolder();
             }
         }
 
-        private static void DeleteDefaultFolder()
+        private static void DeleteResetFolder()
         {
             try
             {
-                if (Directory.Exists(s_DefaultPath))
+                if (Directory.Exists(s_ResetPath))
                 {
-                    Directory.Delete(s_DefaultPath, true);
+                    Directory.Delete(s_ResetPath, true);
                 }
             }
             catch (IOException)
