@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using GamePlayer;
 using UnityEngine;
 using Xunit;
 
@@ -33,5 +34,14 @@ public class StartTests
             Host.Reset();
             Directory.Delete(config, true);
         }
+    }
+
+    [Fact]
+    public void ALaunchOpensTheIntroUntilTheSaveSaysItWasPlayedThenTheTitle()
+    {
+        Game.Start();
+        Assert.Equal(Scenes.Intro, Program.FirstScene());
+        FileBasedPrefs.SetString("HasPlayedIntro", "true");
+        Assert.Equal(Scenes.TitleScreen, Program.FirstScene());
     }
 }

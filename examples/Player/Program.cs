@@ -9,10 +9,12 @@ using UnityEngine.SceneManagement;
 
 namespace GamePlayer
 {
-    // The start: loads a scene (the intro by default) and plays it on typed commands, one a line:
+    // The start: with Steam running (as a Steam client would have it), loads a scene (by default the intro,
+    // or the title once the save says the intro was played), runs one frame and plays it on typed commands, one a line:
     //   ACTION            presses a Rewired action for one frame (Start, ConfirmNoMouse, Drum Left, ...)
     //   ACTION VALUE      holds an axis (Move Vertical -1; back with Move Vertical 0)
     //   key KEY           presses a keyboard key (key Return, key T)
+    //   select NAME       selects the input field of that name, as a mouse click on it does (select Message)
     //   type TEXT         types into the selected input field
     //   wait SECONDS      runs that much game time
     //   quit
@@ -25,10 +27,11 @@ namespace GamePlayer
 
         public static int Main(string[] args)
         {
+            SteamManager.HostStart(Environment.UserName);
             Scenes.Register();
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene: " + scene.name);
-            SceneManager.LoadScene(args.Length > 0 ? args[0] : Scenes.Intro);
-            Report();
+            SceneManager.LoadScene(args.Length > 0 ? args[0] : FirstScene());
+            Run(0);
             Rewired.Player player = ReInput.players.GetPlayer(0);
 
             string line;
@@ -55,6 +58,12 @@ namespace GamePlayer
             return 0;
         }
 
+        // The scene a launch with no SCENE opens: the title once the save holds HasPlayedIntro (the intro and New game write it), else the intro.
+        public static string FirstScene()
+        {
+            return FileBasedPrefs.GetString("HasPlayedIntro", "") == "true" ? Scenes.TitleScreen : Scenes.Intro;
+        }
+
         private static void Do(string line, Rewired.Player player)
         {
             int space = line.LastIndexOf(' ');
@@ -67,6 +76,16 @@ namespace GamePlayer
             else if (word == "key")
             {
                 Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                Run(0);
+            }
+            else if (word == "select")
+            {
+                GameObject field = GameObject.Find(rest);
+                if (!field || !field.GetComponent<TMP_InputField>() || !EventSystem.current)
+                {
+                    throw new ArgumentException("no input field named " + rest);
+                }
+                EventSystem.current.SetSelectedGameObject(field);
                 Run(0);
             }
             else if (word == "type")

@@ -93,6 +93,7 @@ namespace GamePlayer
                 confirm.Activate();
             });
             Build.Get<UnityEvent>(title, "_onContinueMenuAfterPause").AddPersistentListener(() => mainMenu.Activate());
+            Build.Object("Steam Test", root.transform).AddComponent<SteamTest>();
             // Closing the rig's settings returns to this title's main menu (a no-op once this title is gone).
             Build.Get<UnityEvent>(settings.Find("BACK").GetComponent<MenuButtonScript>(), "_onSelected").AddListener(title.ContinueMenuAfterPause);
         }
