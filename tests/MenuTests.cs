@@ -81,9 +81,11 @@ public class MenuTests
 
         FileBasedPrefs.SetString("LastPlayedCollection", "basement");
         FileBasedPrefs.SetString("ContinueFromScene", "MapScreen");
+        FileBasedPrefs.SetInt("IntroAlarm_WonCount", 3);
         Assert.Equal("CONTINUE", MainMenu().GetCurrentSelected().name);
         Player.Press("ConfirmNoMouse");
         Assert.True(Loads("MapScreen"));
+        Assert.Equal(3, FileBasedPrefs.GetInt("IntroAlarm_WonCount"));
     }
 
     [Fact]

@@ -68,7 +68,12 @@ namespace Melnero.MicroGames
             return FileBasedPrefs.GetInt(name + "_" + state.ToString() + "Count", 0);
         }
 
-        internal void SetStateCount(MicrogameController.GameState state, int value = 1)
+        internal void SetStateCount(MicrogameController.GameState state)
+        {
+            SetStateCount(state, Mathf.Max(GetStateCount(state), 1));
+        }
+
+        internal void SetStateCount(MicrogameController.GameState state, int value)
         {
             string str = name + "_" + state.ToString() + "Count";
             int pastValue = GetStateCount(state);
