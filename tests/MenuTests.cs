@@ -122,7 +122,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheResolutionDropdownIsSavedAsResolutionAndBackReturnsToTheMainMenu()
+    public void TheResolutionListShowsWhileOpenIsSavedAsResolutionAndBackReturnsToTheMainMenu()
     {
         Game.Start();
         MenuControllerScript menu = MainMenu();
@@ -130,9 +130,13 @@ public class MenuTests
         Select();
         Move("Move Vertical", -1);
         Select();
+        CanvasGroup[] groups = GameObject.Find("1920 x 1080").GetComponentsInParent<CanvasGroup>();
+        Assert.NotEmpty(groups);
+        Assert.All(groups, group => Assert.True(group.alpha > 0.5f, group.name + " hides the list"));
         Move("Move Vertical", -1);
         Select("Confirm");
         Assert.Equal("1280 x 720", FileBasedPrefs.GetString("Resolution"));
+        Move("Move Vertical", -1);
         Move("Move Vertical", -1);
         Select();
         Assert.True(menu.CanControl);
@@ -176,43 +180,36 @@ public class MenuTests
     }
 
     [Fact]
-    public void ControlsDisplayLightsTheChildNamedAfterEachPressedAction()
+    public void TheControlsPageLightsTheChildOfEachPressedActionAndBackReturnsToTheSettings()
     {
-        Host.Reset();
-        GameObject start = null;
-        GameObject left = null;
-        Host.Build(() =>
-        {
-            var controls = new GameObject("Controls");
-            controls.AddComponent<Squishy3D>();
-            var buttons = new GameObject("Buttons").transform;
-            buttons.SetParent(controls.transform);
-            start = new GameObject("Start");
-            start.transform.SetParent(buttons);
-            start.SetActive(false);
-            left = new GameObject("-Move Horizontal");
-            left.transform.SetParent(buttons);
-            left.SetActive(false);
-            var script = controls.AddComponent<ControlsScript>();
-            Build.Set(script, "_buttonParent", buttons);
-            Build.Set(script, "animation", AnimationCurve.Linear(0, 0, 1, 1));
-        });
-        Rewired.Player player = Game.Player;
-        Host.Step();
+        Game.Start();
+        MainMenu();
+        Move("Move Vertical", -1);
+        Select();
+        Move("Move Vertical", -1);
+        Move("Move Vertical", -1);
+        Select();
+        Transform buttons = Game.Find("Buttons");
+        GameObject start = buttons.Find("Start").gameObject;
+        GameObject left = buttons.Find("-Move Horizontal").gameObject;
 
-        player.Press("Start");
+        Player.Press("Start");
         Host.Step();
         Assert.True(start.activeSelf);
         Host.Step();
         Assert.False(start.activeSelf);
 
-        player.SetAxis("Move Horizontal", -1);
+        Player.SetAxis("Move Horizontal", -1);
         Host.Step();
         Assert.True(left.activeSelf);
         Assert.False(start.activeSelf);
-        player.SetAxis("Move Horizontal", 0);
+        Player.SetAxis("Move Horizontal", 0);
         Host.Step();
         Assert.False(left.activeSelf);
+
+        Select();
+        Assert.False(buttons.gameObject.activeInHierarchy);
+        Assert.Equal("CONTROLS", GameObject.Find("Settings").GetComponent<MenuControllerScript>().GetCurrentSelected().name);
         Assert.Empty(Host.Errors);
     }
 }

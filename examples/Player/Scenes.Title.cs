@@ -118,7 +118,8 @@ namespace GamePlayer
                 Build.Set(sensitivity, "_incrementValue", 10);
                 Build.Get<UnityEvent>(sensitivity, "_onLowerValue").AddPersistentListener(sensitivity.LowerSliderValue);
 
-                GameObject list = Build.Object("Resolution Dropdown", root.transform);
+                // The resolution list has a place of its own beside the settings, whose group fades out while the list is open.
+                GameObject list = Build.Object("Resolution Dropdown", rig);
                 TMP_Dropdown options = list.AddComponent<TMP_Dropdown>();
                 options.AddOptions(new List<string> { "1920 x 1080", "1280 x 720" });
                 Transform viewport = Build.Child<ScrollRect>(list.transform, "Viewport").transform;
@@ -126,10 +127,30 @@ namespace GamePlayer
                 {
                     MenuButton(viewport, option.text, () => dropdown.SetPlayerPref(null), () => dropdown.Deactivate(), () => menu.Activate(resolution));
                 }
-                dropdown = Build.Add<MenuDropdownScript>(list, ("_axisDir", -1), ("PlayerPrefValue", "Resolution"));
+                CanvasGroup shown = list.AddComponent<CanvasGroup>();
+                shown.alpha = 0;
+                dropdown = Build.Add<MenuDropdownScript>(list, ("_axisDir", -1), ("_group", shown), ("_showMenuFadeSpeed", 10f), ("PlayerPrefValue", "Resolution"));
                 resolution = MenuButton(root.transform, "RESOLUTION", () => menu.Deactivate(), () => dropdown.Activate());
 
-                menu = Menu(root, sensitivity, resolution, MenuButton(root.transform, "BACK", () => menu.Deactivate(), () => root.SetActive(false)));
+                // The controls page, beside the settings too: one child per action, lit while it is pressed.
+                GameObject page = Build.Object("Controls", rig);
+                page.SetActive(false);
+                GameObject display = Build.Object("Controls Display", page.transform);
+                display.AddComponent<Squishy3D>();
+                Transform buttons = Build.Object("Buttons", display.transform).transform;
+                foreach ((string action, string label) in new[] { ("-Move Horizontal", "LEFT"), ("Move Horizontal", "RIGHT"), ("Move Vertical", "UP"), ("-Move Vertical", "DOWN"),
+                    ("Confirm", "CONFIRM"), ("ConfirmNoMouse", "MENU CONFIRM"), ("Run", "RUN"), ("Start", "START"), ("Drum Left", "DRUM LEFT"), ("Drum Right", "DRUM RIGHT"), ("Mouse Click", "CLICK") })
+                {
+                    GameObject lit = Text(buttons, label).gameObject;
+                    lit.name = action;
+                    lit.SetActive(false);
+                }
+                Build.Add<ControlsScript>(display, ("_buttonParent", buttons), ("animation", AnimationCurve.Linear(0, 1, 1, 0)));
+                MenuControllerScript controls = null;
+                MenuButtonScript openControls = MenuButton(root.transform, "CONTROLS", () => menu.Deactivate(), () => page.SetActive(true), () => controls.Activate());
+                controls = Menu(page, MenuButton(page.transform, "BACK", () => controls.Deactivate(), () => page.SetActive(false), () => menu.Activate(openControls)));
+
+                menu = Menu(root, sensitivity, resolution, openControls, MenuButton(root.transform, "BACK", () => menu.Deactivate(), () => root.SetActive(false)));
             });
         }
 
