@@ -36,6 +36,11 @@ namespace Steamworks
             {
                 return false;
             }
+            if (!_achievements.ContainsKey(pchName))
+            {
+                // The notification the Steam client shows.
+                UnityEngine.Debug.Log("Steam achievement unlocked: " + pchName);
+            }
             _achievements[pchName] = true;
             return true;
         }
