@@ -86,6 +86,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("Chalk", prefab, game =>
             {
+                game.gameScreenIndex = 3;
                 game.Action = "TRACE THE BODY!";
                 game.WinText = "CASE OPEN";
                 game.LoseText = "SMUDGED";

@@ -340,6 +340,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("SewerPipes", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "LINK THE PIPES!";
                 game.NoTimer = true;
                 game.CanExit = true;
@@ -479,6 +480,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("Inspect", prefab, game =>
             {
+                game.gameScreenIndex = 3;
                 game.Action = "FIND THE CLUE!";
                 game.LoseText = "NOTHING FOUND";
                 game.Time = 8;
@@ -555,6 +557,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("BossRecipe", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "FOLLOW THE RECIPE!";
                 game.WinText = "DELICIOUS";
                 game.LoseText = "DISGUSTING";

@@ -321,6 +321,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("Grater", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "GRATE!";
                 game.WinText = "GRATED";
                 game.LoseText = "TOO SLOW";

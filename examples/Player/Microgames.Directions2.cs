@@ -85,6 +85,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("MeatGrinder", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "GRIND!";
                 game.WinText = "MINCED";
                 game.LoseText = "UNGROUND";
@@ -172,6 +173,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("NosferatuBoss", prefab, game =>
             {
+                game.gameScreenIndex = 3;
                 game.Action = "SORT HIS CARDS!";
                 game.WinText = "ALL SORTED";
                 game.LoseText = "MIXED UP";
@@ -227,6 +229,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("Octopus", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "CUT!";
                 game.WinText = "CALAMARI";
                 game.LoseText = "TOO MANY ARMS";
@@ -272,6 +275,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("RaiseDesk", prefab, game =>
             {
+                game.gameScreenIndex = 2;
                 game.Action = "RAISE THE DESK!";
                 game.WinText = "HIGHER!";
                 game.LoseText = "MISSED";
@@ -316,6 +320,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("Rat", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "ROAST!";
                 game.WinText = "CRISPY";
                 game.LoseText = "RAW";
@@ -437,6 +442,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("Skewer", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "SKEWER!";
                 game.WinText = "KEBAB";
                 game.LoseText = "EYES ON YOU";

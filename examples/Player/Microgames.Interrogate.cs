@@ -112,6 +112,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("Interrogate", prefab, game =>
             {
+                game.gameScreenIndex = 3;
                 game.Action = "OBJECTION!";
                 game.WinText = "CASE CLOSED";
                 game.LoseText = "NOT GUILTY";

@@ -82,6 +82,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("Garlic", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "PROTECT!";
                 game.WinText = "REPELLED";
                 game.LoseText = "STOLEN";
@@ -285,6 +286,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("TempleBitter", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "HIDE HIM!";
                 game.WinText = "UNSEEN";
                 game.LoseText = "SPOTTED";
@@ -346,6 +348,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("TempleSalt", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "SLASH!";
                 game.WinText = "SASHIMI";
                 game.LoseText = "GOT AWAY";
@@ -380,6 +383,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("TempleSour", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "FLY!";
                 game.WinText = "SOUR!";
                 game.LoseText = "SHOO";
@@ -425,6 +429,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("TempleSweet", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "CATCH!";
                 game.WinText = "SWEET";
                 game.LoseText = "SPLAT";
@@ -459,6 +464,7 @@ namespace GamePlayer
             });
             return Build.MicroGame("TempleUmami", prefab, game =>
             {
+                game.gameScreenIndex = 4;
                 game.Action = "SLICE!";
                 game.WinText = "UMAMI";
                 game.LoseText = "TOO SLOW";

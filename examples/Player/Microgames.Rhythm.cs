@@ -50,6 +50,7 @@ namespace GamePlayer
                 game.Time = time;
                 game.UsesHealth = true;
                 game.IsTimeTrial = true;
+                game.gameScreenIndex = 2;
             });
         }
 
@@ -106,6 +107,7 @@ namespace GamePlayer
             return Build.MicroGame("BossConcert", prefab, game =>
             {
                 game.Action = "ROCK ON!";
+                game.gameScreenIndex = 2;
                 game.WinText = "ENCORE";
                 game.Time = 3;
                 game.IsTimeTrial = true;
