@@ -165,16 +165,21 @@ public class LibraryTests
     }
 
     [Fact]
-    public void TheCreditsScrollTheirEntriesAndStartSkipsThemToTheNewTapes()
+    public void TheCreditsScrollTheirEntriesAndStartSkipsThemToTheNewTapesOrAfterTheEpisodeToTheTitle()
     {
         Game.Start();
-        Load("ProjectorCredits");
+        Load("ProjectorScreen");
         Assert.True(Host.RunUntil(() => GameObject.Find("PRESS START TO SKIP"), 10));
         Assert.Contains(Object.FindObjectsOfType<TextMeshPro>(true), x => x.text == "JOHN ROE, ALEX POE");
 
         Player.Press("Start");
         Assert.True(Host.RunUntil(() => Scene == "NewTapesPopup", 10));
         Assert.Equal("MapScreen", FileBasedPrefs.GetString("ContinueFromScene"));
+
+        Load("ProjectorCredits");
+        Assert.True(Host.RunUntil(() => GameObject.Find("PRESS START TO SKIP"), 10));
+        Player.Press("Start");
+        Assert.True(Host.RunUntil(() => Scene == "TitleScreen", 10));
     }
 
     [Fact]

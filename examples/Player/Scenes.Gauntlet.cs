@@ -308,6 +308,18 @@ namespace GamePlayer
         [Scene("ProjectorScreen")]
         public static void ProjectorScreen()
         {
+            Projector(false);
+        }
+
+        // The full credits, after the episode's end: Start skips them to the title.
+        [Scene("ProjectorCredits")]
+        public static void ProjectorCredits()
+        {
+            Projector(true);
+        }
+
+        private static void Projector(bool fullCredits)
+        {
             CameraRig();
             GameObject namePrefab = Host.Prefab("Name", root =>
             {
@@ -330,13 +342,8 @@ namespace GamePlayer
                 ("_thanksForPlaying", Shown(credits.transform, "THANKS FOR PLAYING")),
                 ("_snd", Build.Sounds(credits.transform, "projector music", "credits music")),
                 ("CreditsSpeed", 0.02f),
-                ("_creditsOnStart", true));
-        }
-
-        [Scene("ProjectorCredits")]
-        public static void ProjectorCredits()
-        {
-            ProjectorScreen();
+                ("_creditsOnStart", true),
+                ("_fullCreditsScene", fullCredits));
         }
 
         // An object that shows a text once it is switched on.
