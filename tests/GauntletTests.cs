@@ -22,8 +22,8 @@ public class GauntletTests
         Player.SetAxis("Move Vertical", play ? 1 : 0);
     }
 
-    // Runs until the score shows the text, listing the tapes played on the way.
-    private static List<MicroGame> PlayUntilScore(string score, float maxSeconds)
+    // Runs until done, listing the tapes played on the way.
+    private static List<MicroGame> PlayUntil(System.Func<bool> done, float maxSeconds)
     {
         List<MicroGame> played = new List<MicroGame>();
         bool busy = false;
@@ -35,38 +35,57 @@ public class GauntletTests
                 played.Add(Game.Controller.CurrentMicroGame);
             }
             busy = now;
-            return Text("Score Text") == score;
+            return done();
         }, maxSeconds));
         Assert.Empty(Host.Errors);
         return played;
     }
+
+    private static List<MicroGame> PlayUntilScore(string score, float maxSeconds) => PlayUntil(() => Text("Score Text") == score, maxSeconds);
+
+    private static int Dead => Object.FindObjectsOfType<CouchPlayerScript>().Count(x => x.Dead);
 
     [Fact]
     public void TheGauntletPlaysTheCollectionsTapesWithoutRepeatingTheLastAndALossCostsALife()
     {
         Game.Start();
         Load(Scenes.Gauntlet, true);
-        List<MicroGame> played = PlayUntilScore("3/9", 30);
+        List<MicroGame> played = PlayUntil(() => Dead == 2, 90);
 
         Assert.Equal("basement", FileBasedPrefs.GetString("LastPlayedCollection"));
-        Assert.Equal(3, played.Count);
-        Assert.NotEqual(played[0], played[1]);
-        Assert.NotEqual(played[1], played[2]);
-        Player.SetAxis("Move Vertical", 0);
-        Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<CouchPlayerScript>().Count(x => x.Dead) == 1, 15));
-        Assert.Equal("3/9", Text("Score Text"));
+        Assert.True(played.Distinct().Count() > 2);
+        Assert.All(played.Zip(played.Skip(1)), x => Assert.NotEqual(x.First, x.Second));
+        Assert.Equal(played.Count - 2 + "/9", Text("Score Text"));
     }
 
     [Fact]
-    public void TheLastLifeLostIsGameOverAndTheKillScreen()
+    public void TheLastLifeLostIsGameOverAndDeathTakesTheRightTapeAway()
     {
         Game.Start();
         Load(Scenes.Gauntlet, false);
 
-        Assert.True(Host.RunUntil(() => Text("Title") == "GAME\nOVER", 40));
-        Assert.All(Object.FindObjectsOfType<CouchPlayerScript>(), x => Assert.True(x.Dead));
-        Assert.Equal(3, FileBasedPrefs.GetInt("IntroAlarm_LostCount") + FileBasedPrefs.GetInt("Rat_LostCount"));
+        Assert.True(Host.RunUntil(() => Text("Title") == "GAME\nOVER", 90));
+        Assert.Equal(3, Dead);
+        Assert.Equal(3, Scenes.BasementTapes.Sum(x => FileBasedPrefs.GetInt(x.Method.Name + "_LostCount")));
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "KillScreen", 10));
+        Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<DialogueOptionScript>().Length == 4, 6));
+        MicroGame right = Build.Get<MicroGame>(GameObject.Find("Slot 2").GetComponent<KIllScreen_MicrogameSlot>(), "_microGame");
+        for (int i = 0; i < 2; i++)
+        {
+            Player.SetAxis("Move Vertical", -1);
+            Host.Run(0.1f);
+            Player.SetAxis("Move Vertical", 0);
+            Host.Run(0.1f);
+        }
+        Player.Press("ConfirmNoMouse");
+        Assert.True(Host.RunUntil(() =>
+        {
+            Player.Press("Confirm");
+            return SceneManager.GetActiveScene().name == Scenes.Gauntlet;
+        }, 15));
+        Assert.Empty(Host.Errors);
+        Assert.True(right.IsKilled());
+        Assert.Equal(1, Scenes.BasementTapes.Count(x => FileBasedPrefs.GetInt("KilledGame_" + x.Method.Name) == 1));
     }
 
     [Fact]
@@ -74,15 +93,25 @@ public class GauntletTests
     {
         Game.Start();
         SteamManager.HostStart("Player");
+        MainCameraScript.Instance.GameInfo._microGameCollections[0].microGames.RemoveAll(x => x.name != "IntroAlarm" && x.name != "Hangman" && x.name != "Signing");
         Load(Scenes.Gauntlet, true);
-        PlayUntilScore("6/9", 40);
+        PlayUntilScore("6/9", 60);
         Assert.True(Host.RunUntil(() => Time.timeScale == 1.3f, 2));
-        Assert.DoesNotContain(PlayUntilScore("9/9", 30), x => x.IsBoss);
+        Assert.DoesNotContain(PlayUntilScore("9/9", 40), x => x.IsBoss);
 
         Assert.True(Host.RunUntil(() => Text("Speed Up Text") == "BOSS STAGE", 2));
         Assert.Equal(1, Time.timeScale);
+        Player.SetAxis("Move Horizontal", 0);
+        Player.SetAxis("Move Vertical", 0);
+        Assert.True(Host.RunUntil(() => Game.Controller && Game.Controller.IsGameBusy(), 10));
+        Assert.Equal("SkeletonBoss", Game.Controller.CurrentMicroGame.name);
+        Assert.True(Game.Controller.CurrentMicroGame.UsesHealth);
+        foreach (MG_SkeletonBoss_Piece bone in Object.FindObjectsOfType<MG_SkeletonBoss_Piece>())
+        {
+            Transform place = Build.Get<SpriteRenderer[]>(MG_SkeletonBoss.Instance, "_completeSprites").First(x => x.name == bone.name).transform;
+            Game.Drag(bone, place.position.x, place.position.y);
+        }
         Assert.True(Host.RunUntil(() => Text("Title") == "ALL TAPES\nCLEARED", 15));
-        Assert.True(Game.Controller.CurrentMicroGame.IsBoss);
         Host.Run(2);
         Assert.True(GameObject.Find("Gold") && GameObject.Find("Perfect"));
         SteamUserStats.GetAchievement("ACH_PROLOGUE_PERFECT", out bool perfect);

@@ -52,6 +52,17 @@ public class LibraryTests
         Host.Step();
     }
 
+    // Scrolls the library's shelf to the tape of that name.
+    private static void ToTape(string name)
+    {
+        List<LibraryTape> tapes = Build.Get<List<LibraryTape>>(TapeCollectionScript.Instance, "_tapes");
+        int to = tapes.FindIndex(x => x.Microgame.name == name);
+        for (int at = tapes.IndexOf(Build.Get<LibraryTape>(TapeCollectionScript.Instance, "_currentTape")); at != to; at += Math.Sign(to - at))
+        {
+            Move("Move Horizontal", Math.Sign(to - at));
+        }
+    }
+
     [Fact]
     public void DeathTakesAwayTheChosenOneOfTheThreeMostLostTapes()
     {
@@ -92,6 +103,7 @@ public class LibraryTests
         Load("Basement");
         TapeCollectionScript.Instance.OpenMenu();
         Host.Run(1);
+        ToTape("IntroAlarm");
         Assert.Equal("INTROALARM BASEMENT DIRECTIONAL 5 2 3", string.Join(" ", new[] { "Tape Title", "Chapter", "Input", "Plays", "Wins", "Deaths" }.Select(Text)));
 
         Select();
@@ -116,11 +128,9 @@ public class LibraryTests
         Load("Basement");
         TapeCollectionScript.Instance.OpenMenu();
         Host.Run(1);
-        Move("Move Horizontal", 1);
-        Move("Move Horizontal", 1);
+        ToTape("Boat");
 
         Assert.Null(GameObject.Find("add to remix"));
-        Assert.Equal("RAT", Text("Tape Title"));
         Select();
         Move("Move Vertical", -1);
         Select();
@@ -128,7 +138,48 @@ public class LibraryTests
         Move("Move Vertical", 1);
         Select();
         Assert.True(Host.RunUntil(() => Scene == "RemixMicrogames", 8));
-        Assert.DoesNotContain(MainCameraScript.Instance.GameInfo._microGameCollections[1].microGames, x => x.name == "IntroAlarmBoss");
+        Assert.Equal("IntroAlarm Rat", string.Join(" ", MainCameraScript.Instance.GameInfo._microGameCollections[1].microGames.Select(x => x.name).OrderBy(x => x)));
+    }
+
+    [Fact]
+    public void TheLibraryListsEveryTapeLockedUntilWonWithItsChapterAndInput()
+    {
+        Game.Start();
+        FileBasedPrefs.SetInt("Boat_WonCount", 1);
+        FileBasedPrefs.SetInt("Interrogate_WonCount", 1);
+        FileBasedPrefs.SetInt("Garlic_WonCount", 1);
+        Load("Basement");
+        Assert.Equal(Resources.LoadAll<MicroGame>("Microgames").Select(x => x.name).Distinct().OrderBy(x => x),
+            Object.FindObjectsOfType<LibraryTape>().Select(x => x.Microgame.name).OrderBy(x => x));
+        Assert.Equal(3, Object.FindObjectsOfType<LibraryTape>().Count(x => !x.IsLocked));
+
+        TapeCollectionScript.Instance.OpenMenu();
+        Host.Run(1);
+        foreach (string tape in new[] { "Boat SCHOOL DRUMS", "Interrogate CRUISE CURSOR", "Garlic CITY DIRECTIONAL" })
+        {
+            ToTape(tape.Split(' ')[0]);
+            Assert.Equal(tape.ToUpper(), string.Join(" ", new[] { "Tape Title", "Chapter", "Input" }.Select(Text)));
+        }
+    }
+
+    [Fact]
+    public void CloseLeavesTheLibraryAndThePlayerWalksAgain()
+    {
+        Game.Start();
+        Load("Basement");
+        TapeCollectionScript.Instance.OpenMenu();
+        Host.Run(1);
+        Assert.False(PlayerScript.CanMove);
+
+        Move("Move Vertical", -1);
+        Select();
+        Host.Run(1);
+        Assert.True(PlayerScript.CanMove);
+        Assert.True(GameObject.Find("Library UI").GetComponent<CanvasGroup>().alpha < 0.01f);
+        Vector3 start = PlayerScript.Instance.transform.position;
+        Player.SetAxis("Move Horizontal", 1);
+        Host.Run(0.5f);
+        Assert.True(PlayerScript.Instance.transform.position.x > start.x + 0.5f);
     }
 
     [Fact]

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Melnero.MicroGames;
 using UnityEngine;
@@ -7,17 +9,13 @@ namespace GamePlayer
     // Each microgame's prefab and MicroGame asset, as the game's asset files would hold them.
     public static partial class Microgames
     {
-        // Adds every microgame (each public builder here and in the other parts of this class)
-        // under Resources "Microgames", where the microgame tester finds them.
-        public static void AddAll()
+        // Every microgame (each public builder here and in the other parts of this class), one asset each, added
+        // under Resources "Microgames", where the microgame tester finds them; an asset already added is kept.
+        public static List<MicroGame> AddAll()
         {
-            foreach (MethodInfo builder in typeof(Microgames).GetMethods(BindingFlags.Public | BindingFlags.Static))
-            {
-                if (builder.ReturnType == typeof(MicroGame) && builder.GetParameters().Length == 0)
-                {
-                    builder.Invoke(null, null);
-                }
-            }
+            return typeof(Microgames).GetMethods(BindingFlags.Public | BindingFlags.Static)
+                .Where(x => x.ReturnType == typeof(MicroGame) && x.GetParameters().Length == 0)
+                .Select(x => Resources.Load<MicroGame>("Microgames/" + x.Name) ?? (MicroGame)x.Invoke(null, null)).ToList();
         }
 
         // The intro's tape: move the hand onto the ringing alarm clock.

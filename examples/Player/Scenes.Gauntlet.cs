@@ -17,18 +17,9 @@ namespace GamePlayer
         public const string Gauntlet = "InitialMicroGames";
         public const string BasementCollection = "basement";
 
-        // The tapes of the first gauntlet: add each microgame's builder here (bosses, with IsBoss set, in BasementBosses).
-        public static readonly Func<MicroGame>[] BasementTapes = { Microgames.IntroAlarm, Microgames.Rat };
-        public static readonly Func<MicroGame>[] BasementBosses = { AlarmBoss };
-
-        // A stand-in boss until a boss microgame is built: the alarm as its own tape.
-        private static MicroGame AlarmBoss()
-        {
-            MicroGame boss = Microgames.IntroAlarm();
-            boss.name = "IntroAlarmBoss";
-            boss.IsBoss = true;
-            return boss;
-        }
+        // The tapes of the first gauntlet, chapter BASEMENT (a MicroGame asset's default chapter); its boss, with IsBoss and health, in BasementBosses.
+        public static readonly Func<MicroGame>[] BasementTapes = { Microgames.IntroAlarm, Microgames.HotDog, Microgames.LivingFood, Microgames.Hangman, Microgames.Signing, Microgames.Grave };
+        public static readonly Func<MicroGame>[] BasementBosses = { Microgames.SkeletonBoss };
 
         // GameInfo's collections: the gauntlets' tapes and the remix that the tape library fills.
         public static GameInfo.MicroGameCollection[] Collections()
@@ -38,8 +29,8 @@ namespace GamePlayer
                 new GameInfo.MicroGameCollection
                 {
                     collectionName = BasementCollection,
-                    microGames = BasementTapes.Select(x => x()).ToList(),
-                    bossMicroGames = BasementBosses.Select(x => x()).ToList(),
+                    microGames = BasementTapes.Select(Tape).ToList(),
+                    bossMicroGames = BasementBosses.Select(Tape).ToList(),
                 },
                 new GameInfo.MicroGameCollection { collectionName = "remix" },
                 new GameInfo.MicroGameCollection { collectionName = RestaurantCollection, microGames = RestaurantTapes.Select(Tape).ToList() },
@@ -212,7 +203,7 @@ namespace GamePlayer
         // The basement's VCR and tape shelf: browse the tapes, try one, put tapes in the remix and play it.
         public static TapeCollectionScript TapeLibrary()
         {
-            GameInfo gameInfo = CameraRig().GameInfo;
+            CameraRig();
             SoundManagerScript snd = Build.Sounds(null, "scroll", "insert");
             GameObject library = Build.Object("Tape Library");
             Transform ui = Build.Object("Library UI", library.transform).transform;
@@ -224,8 +215,9 @@ namespace GamePlayer
             MenuButtonScript play = MenuButton(ui, "play tapes");
             MenuButtonScript selectAll = MenuButton(ui, "select all");
             MenuButtonScript back = MenuButton(ui, "back");
+            MenuButtonScript close = MenuButton(ui, "close");
             play.IsButtonSelectable = false;
-            MenuControllerScript menu = Menu(Build.Object("Options", ui), "Move Vertical", -1, remixButton, tryButton, statsButton, remixOptions);
+            MenuControllerScript menu = Menu(Build.Object("Options", ui), "Move Vertical", -1, remixButton, tryButton, statsButton, remixOptions, close);
             MenuControllerScript remixMenu = Menu(Build.Object("Remix Menu", ui), "Move Vertical", -1, play, selectAll, back);
             GameObject tapePrefab = Host.Prefab("Tape", root =>
             {
@@ -243,7 +235,7 @@ namespace GamePlayer
             vcr.AddClip(new AnimationClip { name = "libraryinserttape" }, "libraryinserttape");
             vcr.AddClip(new AnimationClip { name = "librarytakeouttape" }, "librarytakeouttape");
             TapeCollectionScript tapes = Build.Add<TapeCollectionScript>(library,
-                ("_includedMicrogames", gameInfo._microGameCollections.Where(x => x.collectionName != "remix").SelectMany(x => x.microGames.Concat(x.bossMicroGames)).Distinct().ToArray()),
+                ("_includedMicrogames", Microgames.AddAll().OrderBy(x => x.gameScreenIndex).ToArray()),
                 ("_menu", menu),
                 ("_canvas", Hidden(ui.gameObject.AddComponent<CanvasGroup>())),
                 ("_vcrPivot", Lerper("VCR Pivot", library.transform, "up")),
@@ -256,8 +248,8 @@ namespace GamePlayer
                 ("_acc", 40f),
                 ("_scrollDampen", 8f),
                 ("_relativePivot", library.transform),
-                ("_unlockedOptions", new MenuSelectable[] { remixButton, tryButton, statsButton, remixOptions }),
-                ("_lockedOptions", new MenuSelectable[] { remixOptions }),
+                ("_unlockedOptions", new MenuSelectable[] { remixButton, tryButton, statsButton, remixOptions, close }),
+                ("_lockedOptions", new MenuSelectable[] { remixOptions, close }),
                 ("_infoGroup", Build.Child<CanvasGroup>(ui, "Info")),
                 ("_statsGroup", Build.Child<CanvasGroup>(ui, "Stats")),
                 ("_lockedGroup", Build.Child<CanvasGroup>(ui, "Locked")),
@@ -289,6 +281,7 @@ namespace GamePlayer
             Listen(play, tapes.PlayTapes);
             Listen(selectAll, tapes.ToggleSelectAll);
             Listen(back, tapes.ToggleRemixMenu);
+            Listen(close, tapes.CloseMenu);
             return tapes;
         }
 
