@@ -282,6 +282,31 @@ public class LibraryTests
     }
 
     [Fact]
+    public void TheMapOffersCruiseOnceTheBasementBossIsWonAndTheCityOnceTheCruiseBossIs()
+    {
+        Game.Start();
+        FileBasedPrefs.SetInt("SkeletonBoss_WonCount", 1);
+        Load("MapScreen");
+        Move("Move Horizontal", 1);
+        Move("Move Horizontal", 1);
+        Assert.Equal("CRUISE", Text("Destination"));
+        Assert.Null(GameObject.Find("Locked"));
+        Move("Move Horizontal", 1);
+        Assert.NotNull(GameObject.Find("Locked"));
+
+        FileBasedPrefs.SetInt("NosferatuBoss_WonCount", 1);
+        Load("MapScreen");
+        for (int i = 0; i < 3; i++)
+        {
+            Move("Move Horizontal", 1);
+        }
+        Assert.Equal("CITY", Text("Destination"));
+        Assert.Null(GameObject.Find("Locked"));
+        Select();
+        Assert.True(Host.RunUntil(() => Scene == "CityOutside", 10));
+    }
+
+    [Fact]
     public void TheSteamTestLogsThePlayersNameAndTheOverlay()
     {
         Game.Start();

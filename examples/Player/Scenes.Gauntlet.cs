@@ -365,6 +365,9 @@ namespace GamePlayer
             CameraRig();
             SoundManagerScript snd = Build.Sounds(null, "jump", "direction", "direction locked", "honk", "select", "talk", "bleep_notalk", "appear", "disappear", "skip", "paper");
             Dialogue(null, false, snd);
+            // The chapters won so far, from the basement gauntlet's boss and the cruise's boss, before the map reads them.
+            Build.Child<ChapterCompletionUpdate>(null, "Chapter Completion",
+                ("_ch1Boss", Tape(BasementBosses[0])), ("_ch3Boss", Tape(Microgames.NosferatuBoss)));
             GameObject map = Build.Object("Map");
             Type chapterType = typeof(MapScreenScript).GetNestedType("Chapter", BindingFlags.NonPublic);
             Func<string, RectTransform> rect = name => Build.Object(name, map.transform).AddComponent<RectTransform>();
@@ -407,7 +410,6 @@ namespace GamePlayer
                 ("_carBounce", Build.Add<BouncerScript>(car, ("_force", 4f), ("_gravity", 40f))),
                 ("_carSquish", car.AddComponent<Squishy3D>()),
                 ("_particle", Build.Child<NoteParticleSpawner>(car.transform, "Notes", ("_auto", false), ("_notePrefab", note))));
-            Build.Child<ChapterCompletionUpdate>(map.transform, "Chapter Completion");
         }
     }
 }

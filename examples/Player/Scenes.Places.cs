@@ -109,6 +109,12 @@ namespace GamePlayer
             Build.Renderer(man);
             Build.Add<FlashSprite>(man, ("_defaultTime", 0.2f), ("_flashOnEnable", true));
             man.SetActive(false);
+            // The man's card game is the cruise's boss tape (the map's chapter-3 boss: winning it opens the city).
+            DialogueChunk cards = Chunk("A GAME OF CARDS BEFORE WE LAND?");
+            cards.extraOptions.doMicrogameAfterText = Tape(Microgames.NosferatuBoss);
+            cards.extraOptions.dialogueOnWin = Build.Child<ExtraDialogue>(man.transform, "On Win", ("Dialogue", Chunks(Chunk("YOU WIN. THE CITY AWAITS."))));
+            cards.extraOptions.dialogueOnLose = Build.Child<ExtraDialogue>(man.transform, "On Lose", ("Dialogue", Chunks(Chunk("AGAIN, WHEN YOU ARE READY."))));
+            Interactable("Card Game", man.transform, Vector3.zero, ("_dialogue", Chunks(cards)));
             Build.Add<DockScript>(Build.Object("Dock"), ("_waitTime", 5f), ("_secretMan", man));
             GameObject star = Build.Object("Star", null, -3, 6, 10);
             Build.Add<TwinkleScript>(star, ("_delay", 0.7f), ("_offset", 0.3f), ("_squish", star.AddComponent<Squishy3D>()), ("_pivot", Build.Object("Twinkle", star.transform).transform));
