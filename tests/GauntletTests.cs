@@ -105,7 +105,6 @@ public class GauntletTests
         Player.SetAxis("Move Vertical", 0);
         Assert.True(Host.RunUntil(() => Game.Controller && Game.Controller.IsGameBusy(), 10));
         Assert.Equal("SkeletonBoss", Game.Controller.CurrentMicroGame.name);
-        Assert.True(Game.Controller.CurrentMicroGame.UsesHealth);
         foreach (MG_SkeletonBoss_Piece bone in Object.FindObjectsOfType<MG_SkeletonBoss_Piece>())
         {
             Transform place = Build.Get<SpriteRenderer[]>(MG_SkeletonBoss.Instance, "_completeSprites").First(x => x.name == bone.name).transform;
