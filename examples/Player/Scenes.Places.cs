@@ -112,11 +112,7 @@ namespace GamePlayer
             Build.Add<FlashSprite>(man, ("_defaultTime", 0.2f), ("_flashOnEnable", true));
             man.SetActive(false);
             // The man's card game is the cruise's boss tape (the map's chapter-3 boss: winning it opens the city).
-            DialogueChunk cards = Chunk("A GAME OF CARDS BEFORE WE LAND?");
-            cards.extraOptions.doMicrogameAfterText = Tape(Microgames.NosferatuBoss);
-            cards.extraOptions.dialogueOnWin = Build.Child<ExtraDialogue>(man.transform, "On Win", ("Dialogue", Chunks(Chunk("YOU WIN. THE CITY AWAITS."))));
-            cards.extraOptions.dialogueOnLose = Build.Child<ExtraDialogue>(man.transform, "On Lose", ("Dialogue", Chunks(Chunk("AGAIN, WHEN YOU ARE READY."))));
-            Interactable("Card Game", man.transform, Vector3.zero, ("_dialogue", Chunks(cards)));
+            Interactable("Card Game", man.transform, Vector3.zero, ("_dialogue", Chunks(TapeChunk("A GAME OF CARDS BEFORE WE LAND?", Tape(Microgames.NosferatuBoss), "", "YOU WIN. THE CITY AWAITS.", "AGAIN, WHEN YOU ARE READY."))));
             Build.Add<DockScript>(Build.Object("Dock"), ("_waitTime", 5f), ("_secretMan", man));
             GameObject star = Build.Object("Star", null, -3, 6, 10);
             Build.Add<TwinkleScript>(star, ("_delay", 0.7f), ("_offset", 0.3f), ("_squish", star.AddComponent<Squishy3D>()), ("_pivot", Build.Object("Twinkle", star.transform).transform));
@@ -137,9 +133,9 @@ namespace GamePlayer
                 Build.Add<ExtraDialogue>(found.gameObject, ("Dialogue", Chunks(Chunk("FOUND: " + clue.displayName))));
             }
             Npc("Chef", null, new Vector3(4, 0, 0), NPCScript.Category.CruiseStaff, "CruiseStaff",
-                ("_dialogue", Chunks(TapeChunk("I NEVER LEFT THE GALLEY, PROVE ME WRONG IN COURT!", Microgames.Interrogate(), "chef", "ALL RIGHT, I WAS ON THE DECK.", "THE CHEF WALKS FREE."))));
-            Place.Talk("Ring", 8, 0, Chunks(TapeChunk("A RING LIES BY THE RAIL.", Microgames.Inspect(), "ring", "THERE IS FLOUR ON IT.", "JUST A RING.")));
-            Place.Talk("Body Outline", 12, 0, Chunks(TapeChunk("SOMEONE LAY HERE, TRACE THE BODY.", Microgames.Chalk(), "", "THE OUTLINE IS DRAWN.", "TOO SMUDGED.")));
+                ("_dialogue", Chunks(TapeChunk("I NEVER LEFT THE GALLEY, PROVE ME WRONG IN COURT!", Tape(Microgames.Interrogate), "chef", "ALL RIGHT, I WAS ON THE DECK.", "THE CHEF WALKS FREE."))));
+            Place.Talk("Ring", 8, 0, Chunks(TapeChunk("A RING LIES BY THE RAIL.", Tape(Microgames.Inspect), "ring", "THERE IS FLOUR ON IT.", "JUST A RING.")));
+            Place.Talk("Body Outline", 12, 0, Chunks(TapeChunk("SOMEONE LAY HERE, TRACE THE BODY.", Tape(Microgames.Chalk), "", "THE OUTLINE IS DRAWN.", "TOO SMUDGED.")));
         }
 
         // The city: arrival by car from the map or by bus from the temple; the bus to the temple; a newspaper; the manhole down to the sewer.
