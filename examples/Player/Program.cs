@@ -18,12 +18,13 @@ namespace GamePlayer
     //   type TEXT         types into the selected input field
     //   wait SECONDS      runs that much game time
     //   quit
-    // It prints each scene load, each text the game shows and each microgame's result.
+    // It prints each scene load, each text the game shows, each shot the camera moves to and each microgame's result.
     public static class Program
     {
         private static readonly Dictionary<TMP_Text, string> ShownTexts = new Dictionary<TMP_Text, string>();
         private static MicrogameController.GameState _lastState = MicrogameController.GameState.Exited;
         private static int _errorsShown;
+        private static CameraTarget _lastShot;
 
         public static int Main(string[] args)
         {
@@ -139,6 +140,13 @@ namespace GamePlayer
                     }
                 }
             }
+
+            CameraTarget shot = MainCameraScript.Instance ? Build.Get<CameraTarget>(MainCameraScript.Instance, "_target") : null;
+            if (shot != _lastShot && shot)
+            {
+                Console.WriteLine("camera: " + shot.name);
+            }
+            _lastShot = shot;
 
             MicrogameController controller = MicrogameController.Instance;
             MicrogameController.GameState state = controller ? controller.CurrentGameState : MicrogameController.GameState.Exited;
