@@ -194,6 +194,17 @@ public class DirectionMicrogames2Tests
     }
 
     [Fact]
+    public void SawPopsNoHeadForAStrokeAfterTimeOut()
+    {
+        Game.Start();
+        Game.Play(Microgames.Saw());
+        Assert.Equal(GameState.Lost, Game.RunUntilOver(6));
+        Tap("Move Vertical", 1);
+        Host.Run(0.1f);
+        Assert.False(Find<AudioSource>("headpop").isPlaying);
+    }
+
+    [Fact]
     public void SigningIsWonAtTimeOutWithTheSignatureInked()
     {
         Game.Start();

@@ -67,6 +67,10 @@ public class MG_Saw : MonoBehaviour
             _waitTime = 0;
         }
 
+        if (!Instance.IsGameBusy())
+        {
+            yield break;
+        }
         _snd.PlaySound("headpop");
         _snd.StopSound("saw");
         Instance.SetGameState(GameState.Won);
