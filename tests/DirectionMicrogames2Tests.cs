@@ -79,8 +79,8 @@ public class DirectionMicrogames2Tests
         return Object.FindObjectsOfType<MG_NosferatuBoss_Card>().First(x => x.Highlighted);
     }
 
-    // Moves the drawn card from its stack to stack `to` (stacks counted from the left) and drops it.
-    private static void DropOn(MG_NosferatuBoss_Card card, int to)
+    // Moves the drawn card from its stack to stack `to` (stacks counted from the left) and drops it, holding down `hold` seconds.
+    private static void DropOn(MG_NosferatuBoss_Card card, int to, float hold = 0)
     {
         MG_NosferatuBoss_Stack[] stacks = Object.FindObjectsOfType<MG_NosferatuBoss_Stack>().OrderBy(x => x.transform.position.x).ToArray();
         for (int i = System.Array.IndexOf(stacks, card.Stack); i != to; i += System.Math.Sign(to - i))
@@ -88,7 +88,10 @@ public class DirectionMicrogames2Tests
             Tap("Move Horizontal", System.Math.Sign(to - i));
             Host.Step();
         }
+        Player.SetAxis("Move Vertical", -1);
+        Host.Run(hold);
         Tap("Move Vertical", -1);
+        Host.Step();
     }
 
     [Fact]
@@ -126,6 +129,18 @@ public class DirectionMicrogames2Tests
             DropOn(card, wrong);
         }
         Assert.Equal(GameState.Lost, Game.RunUntilOver(0.1f));
+    }
+
+    [Fact]
+    public void NosferatuBossTakesOneLifeForADropHeldOnAnotherLettersStack()
+    {
+        Game.Start();
+        Game.Play(Microgames.NosferatuBoss());
+        MG_NosferatuBoss_Card first = DrawnCard();
+        DropOn(first, 0);
+        MG_NosferatuBoss_Card card = DrawnCard();
+        DropOn(card, card.Sprite.name[0] == first.Sprite.name[0] ? 1 : 0, 0.3f);
+        Assert.Equal(2, Game.Controller.GetHealth());
     }
 
     [Fact]

@@ -75,7 +75,7 @@ public class MG_NosferatuBoss : MonoBehaviour
                 _currentCard.Stack = _cardStacks[Mathf.Clamp(Array.IndexOf(_cardStacks, _currentCard.Stack) + (int)axis.x, 0, _cardStacks.Length - 1)];
             }
             _prevAxis = axis.x;
-            if (axis.y == -1)
+            if (axis.y == -1 && _player.GetNegativeButtonDown("Move Vertical"))
             {
                 if (_currentCard.Stack.Cards.Any(x => !x.Sprite.name.StartsWith(_currentCard.Sprite.name[0].ToString())))
                 {
