@@ -251,6 +251,28 @@ public class DirectionMicrogamesTests
     }
 
     [Fact]
+    public void IcecubeIsWonWhenDownIsPressedAgainWhileTheCubeFalls()
+    {
+        Game.Start();
+        Game.Play(Microgames.Icecube());
+        Transform hand = Find("Hand");
+        Player.SetAxis("Move Horizontal", 1);
+        Assert.True(Host.RunUntil(() => hand.position.x > 1.5f, 2));
+        Player.SetAxis("Move Horizontal", 0);
+        Host.Run(0.5f);
+        Player.SetAxis("Move Horizontal", -1);
+        for (int i = 0; i < 4; i++)
+        {
+            Player.SetAxis("Move Vertical", -1);
+            Host.Run(0.1f);
+            Player.SetAxis("Move Vertical", 0);
+            Host.Run(0.1f);
+        }
+
+        Assert.Equal(GameState.Won, Game.RunUntilOver(2));
+    }
+
+    [Fact]
     public void IcecubeIsLostWhenTheCubeMissesTheGlass()
     {
         Game.Start();

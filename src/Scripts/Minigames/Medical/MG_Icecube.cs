@@ -45,7 +45,7 @@ public class MG_Icecube : MonoBehaviour {
     IEnumerator IcecubeCor() {
         yield return new WaitUntil(() => MicrogameController.Instance.IsGameBusy());
         while(MicrogameController.Instance.IsGameBusy()) {
-            yield return new WaitUntil(()=> _player.GetNegativeButtonDown("Move Vertical"));
+            yield return new WaitUntil(()=> _player.GetNegativeButtonDown("Move Vertical") && _iceRB.bodyType != RigidbodyType2D.Dynamic);
 
             _iceRB.transform.parent = transform;
             _iceRB.bodyType = RigidbodyType2D.Dynamic;
