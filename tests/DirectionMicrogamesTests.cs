@@ -132,6 +132,19 @@ public class DirectionMicrogamesTests
     }
 
     [Fact]
+    public void GhostsPawnFiresNoBounceWhileItRests()
+    {
+        Game.Start();
+        Game.Play(Microgames.Ghost());
+        int bounces = 0;
+        BouncerScript bouncer = Game.Controller.CurrentMicroGameObject.GetComponentInChildren<BouncerScript>();
+        Build.Get<UnityEngine.Events.UnityEvent>(bouncer, "_onBounce").AddListener(() => bounces++);
+        Host.Run(1);
+
+        Assert.Equal(0, bounces);
+    }
+
+    [Fact]
     public void GrabMilkIsWonByLiftingTheMilkWithTheCrane()
     {
         Game.Start();

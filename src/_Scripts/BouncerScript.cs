@@ -69,7 +69,7 @@ public class BouncerScript : MonoBehaviour
             {
                 _bouncesDone++;
                 _vel = Mathf.Abs(_vel) * _bounceScale;
-                if (_vel < _bounceVelocityCutoff) _vel = 0;
+                if (_vel <= _bounceVelocityCutoff) _vel = 0;
                 else
                 {
                     if (!_doEventOnce || _bouncesDone == 1) _onBounce?.Invoke();
