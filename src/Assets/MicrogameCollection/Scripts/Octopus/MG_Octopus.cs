@@ -36,7 +36,7 @@ public class MG_Octopus : MonoBehaviour
 
     private void Update()
     {
-        if (_readyToHit)
+        if (_readyToHit && !_swingingKnife)
         {
             if (_player.GetButtonDown("Move Vertical") || _player.GetNegativeButtonDown("Move Vertical"))
             {
@@ -81,7 +81,7 @@ public class MG_Octopus : MonoBehaviour
             }   
             if (!_swingingKnife && x != 0)
             {
-                _knife.localRotation = Quaternion.Euler(_knife.localRotation.x, x > 0 ? -180 : 0, _knife.localRotation.z);
+                _knife.localRotation = Quaternion.Euler(_knife.localEulerAngles.x, x > 0 ? -180 : 0, _knife.localEulerAngles.z);
                 _knifeTarget = new UnityEngine.Vector3(_knifeDestinationX * (x > 0 ? 1 : -1), 0, 0);
 
                 _readyToHit = true;
@@ -98,10 +98,10 @@ public class MG_Octopus : MonoBehaviour
     {
         _mgKnife.AllowSlash = true;
         _swingingKnife = true;
-        _knife.localRotation = Quaternion.Euler(_knife.localRotation.x, _hittingRight ? -180 : 0, _knifeHitAngleZ);
+        _knife.localRotation = Quaternion.Euler(_knife.localEulerAngles.x, _hittingRight ? -180 : 0, _knifeHitAngleZ);
         _knifeSquish.Squish();
         yield return new WaitForMicroGameSeconds(0.2f);
-        _knife.localRotation = Quaternion.Euler(_knife.localRotation.x, _hittingRight ? -180 : 0, 0);
+        _knife.localRotation = Quaternion.Euler(_knife.localEulerAngles.x, _hittingRight ? -180 : 0, 0);
         _mgKnife.AllowSlash = false;
         _swingingKnife = false;
         _readyToHit = false;
