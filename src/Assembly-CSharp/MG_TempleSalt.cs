@@ -42,7 +42,7 @@ public class MG_TempleSalt : MonoBehaviour
                 _newFish.localScale = new Vector3(-_newFish.localScale.x, _newFish.localScale.y, _newFish.localScale.z);
             }
             var _newFishComp = _newFish.GetComponent<MG_TempleSalt_Fish>();
-            if (_newFish.localScale.x > 1f) _newFishComp.MoveToFrontLayer();
+            if (Mathf.Abs(_newFish.localScale.x) > 1f) _newFishComp.MoveToFrontLayer();
             _fishes.Add(_newFishComp);
             MicrogameController.Instance.CurrentMicroGame.IsTimeTrial = false;
             yield return new WaitForMicroGameSeconds(_fishDelay);

@@ -55,7 +55,7 @@ public class MG_TempleSalt_Fish : MonoBehaviour
             _cutBack.transform.localPosition += Vector3.right * _cutPartSpeed * Time.deltaTime;
             _cutFront.transform.localPosition += Vector3.left * _cutPartSpeed * Time.deltaTime;
             _cutFront.color = Color.Lerp(_cutFront.color, new Color(1, 1, 1, 0), 5f * Time.deltaTime);
-            _cutBack.color = Color.Lerp(_cutFront.color, new Color(1, 1, 1, 0), 5f * Time.deltaTime);
+            _cutBack.color = Color.Lerp(_cutBack.color, new Color(1, 1, 1, 0), 5f * Time.deltaTime);
         }
     }
 
