@@ -52,6 +52,7 @@ public class MG_LivingFood_Bullet : MonoBehaviour {
         yield return new WaitForMicroGameSeconds(_lifeTime);
         _fade = true;
         yield return new WaitUntil(() => MicrogameController.Instance.IsGameBusy() && _rend.color.a <= 0.02f);
+        Destroy(gameObject);
     }
 
     private void Update() {

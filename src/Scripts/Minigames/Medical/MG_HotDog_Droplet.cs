@@ -24,6 +24,7 @@ public class MG_HotDog_Droplet : MonoBehaviour {
         _fade = true;
 
         yield return new WaitUntil(() => MicrogameController.Instance.IsGameBusy() && _rend.color.a <= 0.02f);
+        Destroy(gameObject);
 
     }
 
