@@ -29,6 +29,7 @@ public class MG_TempleUmami_Mushroom : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
+        if (_sliced) return;
         _squish.Squish();
         _sliced = true;
         MG_TempleUmami.Instance.HitMushroom(gameObject);

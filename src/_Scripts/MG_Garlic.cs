@@ -80,6 +80,7 @@ public class MG_Garlic : MonoBehaviour {
 		MicrogameController.Instance.SetGameState(MicrogameController.GameState.Lost);
 		_garlicSquish.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0.5f);
 		_nosCor = null;
+		_canStop = false;
 	}
 
 	private void PlayNosferatuStepSound() {
