@@ -59,7 +59,7 @@ public class MG_Shark_Fish : MonoBehaviour
             if (Mathf.Abs(transform.position.x - _center.x) > _edges.x ||
                Mathf.Abs(transform.position.y - _center.y) > _edges.y)
             {
-                _randDir = Vector2.Lerp(_randDir, (Vector2.zero - (Vector2)transform.position).normalized, 20 * deltaTime);
+                _randDir = Vector2.Lerp(_randDir, (_center - (Vector2)transform.position).normalized, 20 * deltaTime);
             }
 
             if (_direction.x != 0)

@@ -54,7 +54,7 @@ public class MG_Taxes : MonoBehaviour
       UpdateStampValue(form);
  
       _handTarget = Vector3.up * 3.3f;
-      yield return new WaitUntil(()=> (int)_player.GetAxisRaw("Move Horizontal") != 0);
+      yield return new WaitUntil(()=> (int)_player.GetAxisRaw("Move Horizontal") != 0 && (int)_player.GetAxisRawPrev("Move Horizontal") == 0);
       float dir = (int)_player.GetAxisRaw("Move Horizontal");
       form.Push((int)dir);
       
