@@ -50,7 +50,7 @@ public class MG_Ghost : MonoBehaviour {
 
 	IEnumerator GhostSoundCor() {
 		while (MicrogameController.Instance.IsGameBusy()) {
-			yield return new WaitForSeconds(Random.Range(2, 3));
+			yield return new WaitForSeconds(Random.Range(2f, 3f));
 			if (MicrogameController.Instance.IsGameBusy()) {
 				_snd.PlaySound("boo");
 			}

@@ -131,7 +131,7 @@ public class TimerScript : MonoBehaviour
         skull.transform.SetParent(_bomb.transform.parent);
         skull.gameObject.SetActive(true);
         skull.AddForce(new Vector2(UnityEngine.Random.Range(-80, 160), UnityEngine.Random.Range(700, 800)));
-        skull.AddTorque(UnityEngine.Random.Range(560, 680) * Mathf.Sign(_skullParticle.velocity.x));
+        skull.AddTorque(UnityEngine.Random.Range(560, 680) * Mathf.Sign(skull.velocity.x));
     }
 
     private void FixedUpdate()
