@@ -39,6 +39,21 @@ public class WorldTests
         Assert.Empty(Host.Errors);
     }
 
+    // Grounded holds on the floor away from where the party starts, and not once the player has run off its edge.
+    [Fact]
+    public void ThePlayerIsGroundedOnTheFloorAndNotOffItsEdge()
+    {
+        PlayerScript player = Basement();
+        Game.Player.SetAxis("Move Horizontal", -1);
+        Game.Player.SetAxis("Run", 1);
+        Host.Run(0.5f);
+        Assert.True(player.transform.position.x < -2, "at " + player.transform.position);
+        Assert.True(player.Grounded);
+        Assert.True(Host.RunUntil(() => player.transform.position.y < -1, 8), "at " + player.transform.position);
+        Assert.False(player.Grounded);
+        Assert.Empty(Host.Errors);
+    }
+
     private static string Shown => GamePlayer.Build.Get<TMPro.TextMeshProUGUI>(DialogueScript.Instance, "_text").text;
 
     private static void Press(string action, float seconds = 0.3f)

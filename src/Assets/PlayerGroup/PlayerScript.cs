@@ -146,8 +146,8 @@ public class PlayerScript : MonoBehaviour
     }
 
     private bool IsGrounded() =>
-        Physics.OverlapSphere(_groundCheckCol.center, _groundCheckCol.radius, _groundLayer)
-        .Any(x => !x.isTrigger && x.gameObject == gameObject);
+        Physics.OverlapSphere(_groundCheckCol.transform.TransformPoint(_groundCheckCol.center), _groundCheckCol.radius, _groundLayer)
+        .Any(x => !x.isTrigger && x.gameObject != gameObject);
 
     private void MovePlayer()
     {
