@@ -108,7 +108,7 @@ public class PlayerScript : MonoBehaviour
         Rig.SwayTimeScale = _player.GetButton("Run") ? 1.1f : 1;
         Rig.SwayScaleOffset = _player.GetButton("Run") ? 0.5f : 0;
 
-        _col.material = Vector3.Scale(new Vector3(1, 0, 1), _vel).normalized.magnitude < _frictionVelCutoff && _input == Vector3.zero ? _frictionMat : _defaultMat;
+        _col.material = Vector3.Scale(new Vector3(1, 0, 1), _vel).magnitude < _frictionVelCutoff && _input == Vector3.zero ? _frictionMat : _defaultMat;
         _rb.velocity = _vel;
         _prevPos = transform.position;
     }
