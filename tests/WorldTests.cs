@@ -113,6 +113,24 @@ public class WorldTests
         Assert.Equal(MicrogameController.GameState.Lost, MicrogameController.LastGameState);
     }
 
+    // A dialogue left open (not hidden by the button) goes on to the dialogue its chosen option chains.
+    [Fact]
+    public void ADialogueLeftOpenGoesOnToItsChosenOptionsDialogue()
+    {
+        Basement();
+        DialogueChunk ask = Scenes.Chunk("Another tape?");
+        ask.dialogueOptions = (DialogueOptionCollection)GamePlayer.Build.New(typeof(DialogueOptionCollection));
+        ask.dialogueOptions.Value = new[]
+        {
+            (DialogueOption)GamePlayer.Build.New(typeof(DialogueOption), ("name", "Yes"), ("type", DialogueOptionType.Dialogue), ("dialogue", Scenes.Chunks(Scenes.Chunk("Here it is.")))),
+        };
+        DialogueScript.Instance.DoDialogue(ask, false);
+        Host.Run(1);
+        Press("ConfirmNoMouse", 1);
+        Assert.Equal("Here it is.", Shown);
+        Assert.Empty(Host.Errors);
+    }
+
     // Walks (on the axis) until the prompt is over the thing, stops and presses Confirm.
     private static void Use(string name, string axis, float value, float seconds = 0.3f)
     {

@@ -288,7 +288,7 @@ public class DialogueScript : MonoBehaviour
 
         _cancelMicrogameAfterDialogue = false;
 
-        if (hideWithButton)
+        if (hideWithButton || _doDialogueAtEndOfCoroutine != null)
             _dialogueCor = null;
 
         if (_doDialogueAtEndOfCoroutine != null)
