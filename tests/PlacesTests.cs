@@ -185,6 +185,19 @@ public class PlacesTests
         Assert.Empty(Host.Errors);
     }
 
+    // Coming out of the mansion the tomb stays shut: its lid is still, not swung ever faster towards no rotation at all.
+    [Fact]
+    public void TheTombsLidStaysShutWhenThePartyComesOutOfTheMansion()
+    {
+        Load(Scenes.Graveyard, "FromEntranceHall");
+        Transform lid = GameObject.Find("Lid").transform;
+        Near(6, 2, 3);
+        Host.Run(1);
+        Assert.True(lid.rotation == Quaternion.identity, "lid at " + lid.rotation);
+        Assert.Equal(0, Build.Get<float>(UnityEngine.Object.FindObjectOfType<GraveYardScript>(), "_tombCloseVel"));
+        Assert.Empty(Host.Errors);
+    }
+
     [Fact]
     public void TheBusLeavesForItsDestinationWhereItDropsThePartyOff()
     {

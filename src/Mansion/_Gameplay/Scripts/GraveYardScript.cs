@@ -20,6 +20,11 @@ public class GraveYardScript : MonoBehaviour
     private Quaternion _startRot;
     private bool _moveBouncer;
 
+    private void Awake()
+    {
+        _startRot = _tombLid.rotation;
+    }
+
     public void OnWarpFromBasement()
     {
         _startRot = _tombLid.rotation;
