@@ -54,6 +54,36 @@ public class WorldTests
         Assert.Empty(Host.Errors);
     }
 
+    // On a screen set away from the origin, the camera that follows the party stays inside the zone it is kept in.
+    [Fact]
+    public void TheFollowCameraOnANestedScreenStaysInItsZone()
+    {
+        Game.Start();
+        Transform followCam = null;
+        Host.Build(() =>
+        {
+            Transform screen = GamePlayer.Build.Object("Screen", null, 10, 0, 0).transform;
+            GamePlayer.Build.Object("Floor", screen, 0, -0.5f, 0).AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
+            Scenes.WorldUI(null);
+            Scenes.PlayerGroup(screen, Vector3.zero);
+            followCam = GamePlayer.Build.Object("Follow Cam", screen, 0, 5, 0).transform;
+            followCam.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+            followCam.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            GamePlayer.Build.Add<FollowPlayerCamScript>(followCam.gameObject, ("_trackAxis", new Vector3(1, 0, 1)), ("_speed", 5f),
+                ("_offset", GamePlayer.Build.Object("Offset", followCam).transform));
+            BoxCollider zone = GamePlayer.Build.Object("Camera Zone", screen, 0, 5, 0).AddComponent<BoxCollider>();
+            zone.isTrigger = true;
+            zone.size = new Vector3(4, 2, 4);
+        });
+        Host.Run(0.5f);
+        Game.Player.SetAxis("Move Horizontal", 1);
+        Assert.True(Host.RunUntil(() => PlayerScript.Instance.transform.position.x > 15, 3));
+        Game.Player.SetAxis("Move Horizontal", 0);
+        Host.Run(2);
+        Assert.Equal(12, followCam.position.x, 1);
+        Assert.Empty(Host.Errors);
+    }
+
     private static string Shown => GamePlayer.Build.Get<TMPro.TextMeshProUGUI>(DialogueScript.Instance, "_text").text;
 
     private static void Press(string action, float seconds = 0.3f)

@@ -33,10 +33,6 @@ public class FollowPlayerCamScript : MonoBehaviour
         {
             var trackPos = Vector3.Scale(PlayerScript.Instance.transform.position, _trackAxis);
             
-            // adjust for nested screens
-            if (transform.parent != null)
-                trackPos -= Vector3.Scale(transform.parent.position, _trackAxis);
-
             if (_cols.Count > 0)
             {
                 Vector3 closestPoint = Vector3.one * float.PositiveInfinity;
@@ -48,6 +44,10 @@ public class FollowPlayerCamScript : MonoBehaviour
                 }
                 trackPos = closestPoint;
             }
+
+            // adjust for nested screens
+            if (transform.parent != null)
+                trackPos -= Vector3.Scale(transform.parent.position, _trackAxis);
             if (_limitPos)
                 trackPos = LimitPos(trackPos);
 
