@@ -120,6 +120,7 @@ public class RestaurantCustomer : MonoBehaviour
             Instantiate(_failedParticlePrefab, _failedParticlePosition.position, Quaternion.identity);
             RestaurantMicrogameSequencer.Instance.RemoveCustomerFromQueue(this);
             RestaurantMicrogameSequencer.Instance.RemoveHealth(_camTarget);
+            _waitingInLine = false;
         }
         _squish.Squish(0.6f, -99, -99);
         yield return new WaitForSeconds(0.2f);

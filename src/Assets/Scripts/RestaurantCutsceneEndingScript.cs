@@ -97,7 +97,7 @@ public class RestaurantCutsceneEndingScript : MonoBehaviour
                     }
                 }
             }
-            _death.transform.position = Vector3.Lerp(_death.transform.position, _deathTarget.transform.position, 5 * Time.deltaTime);
+            _death.transform.position = Vector3.Lerp(_death.transform.position, _deathStartPos, 5 * Time.deltaTime);
         }
         if (_stopSway)
         {

@@ -172,6 +172,9 @@ public class RestaurantMicrogameSequencer : MonoBehaviour
 
     internal void RemoveHealth(CameraTarget camTarget)
     {
+        if (_gameOver)
+            return;
+
         _health.First(x => x.activeSelf == false).SetActive(true);
 
         _uiShake.Shake();
@@ -182,6 +185,8 @@ public class RestaurantMicrogameSequencer : MonoBehaviour
 
         if (_health.All(x => x.activeSelf == true))
         {
+            if (_camRepositionCor != null)
+                StopCoroutine(_camRepositionCor);
             StartCoroutine(DelayGameOver());
         }
         else
