@@ -29,7 +29,7 @@ public class SaveZone : MonoBehaviour
 
         public void SetFlag(string flag)
         {
-            if (flags.FirstOrDefault(x => x.flag == flag) != null)
+            if (flag == defaultFlag.flag || flags.FirstOrDefault(x => x.flag == flag) != null)
             {
                 FileBasedPrefs.SetString(key, flag);
                 Debug.Log("Set flag: " + key + ":" + flag);
