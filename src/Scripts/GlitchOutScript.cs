@@ -26,7 +26,7 @@ public class GlitchOutScript : MonoBehaviour
         while(true)
         {
             transform.localPosition = _startPos + new Vector3(Random.Range(-_power.x, _power.x), Random.Range(-_power.y, _power.y), Random.Range(-_power.z, _power.z));
-            transform.localScale = _startScale + new Vector3(Random.Range(-_power.x, _power.x), Random.Range(-_power.y, _power.y), Random.Range(-_power.z, _power.z));
+            transform.localScale = _startScale + new Vector3(Random.Range(-_scalePower.x, _scalePower.x), Random.Range(-_scalePower.y, _scalePower.y), Random.Range(-_scalePower.z, _scalePower.z));
             if(_sprites.Length > 0 && _rend)
             {
                 _rend.sprite = _sprites[Random.Range(0, _sprites.Length)];

@@ -21,6 +21,11 @@ public class FilmicShakeScript : MonoBehaviour
         StartCoroutine(StepDisplacement());
     }
 
+    void OnDestroy()
+    {
+        Destroy(_material);
+    }
+
     IEnumerator StepDisplacement()
     {
         while (true)

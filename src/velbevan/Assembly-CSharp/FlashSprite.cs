@@ -23,6 +23,11 @@ public class FlashSprite : MonoBehaviour
         if (_flashOnEnable) FlashWhite();
     }
 
+    private void OnDisable()
+    {
+        _rend.material.shader = _defaultShader;
+    }
+
     public void FlashWhiteSimple()
     {
         FlashWhite();
@@ -30,6 +35,7 @@ public class FlashSprite : MonoBehaviour
 
     public Coroutine FlashWhite(float time = 0f)
     {
+        if (_flashCor != null) StopCoroutine(_flashCor);
         _flashCor = StartCoroutine(FlashWhiteCor(time));
         return _flashCor;
     }

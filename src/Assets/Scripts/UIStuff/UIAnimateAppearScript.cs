@@ -80,6 +80,7 @@ public class UIAnimateAppearScript : MonoBehaviour
 
     private IEnumerator AppearAnimCor()
     {
+        _startAnim = false;
         transform.localScale = _startScale;
         transform.localPosition = _startPos;
 
