@@ -211,10 +211,13 @@ public class CursorMicrogames2Tests
         Assert.True(Game.Find("Hand").gameObject.activeSelf);
     }
 
-    [Fact]
-    public void BossRecipeIsWonByCookingTheRecipeShown()
+    // Seed 13 rolls neither salt nor pepper: the recipe shown calls for salt.
+    [Theory]
+    [InlineData(5)]
+    [InlineData(13)]
+    public void BossRecipeIsWonByCookingTheRecipeShown(int seed)
     {
-        Game.Play(Microgames.BossRecipe, 5);
+        Game.Play(Microgames.BossRecipe, seed);
         Game.Click(Game.Find("Faucet"));
         Game.Click(Game.Find("Stove"));
         foreach (string step in Object.FindObjectsOfType<TMPro.TextMeshPro>().Select(x => x.text))

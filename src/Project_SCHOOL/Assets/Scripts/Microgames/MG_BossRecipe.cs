@@ -104,6 +104,7 @@ public class MG_BossRecipe : MonoBehaviour
         }).ToArray();
 
         _recipe = new Recipe() { ingredients = ingredients, pepper = UnityEngine.Random.value > 0.3f, salt = UnityEngine.Random.value > 0.3f };
+        _recipe.salt |= !_recipe.pepper; // the instructions call for salt when there is no pepper
 
     }
 
