@@ -1,4 +1,5 @@
 using GamePlayer;
+using Melnero.MicroGames;
 using UnityEngine;
 using Xunit;
 using GameState = MicrogameController.GameState;
@@ -7,12 +8,15 @@ public class InterrogateTests
 {
     private static string Shown => Build.Get<TMPro.TextMeshProUGUI>(DialogueScript.MicroGameInstance, "_text").text;
 
-    private static void Start(string collectedClue)
+    // Plays the chef's case (set up to take the right clue on any line if anyLine) up to his second line.
+    private static void Start(string collectedClue, bool anyLine = false)
     {
         Game.Start();
         MainCameraScript.Instance.GameInfo.SetClue(collectedClue, true);
         MicrogameController.MicroGameMessage = "chef";
-        Game.Play(Microgames.Interrogate());
+        MicroGame interrogate = Microgames.Interrogate();
+        Build.Set(Build.Get<System.Array>(interrogate.Prefab.GetComponent<MG_Interrogate>(), "_interrogations").GetValue(0), "canPressOnAnyLine", anyLine);
+        Game.Play(interrogate);
         Next("Click the gavel on a lie, then show the clue that proves it");
         Next("I was cooking in the galley all evening");
     }
@@ -40,7 +44,7 @@ public class InterrogateTests
         Host.Step();
     }
 
-    // Objects to the second line ("I never set foot on the deck") and presents the suitcase's first clue.
+    // Objects to the line shown and presents the suitcase's first clue.
     private static void ObjectAndPresentFirstClue()
     {
         Click("Gavel");
@@ -57,6 +61,15 @@ public class InterrogateTests
         Next("Ask anyone in the kitchen");
         Next("Something in the suitcase could have caught that lie");
         Assert.Equal(GameState.Lost, Game.RunUntilOver(2));
+    }
+
+    [Fact]
+    public void ACaseTakingTheRightClueOnAnyLineIsWonOnALineNotMarkedCorrect()
+    {
+        Start("ticket", true);
+        Next("I never set foot on the deck after dinner");
+        ObjectAndPresentFirstClue();
+        Assert.Equal(GameState.Won, Game.RunUntilOver(5));
     }
 
     // On the cruise deck, the clue picked up there is in the suitcase when the chef's talk plays his case after its line;

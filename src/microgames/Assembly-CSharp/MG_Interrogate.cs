@@ -192,7 +192,7 @@ public class MG_Interrogate : MonoBehaviour {
     private IEnumerator ClickClueCor(GameInfo.Clue clue) {
         _suitcase.MakeCluesUnclickable();
         
-        if (_currentGame.clueName == clue.clueName && _currentLine.isCorrectLine) {
+        if (_currentGame.clueName == clue.clueName && (_currentLine.isCorrectLine || _currentGame.canPressOnAnyLine)) {
             SoundManagerScript.Instance.PlaySound("pick correct item");
             yield return DialogueScript.MicroGameInstance.DoDialogueCollection(_currentLine.selectRightClue);
             MicrogameController.Instance.SetGameState(MicrogameController.GameState.Won);
