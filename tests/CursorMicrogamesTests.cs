@@ -138,6 +138,16 @@ public class CursorMicrogamesTests
     }
 
     [Fact]
+    public void FootstepsWipesOnlyUnderTheWiperAtTheFloorsEdge()
+    {
+        Game.Play(Microgames.Footsteps);
+        Game.Drag(Game.Find("Wiper"), -2, 0);
+        Texture2D floor = Game.Find("Footprints").GetComponent<SpriteRenderer>().sprite.texture;
+        Assert.Equal(Color.clear, floor.GetPixel(10, 50));
+        Assert.NotEqual(Color.clear, floor.GetPixel(190, 50));
+    }
+
+    [Fact]
     public void ForestPapersIsWonByTakingTheNoteFromEachTrunk()
     {
         Game.Play(Microgames.ForestPapers);
@@ -159,6 +169,20 @@ public class CursorMicrogamesTests
             Game.Drag(Game.Find(fader).Find("Knob"), p.x, p.y - 2 + 4 * Build.Get<float>(monitor, target));
         }
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
+
+    [Fact]
+    public void PaintingClearedStaysClearWhenPaintedOn()
+    {
+        Game.Play(Microgames.Painting);
+        Game.MoveCursorTo(-3, 0);
+        Game.Hold(-1, 0);
+        Game.Click(Game.Find("Clear"));
+        Game.MoveCursorTo(-3, 1.5f);
+        Game.Hold(-1, 1.5f);
+        Texture2D painting = Game.Find("Canvas").GetComponent<SpriteRenderer>().sprite.texture;
+        Assert.Equal(new Color(1, 1, 1, 0), painting.GetPixel(50, 50));
+        Assert.Equal(Color.black, painting.GetPixel(50, 80));
     }
 
     [Fact]

@@ -404,7 +404,7 @@ namespace GamePlayer
                     option.GetComponent<CursorObject>()._onClickDown.AddPersistentListener(option.AdjustSize);
                 }
                 Option(root.transform, "Save", 5, -2.5f).GetComponent<CursorObject>()._onClickDown.AddPersistentListener(clear.SaveTexture);
-                Option(root.transform, "Clear", 6.5f, -2.5f).GetComponent<CursorObject>()._onClickDown.AddPersistentListener(clear.EmptyTexture);
+                Option(root.transform, "Clear", 6.5f, -2.5f).GetComponent<CursorObject>()._onClickDown.AddPersistentListener(canvas.GetComponent<DrawableSprite>().ClearTexture);
             });
             return Build.MicroGame("Painting", prefab, game =>
             {

@@ -22,7 +22,7 @@ public class DrawableSprite : MonoBehaviour
         if (_createCopy)
         {
             _texture = Instantiate(_rend.sprite.texture);
-            Sprite actualSprite = Sprite.Create(_texture, new Rect(0f, 0f, _texture.width, _texture.height), _rend.sprite.pivot, _rend.sprite.pixelsPerUnit);
+            Sprite actualSprite = Sprite.Create(_texture, new Rect(0f, 0f, _texture.width, _texture.height), new Vector2(_rend.sprite.pivot.x / _rend.sprite.rect.width, _rend.sprite.pivot.y / _rend.sprite.rect.height), _rend.sprite.pixelsPerUnit);
             actualSprite.name = _rend.sprite.name + " (Clone)";
             _rend.sprite = actualSprite;
         }
@@ -63,7 +63,7 @@ public class DrawableSprite : MonoBehaviour
                 if (!_mask || ((num <= _maskColorArray.Length - 1 && num >= 0) && _maskColorArray[num].a > 0.001f))
                 {
                     _paintedThisFrame = true;
-                    if (num <= _colorArray.Length - 1 && num >= 0 && _colorArray[num] != color)
+                    if (i >= 0 && i < _rend.sprite.texture.width && num <= _colorArray.Length - 1 && num >= 0 && _colorArray[num] != color)
                     {
                         _colorArray[num] = color;
                         newlyPaintedPixel = true;
@@ -94,6 +94,8 @@ public class DrawableSprite : MonoBehaviour
             }
         }
         ApplyTexture();
+        _colorArray = _texture.GetPixels();
+        PixelsColored = 0;
     }
 
     private void LateUpdate()
