@@ -79,7 +79,7 @@ public class MG_Inspect : MonoBehaviour {
                 }
             }
 
-            _zoomValue = Mathf.Lerp(_zoomValue, Physics.Raycast(_sparkle.transform.position, _cam.position, 99, _microgameLayer) ? 0 : 1 - Mathf.Clamp(Vector2.Distance(_sparkle.transform.position, _modelPivot.transform.position) / _maxDistance, 0, _maxDistance), 10f * Time.deltaTime);            
+            _zoomValue = Mathf.Lerp(_zoomValue, Physics.Raycast(_sparkle.transform.position, _cam.position - _sparkle.transform.position, 99, _microgameLayer) ? 0 : 1 - Mathf.Clamp(Vector2.Distance(_sparkle.transform.position, _modelPivot.transform.position) / _maxDistance, 0, 1), 10f * Time.deltaTime);            
 
             if (_zoomValue > _accuracy && Vector3.Distance(_cam.transform.position,_sparkle.transform.position) < Vector3.Distance(_cam.transform.position, _modelPivot.transform.position)) {
                 _sparkleRend.color = Color.blue;
