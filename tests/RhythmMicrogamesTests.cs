@@ -1,7 +1,9 @@
+using System.Linq;
 using GamePlayer;
 using UnityEngine;
 using Xunit;
 using GameState = MicrogameController.GameState;
+using Object = UnityEngine.Object;
 
 public class RhythmMicrogamesTests
 {
@@ -89,6 +91,17 @@ public class RhythmMicrogamesTests
     }
 
     [Fact]
+    public void BrewFlipsALeftBodyPartWithTheLeftPedalsSound()
+    {
+        Game.Start();
+        Game.Play(Microgames.Brew());
+        Drum(("Drum Left", 0.5f));
+        Host.Step();
+        Assert.True(Game.Find("flip left").GetComponent<AudioSource>().isPlaying);
+        Assert.False(Game.Find("flip right").GetComponent<AudioSource>().isPlaying);
+    }
+
+    [Fact]
     public void GhostFlashIsWonByFlashingEachGhostOnTheBeatAfterItAppears()
     {
         Game.Start();
@@ -121,6 +134,19 @@ public class RhythmMicrogamesTests
         Assert.Equal(1, FileBasedPrefs.GetInt("BonesPERFECT"));
         Steamworks.SteamUserStats.GetStat("CH1_RECRUIT_PERFECT", out int progress);
         Assert.Equal(1, progress);
+    }
+
+    [Fact]
+    public void RecruitLightsAHeldNoteWithTheTextShader()
+    {
+        Game.Start();
+        Game.Play(Microgames.Recruit());
+        Drum(("Drum Left", 0.5f), ("Drum Right", 1f));
+        At(1.5f);
+        Player.SetAxis("Drum Right", 1);
+        Host.Step();
+        MG_Recruit_BarNote held = Object.FindObjectsOfType<MG_Recruit_BarNote>().Single(x => Build.Get<GameObject>(x, "_holdMask").activeSelf);
+        Assert.Equal("GUI/Text Shader", Build.Get<SpriteRenderer>(held, "_rend").material.shader.name);
     }
 
     [Fact]

@@ -87,7 +87,7 @@ public class BodyPart : MonoBehaviour
         _targetPosition = _destination.position;
         _sprites[_chosenSprite].sortingOrder = 1;
 
-        SoundManagerScript.Instance.PlaySound(_target == _leftPedal ? "flip left" : "flip right", false, 1, 0, Random.Range(-0.02f, 0.02f));
+        SoundManagerScript.Instance.PlaySound(BeatType == RhythmSection.BeatType.Left ? "flip left" : "flip right", false, 1, 0, Random.Range(-0.02f, 0.02f));
         _flipped = true;
         _squish.Squish();
     }

@@ -76,7 +76,7 @@ public class MG_Recruit_BarNote : MonoBehaviour
 
         if (beat.hold)
         {
-            _rend.material.shader = Shader.Find("GUI/ Text Shader");
+            _rend.material.shader = Shader.Find("GUI/Text Shader");
             _holdMask.SetActive(true);
             _defaultMask.SetActive(false);
             SoundManagerScript.Instance.PlaySound("bongo " + _note.DrumType.ToString() + " hold", true);
