@@ -129,7 +129,7 @@ public class RhythmSection : MonoBehaviour
     {
         var beats = GetFilteredBeats(beatType).ToArray();
         int index = beats.IndexOfItem(beat);
-        if (index + offset >= beats.Length - 1)
+        if (index + offset > beats.Length - 1)
             return null;
         if (index + offset < 0)
             return null;

@@ -89,7 +89,7 @@ public class MG_GhostFlash : MonoBehaviour {
 	}
 
 	private void Update() {
-		if (_player.GetButtonDown("Drum Left") || _player.GetButtonDown("Drum Right") && MicrogameController.Instance.IsGameBusy()) {
+		if ((_player.GetButtonDown("Drum Left") || _player.GetButtonDown("Drum Right")) && MicrogameController.Instance.IsGameBusy()) {
 			_flash.color = Color.white;
 			_squish.Squish();
 		}

@@ -16,7 +16,7 @@ public class MG_Recruit_NoteParticle : MonoBehaviour
     {
         _lifeTimer = _lifeTime;
         _targetSpeed = Random.Range(_targetSpeedRange.x, _targetSpeedRange.y);
-        _vel.x = Random.Range(-2, 2);
+        _vel.x = Random.Range(-2f, 2f);
 
         transform.localScale = Vector3.zero;
         _vel.y = 0;
