@@ -37,6 +37,31 @@ public class KeyMicrogamesTests
         Assert.Equal(GameState.Lost, Game.RunUntilOver(0));
     }
 
+    // The combo's sprite set holds a keyboard sprite, then a controller one: each takes the place of the key's sprite of its name.
+    [Fact]
+    public void AKeyComboShowsTheControllerSpriteOfItsSpriteSetAfterAKeyboardOne()
+    {
+        Game.Start();
+        MicroGame closeDoor = Microgames.CloseDoor();
+        KeyCombo combo = closeDoor.Prefab.transform.Find("Combo").GetComponent<KeyCombo>();
+        KeyCap cap = Build.Get<GameObject>(combo, "_keyPrefab").GetComponent<KeyCap>();
+        Build.Get<Sprite[]>(cap, "_sprites")[0] = Named("key D");
+        Build.Get<Sprite[]>(cap, "_consoleSprites")[0] = Named("button D");
+        combo.SpriteSet = new[] { Named("key D"), Named("button D") };
+        Rewired.ReInput.controllers.SetLastController(Rewired.ControllerType.Joystick);
+        Game.Play(closeDoor);
+
+        KeyCap d = Object.FindObjectsOfType<KeyCap>().Single(x => x.Key == KeyCombo.ComboKey.D);
+        Assert.Same(combo.SpriteSet[1], Build.Get<SpriteRenderer>(d, "_rend").sprite);
+    }
+
+    private static Sprite Named(string name)
+    {
+        Sprite sprite = Build.Sprite();
+        sprite.name = name;
+        return sprite;
+    }
+
     [Fact]
     public void ZombieTypingIsWonWhenEveryZombieIsShot()
     {

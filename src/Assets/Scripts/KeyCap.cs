@@ -54,7 +54,7 @@ public class KeyCap : MonoBehaviour {
                     }
                 }
                 if (gtfo) {
-                    break;
+                    continue;
                 }
                 for (int i = 0; i < _consoleSprites.Length; i++) {
                     if (_consoleSprites[i].name == set.name) {
