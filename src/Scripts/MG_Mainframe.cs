@@ -41,7 +41,7 @@ public class MG_Mainframe : MonoBehaviour
     void SetCables()
     {
         _minCableTransform.position = new Vector3(UpdatedPosition(_minSafeZone), _minCableTransform.position.y, 0);
-        _maxCableTransform.position = new Vector3(UpdatedPosition(_maxSafeZone), _minCableTransform.position.y, 0);
+        _maxCableTransform.position = new Vector3(UpdatedPosition(_maxSafeZone), _maxCableTransform.position.y, 0);
     }
 
     void Update()
