@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using GamePlayer;
+using Melnero.MicroGames;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -135,6 +136,21 @@ public class CursorMicrogamesTests
         Game.Play(Microgames.Footsteps);
         Game.Drag(Game.Find("Wiper"), -1, -0.5f, 1, -0.5f, 1, 0.3f, -1, 0.3f);
         Assert.Equal(GameState.Won, Game.RunUntilOver(1));
+    }
+
+    // The wiper set (as a prefab may be) to show a drag colour while it is dragged.
+    [Fact]
+    public void ADraggedObjectGoesBackToItsColourWhenLetGo()
+    {
+        Game.Start();
+        MicroGame footsteps = Microgames.Footsteps();
+        CursorObject wiper = footsteps.Prefab.transform.Find("Wiper").GetComponent<CursorObject>();
+        Build.Set(wiper, "_useDragColor", true);
+        Build.Set(wiper, "_dragColor", Color.red);
+        Game.Play(footsteps);
+        Game.Drag(Game.Find("Wiper"), 3, -3);
+        Host.Run(1);
+        Assert.Equal(1, Game.Find("Wiper").GetComponent<SpriteRenderer>().color.g, 2);
     }
 
     [Fact]

@@ -137,6 +137,10 @@ public class CursorObject : MonoBehaviour, CursorTarget
         if(Dragging)
         {
             Dragging = false;
+            if (_useDragColor)
+            {
+                _targetColor = _isClickable ? (Hover && _useHoverColor ? _hoverColor : _defaultColor) : _notClickableColor;
+            }
             if (_customSortingOrderOnDrag && _customRend)
             {
                 _customRend.sortingOrder = _prevSortingOrder;
