@@ -83,6 +83,7 @@ public class MG_SimonSays : MonoBehaviour
 
         if (_currentPos >= _sequence.Count)
         {
+            CheckInteraction(false);
             if (_sequence.Count >= _maxSequenceLength)
             {
                 Instance.SetGameState(GameState.Won, false, 0, 1);
