@@ -212,4 +212,27 @@ public class MenuTests
         Assert.Equal("CONTROLS", GameObject.Find("Settings").GetComponent<MenuControllerScript>().GetCurrentSelected().name);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void AKeyOnTheControlsPageTiltsItForAboutASecond()
+    {
+        Game.Start();
+        MainMenu();
+        Move("Move Vertical", -1);
+        Select();
+        Move("Move Vertical", -1);
+        Move("Move Vertical", -1);
+        Select();
+        Transform display = Game.Find("Controls Display");
+
+        Player.Press("Drum Left");
+        Host.Run(0.5f);
+        float tilt = display.localEulerAngles.z;
+        Host.Step();
+        Assert.NotEqual(tilt, display.localEulerAngles.z);
+        Host.Run(1);
+        tilt = display.localEulerAngles.z;
+        Host.Step();
+        Assert.Equal(tilt, display.localEulerAngles.z);
+    }
 }

@@ -216,6 +216,6 @@ public class ControlsScript : MonoBehaviour
         if (_flashSprite != null)
             _flashSprite.color = Color.Lerp(_flashSprite.color, _hold ? colorOpaque : colorTransparent, value);
 
-        animationProgress += animationProgress + Time.deltaTime;
+        animationProgress += Time.deltaTime;
     }
 }
