@@ -94,8 +94,8 @@ namespace GamePlayer
             });
             Build.Get<UnityEvent>(title, "_onContinueMenuAfterPause").AddPersistentListener(() => mainMenu.Activate());
             Build.Object("Steam Test", root.transform).AddComponent<SteamTest>();
-            // Closing the rig's settings returns to this title's main menu (a no-op once this title is gone).
-            Build.Get<UnityEvent>(settings.Find("BACK").GetComponent<MenuButtonScript>(), "_onSelected").AddListener(title.ContinueMenuAfterPause);
+            // Closing the settings of this scene's rig returns to the title's main menu (the scene holds this listener on the rig's BACK).
+            Build.Get<UnityEvent>(settings.Find("BACK").GetComponent<MenuButtonScript>(), "_onSelected").AddPersistentListener(title.ContinueMenuAfterPause);
         }
 
         // The settings menu, on the camera rig, where MainCameraScript keeps its values through a New game.
