@@ -28,6 +28,7 @@ public class ControlsScript : MonoBehaviour
     private Player _player;
 
     private Shader _defaultShader;
+    private Shader _defaultSpriteShader;
     private Shader _flashShader;
     private Shader _flashSpriteShader;
 
@@ -64,10 +65,10 @@ public class ControlsScript : MonoBehaviour
 
         if (_flashSprite)
         {
-            var matInstance = _flashSprite.material;
+            var matInstance = _flashSprite.sharedMaterial;
             matInstance = new Material(matInstance);
             _flashSprite.material = matInstance;
-            _defaultShader = matInstance.shader;
+            _defaultSpriteShader = matInstance.shader;
         }
         _flashShader = Shader.Find("GUI/Text Shader");
         _flashSpriteShader = Shader.Find("GUI/Text Shader");
@@ -100,6 +101,8 @@ public class ControlsScript : MonoBehaviour
         _player.RemoveInputEventDelegate(OnButtonUp);
         _player.RemoveInputEventDelegate(OnButtonDownNegative);
         _player.RemoveInputEventDelegate(OnButtonUpNegative);
+        if (_flash) Destroy(_flash.material);
+        if (_flashSprite) Destroy(_flashSprite.sharedMaterial);
     }
 
     private void ProcessButtonDown(ControlDef controlDef)
@@ -125,7 +128,7 @@ public class ControlsScript : MonoBehaviour
 
     private void ProcessButtonUp(ControlDef controlDef)
     {
-        if (!gameObject.activeInHierarchy) return;
+        if (!controlDef.GameObject.activeSelf) return;
         controlDef.GameObject.SetActive(false);
         --pressedKeysCount;
         _hold = pressedKeysCount > 0;
@@ -201,7 +204,7 @@ public class ControlsScript : MonoBehaviour
         if (_flash)
             _flash.material.shader = _defaultShader;
         if (_flashSprite)
-            _flashSprite.material.shader = _defaultShader;
+            _flashSprite.material.shader = _defaultSpriteShader;
         _flashCor = null;
     }
 
