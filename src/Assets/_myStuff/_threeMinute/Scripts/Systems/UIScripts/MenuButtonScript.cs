@@ -152,7 +152,10 @@ public class MenuButtonScript : MenuSelectable
     public void SetText(string text)
     {
         _startText = text;
-        SetTextString(IsHovering);
+        if (_text)
+        {
+            SetTextString(IsHovering);
+        }
     }
 
     public override void OnHover()

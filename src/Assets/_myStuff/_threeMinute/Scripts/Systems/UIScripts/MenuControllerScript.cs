@@ -187,7 +187,7 @@ public class MenuControllerScript : MonoBehaviour
             }
         }
 
-        _coolDownTimer -= Time.deltaTime;
+        _coolDownTimer -= Time.unscaledDeltaTime;
     }
 
     private void SelectOption(MenuSelectable selection)

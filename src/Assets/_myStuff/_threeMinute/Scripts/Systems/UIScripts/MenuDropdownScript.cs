@@ -64,7 +64,7 @@ public class MenuDropdownScript : MonoBehaviour
             _group.alpha = 0;
         }
 
-        string currentOption = FileBasedPrefs.GetString("Resolution", "");
+        string currentOption = FileBasedPrefs.GetString(PlayerPrefValue, "");
         for (int i = 0; i < _dropdown.options.Count; i++)
         {
             if (_dropdown.options[i].text == currentOption)
@@ -90,7 +90,7 @@ public class MenuDropdownScript : MonoBehaviour
 
         _currentSelection = _selectables[_lastSelectionInt];
 
-        _scrollRect.verticalNormalizedPosition = 1 - _lastSelectionInt / (float)(_selectables.Count-1);
+        _scrollRect.verticalNormalizedPosition = 1 - _lastSelectionInt / (float)Mathf.Max(1, _selectables.Count-1);
 
 
         _currentSelection.OnHover();
