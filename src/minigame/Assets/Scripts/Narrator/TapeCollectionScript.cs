@@ -344,7 +344,7 @@ public class TapeCollectionScript : MonoBehaviour
 
         _playTapesButton.SetIsSelectable(tapeCount > 0);
         
-        if(tapeCount == _tapes.Count)
+        if(tapeCount == _tapes.Count(x => !x.IsLocked))
             _selectAllButton.SetText("clear remix");
         else
             _selectAllButton.SetText("select all");
