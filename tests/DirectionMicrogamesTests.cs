@@ -248,8 +248,8 @@ public class DirectionMicrogamesTests
         Assert.True(Find("Scissor").position.x > 2);
     }
 
-    [Fact]
-    public void IcecubeIsWonByDroppingTheCubeIntoTheDrink()
+    // Plays Icecube and moves the hand with the cube over the drink.
+    private static void PlayIcecubeWithTheHandOverTheDrink()
     {
         Game.Start();
         Game.Play(Microgames.Icecube());
@@ -258,6 +258,12 @@ public class DirectionMicrogamesTests
         Assert.True(Host.RunUntil(() => hand.position.x > 1.5f, 2));
         Player.SetAxis("Move Horizontal", 0);
         Host.Run(0.5f);
+    }
+
+    [Fact]
+    public void IcecubeIsWonByDroppingTheCubeIntoTheDrink()
+    {
+        PlayIcecubeWithTheHandOverTheDrink();
         Player.SetAxis("Move Vertical", -1);
 
         Assert.Equal(GameState.Won, Game.RunUntilOver(2));
@@ -266,13 +272,7 @@ public class DirectionMicrogamesTests
     [Fact]
     public void IcecubeIsWonWhenDownIsPressedAgainWhileTheCubeFalls()
     {
-        Game.Start();
-        Game.Play(Microgames.Icecube());
-        Transform hand = Find("Hand");
-        Player.SetAxis("Move Horizontal", 1);
-        Assert.True(Host.RunUntil(() => hand.position.x > 1.5f, 2));
-        Player.SetAxis("Move Horizontal", 0);
-        Host.Run(0.5f);
+        PlayIcecubeWithTheHandOverTheDrink();
         Player.SetAxis("Move Horizontal", -1);
         for (int i = 0; i < 4; i++)
         {

@@ -179,8 +179,8 @@ public class MenuTests
         Assert.False(keyboard.activeSelf);
     }
 
-    [Fact]
-    public void TheControlsPageLightsTheChildOfEachPressedActionAndBackReturnsToTheSettings()
+    // From the main menu: SETTINGS, then its CONTROLS.
+    private static void OpenTheControlsPage()
     {
         Game.Start();
         MainMenu();
@@ -189,6 +189,12 @@ public class MenuTests
         Move("Move Vertical", -1);
         Move("Move Vertical", -1);
         Select();
+    }
+
+    [Fact]
+    public void TheControlsPageLightsTheChildOfEachPressedActionAndBackReturnsToTheSettings()
+    {
+        OpenTheControlsPage();
         Transform buttons = Game.Find("Buttons");
         GameObject start = buttons.Find("Start").gameObject;
         GameObject left = buttons.Find("-Move Horizontal").gameObject;
@@ -216,13 +222,7 @@ public class MenuTests
     [Fact]
     public void AKeyOnTheControlsPageTiltsItForAboutASecond()
     {
-        Game.Start();
-        MainMenu();
-        Move("Move Vertical", -1);
-        Select();
-        Move("Move Vertical", -1);
-        Move("Move Vertical", -1);
-        Select();
+        OpenTheControlsPage();
         Transform display = Game.Find("Controls Display");
 
         Player.Press("Drum Left");
