@@ -70,10 +70,10 @@ public class CursorScript : MonoBehaviour
         LimitPos();
 
         // pivot movement
-        bool velocityZero = _player.GetAxis2DRaw("Move Horizontal", "Move Vertical") != Vector2.zero || _player.GetAxis2D("Mouse Horizontal", "Mouse Vertical") != Vector2.zero;
+        bool moving = _player.GetAxis2DRaw("Move Horizontal", "Move Vertical") != Vector2.zero || _player.GetAxis2D("Mouse Horizontal", "Mouse Vertical") != Vector2.zero;
         Vector3 eulerAngles = Quaternion.Lerp(_startRot, Quaternion.LookRotation(Vector3.forward, transform.position - _prevPos), 0.3f).eulerAngles;
         eulerAngles.x = 0; eulerAngles.y = 0;
-        _pivot.localRotation = Quaternion.Lerp(_pivot.localRotation, velocityZero ? Quaternion.Euler(eulerAngles) : _startRot, 10 * Time.deltaTime);
+        _pivot.localRotation = Quaternion.Lerp(_pivot.localRotation, moving ? Quaternion.Euler(eulerAngles) : _startRot, 10 * Time.deltaTime);
         _prevPos = transform.position;
     }
 

@@ -17,7 +17,7 @@ public class WorldCursorManager : MonoBehaviour
 
     internal CursorTarget GetTargetAtMousePos()
     {
-        RaycastHit[] hits = Physics.RaycastAll(_cam.ViewportPointToRay((Vector2)_cursor.GetViewPortPosition()), 300f, _layer);
+        RaycastHit[] hits = Physics.RaycastAll(_cam.ViewportPointToRay(_cursor.GetViewPortPosition()), 300f, _layer);
         if(hits != null && hits.Length > 0)
         {
             return MicrogameController.GetFirstValidTarget(hits.Select(x => x.collider.gameObject.GetComponent<CursorObject>()).ToArray());
@@ -28,7 +28,7 @@ public class WorldCursorManager : MonoBehaviour
 
     internal bool TryGetDragPos(out Vector3 pos)
     {
-        if(Physics.Raycast(_cam.ViewportPointToRay((Vector2)_cursor.GetViewPortPosition()), out RaycastHit hit, 300f, _dragLayer))
+        if(Physics.Raycast(_cam.ViewportPointToRay(_cursor.GetViewPortPosition()), out RaycastHit hit, 300f, _dragLayer))
         {
             pos = hit.point;
             return true;
