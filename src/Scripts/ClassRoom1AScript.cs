@@ -62,7 +62,7 @@ public class ClassRoom1AScript : MonoBehaviour
     private IEnumerator FallAsleepCor()
     {
         FileBasedPrefs.SetString("schoolprogress", "gotogym");
-        BGMCrossFadeScript.Instance.FadeTo((AudioClip)null);
+        BGMCrossFadeScript.Instance.FadeTo(null);
         yield return MainCameraScript.Instance.DoTransition(3f, 0f, 1f, 0.002f, false);
         yield return new WaitForSeconds(2f);
         SceneManager.LoadScene("ClassroomDream");

@@ -156,8 +156,7 @@ public class CH1Sequencer : MonoBehaviour
 	{
 		_scoreDisplay.SetScore(0, _levelsToBeat);
 		yield return new WaitForSeconds(2.5f);
-		CouchPlayerScript[] couchPlayers = _couchPlayers;
-		foreach (CouchPlayerScript couchPlayer in couchPlayers)
+		foreach (CouchPlayerScript couchPlayer in _couchPlayers)
 		{
 			_snd.PlaySound("fall");
 			couchPlayer.gameObject.SetActive(true);
@@ -200,8 +199,8 @@ public class CH1Sequencer : MonoBehaviour
 				_scoreDisplay.SetScore(_levelsBeaten, _levelsToBeat);
 			}
 			yield return PlaySoundWithOffset("won microgame", false, true);
-			int num = _levelsBeaten / _levelsToBeat * _levelsToBeat;
-			if (_levelsBeaten >= _speedupAt && (_levelsBeaten == num + _speedupAt || (_levelsBeaten == num + 1 && _remix)) && Time.timeScale < _maxRemixTimeScale)
+			int roundStart = _levelsBeaten / _levelsToBeat * _levelsToBeat;
+			if (_levelsBeaten >= _speedupAt && (_levelsBeaten == roundStart + _speedupAt || (_levelsBeaten == roundStart + 1 && _remix)) && Time.timeScale < _maxRemixTimeScale)
 			{
 				_showSpeedUp = true;
 				_speedUp = true;
@@ -244,20 +243,19 @@ public class CH1Sequencer : MonoBehaviour
 
 	private Coroutine PlaySoundWithOffset(string name, bool unscaledTime = false, bool jingleTimeChange = false)
 	{
-		float num = 0f;
+		float timeOffset = 0f;
 		TimeShiftForJingle timeShiftForJingle = _jingleTimeShiftSettings.FirstOrDefault((TimeShiftForJingle x) => x.soundName == name);
 		if (timeShiftForJingle != null)
 		{
-			num = timeShiftForJingle.timeOffset;
+			timeOffset = timeShiftForJingle.timeOffset;
 		}
 		float scaleOffset = ((_speedUpScale == 1f & jingleTimeChange) ? _jingleScaleOffset : 0f);
-		return _snd.PlaySound(name, false, 1f, 0f, scaleOffset, num, unscaledTime);
+		return _snd.PlaySound(name, false, 1f, 0f, scaleOffset, timeOffset, unscaledTime);
 	}
 
 	private IEnumerator PlayersBounceCor()
 	{
-		CouchPlayerScript[] couchPlayers = _couchPlayers;
-		foreach (CouchPlayerScript couchPlayer in couchPlayers)
+		foreach (CouchPlayerScript couchPlayer in _couchPlayers)
 		{
 			couchPlayer.ScorePoint();
 			yield return new WaitForSeconds(0.2f);
