@@ -41,10 +41,10 @@ public class LibraryTape : MonoBehaviour
             _locked.SetActive(true);
         }
 
-        transform.localScale = Vector3.one * (WithinRange() ? 0 : 1);
+        transform.localScale = Vector3.one * (OutOfRange() ? 0 : 1);
     }
 
-    private bool WithinRange()
+    private bool OutOfRange()
     {
         return TapeCollectionScript.Instance.GetRelativePos(transform.position).z < _xRange.x || TapeCollectionScript.Instance.GetRelativePos(transform.position).z > _xRange.y;
     }
@@ -73,7 +73,7 @@ public class LibraryTape : MonoBehaviour
     void FixedUpdate()
     {
 
-        transform.localScale = Vector3.Lerp(transform.localScale, Vector3.one * (WithinRange() ? 0:1),10*Time.deltaTime);
+        transform.localScale = Vector3.Lerp(transform.localScale, Vector3.one * (OutOfRange() ? 0:1),10*Time.deltaTime);
 
     }
 

@@ -52,20 +52,20 @@ public class DrawableSprite : MonoBehaviour
 
     internal bool DrawAtPosition(Vector3 position, int width, int height, Color color)
     {
-        Vector2 vector = transform.InverseTransformPoint(position) * _rend.sprite.pixelsPerUnit;
-        Vector2Int vector2Int = new Vector2Int((int)vector.x, (int)vector.y);
+        Vector2 pixelPos = transform.InverseTransformPoint(position) * _rend.sprite.pixelsPerUnit;
+        Vector2Int centerPixel = new Vector2Int((int)pixelPos.x, (int)pixelPos.y);
         bool newlyPaintedPixel = false;
-        for (int i = vector2Int.x - width / 2; i < vector2Int.x + width / 2; i++)
+        for (int i = centerPixel.x - width / 2; i < centerPixel.x + width / 2; i++)
         {
-            for (int j = vector2Int.y - height / 2; j < vector2Int.y + height / 2; j++)
+            for (int j = centerPixel.y - height / 2; j < centerPixel.y + height / 2; j++)
             {
-                int num = i + _rend.sprite.texture.width * j;
-                if (!_mask || ((num <= _maskColorArray.Length - 1 && num >= 0) && _maskColorArray[num].a > 0.001f))
+                int pixelIndex = i + _rend.sprite.texture.width * j;
+                if (!_mask || ((pixelIndex <= _maskColorArray.Length - 1 && pixelIndex >= 0) && _maskColorArray[pixelIndex].a > 0.001f))
                 {
                     _paintedThisFrame = true;
-                    if (i >= 0 && i < _rend.sprite.texture.width && num <= _colorArray.Length - 1 && num >= 0 && _colorArray[num] != color)
+                    if (i >= 0 && i < _rend.sprite.texture.width && pixelIndex <= _colorArray.Length - 1 && pixelIndex >= 0 && _colorArray[pixelIndex] != color)
                     {
-                        _colorArray[num] = color;
+                        _colorArray[pixelIndex] = color;
                         newlyPaintedPixel = true;
                         _updatedArray = true;
                         PixelsColored++;

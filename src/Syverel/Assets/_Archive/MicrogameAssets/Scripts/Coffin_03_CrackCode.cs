@@ -54,7 +54,7 @@ public class MG_CrackCode : MonoBehaviour
 
     private void RandomizeButtonLocations()
     {
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < _maxInt; i++)
         {
             var button = Instantiate(_buttonPrefab, transform);
             button.GetComponentInChildren<KeyCap>().Key = (KeyCombo.ComboKey)(i + 1);
