@@ -46,7 +46,7 @@ namespace UnityEngine
             {
                 return Quaternion.identity;
             }
-            float half = angle * (MathF.PI / 180f) * 0.5f;
+            float half = angle * Mathf.Deg2Rad * 0.5f;
             float s = MathF.Sin(half) / len;
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, MathF.Cos(half));
         }

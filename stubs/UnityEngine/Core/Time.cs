@@ -79,7 +79,7 @@ namespace UnityEngine
 
         internal static double UnscaledFrameDelta
         {
-            get { return Math.Round((double)s_FixedDeltaTime, 9); }
+            get { return Math.Round(s_FixedDeltaTime, 9); }
         }
 
         internal static void BeginFrame()

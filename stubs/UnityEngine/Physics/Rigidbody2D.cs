@@ -78,7 +78,7 @@ namespace UnityEngine
             }
             if (mode == ForceMode2D.Impulse)
             {
-                _angularVelocity += torque / Inertia() * (180f / MathF.PI);
+                _angularVelocity += torque / Inertia() * Mathf.Rad2Deg;
             }
             else
             {
@@ -117,7 +117,7 @@ namespace UnityEngine
                 float vy = _velocity.y + (g.y * gravityScale + _force.y / mass) * dt;
                 float damp = 1f / (1f + drag * dt);
                 _velocity = new Vector2(vx * damp, vy * damp);
-                _angularVelocity = (_angularVelocity + _torque / Inertia() * (180f / MathF.PI) * dt) / (1f + angularDrag * dt);
+                _angularVelocity = (_angularVelocity + _torque / Inertia() * Mathf.Rad2Deg * dt) / (1f + angularDrag * dt);
             }
             _force = new Vector2(0f, 0f);
             _torque = 0f;
