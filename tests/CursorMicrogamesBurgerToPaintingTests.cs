@@ -10,7 +10,7 @@ using GameState = MicrogameController.GameState;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
-public class CursorMicrogamesTests
+public class CursorMicrogamesBurgerToPaintingTests
 {
 
     [Fact]

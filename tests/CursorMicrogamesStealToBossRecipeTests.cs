@@ -8,7 +8,7 @@ using GameState = MicrogameController.GameState;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
-public class CursorMicrogames2Tests
+public class CursorMicrogamesStealToBossRecipeTests
 {
 
     private static GameState HoldUntilOver(Component target)

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using GameState = MicrogameController.GameState;
 
-public class DirectionMicrogamesTests
+public class DirectionMicrogamesBaseballToIcecubeTests
 {
     private static Rewired.Player Player => Game.Player;
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using GameState = MicrogameController.GameState;
 
-public class DirectionMicrogames2Tests
+public class DirectionMicrogamesLogsplitToZombiewallTests
 {
     private static Rewired.Player Player => Game.Player;
 

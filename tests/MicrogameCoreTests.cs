@@ -13,7 +13,7 @@ public class MicrogameCoreTests
     public void IntroAlarmIsWonWhenTheHandReachesTheClock()
     {
         Game.Start();
-        MicroGame game = Game.Play(Microgames.IntroAlarm());
+        Game.Play(Microgames.IntroAlarm());
         Player.SetAxis("Move Horizontal", 1);
         Player.SetAxis("Move Vertical", 1);
 
@@ -27,7 +27,7 @@ public class MicrogameCoreTests
     public void AMicrogameLeftAloneIsLostAtTimeOut()
     {
         Game.Start();
-        MicroGame game = Game.Play(Microgames.IntroAlarm());
+        Game.Play(Microgames.IntroAlarm());
 
         Host.Run(4);
         Assert.True(MicrogameController.Instance.IsGameBusy());

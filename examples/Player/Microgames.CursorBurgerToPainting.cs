@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace GamePlayer
 {
-    // Cursor microgames, part 1 (the cursor moves with the mouse axes and clicks with "Mouse Click").
+    // Cursor microgames (the cursor moves with the mouse axes and clicks with "Mouse Click"): Burger to Painting.
     public static partial class Microgames
     {
         // Click the ingredient buttons in the order shown on the clipboard, bottom bun first.

@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace GamePlayer
 {
-    // Cursor microgames, part 2.
+    // Cursor microgames: Steal, Virus, Memory, SimonSays, GhostCounting, Lock, Pipes, SewerPipes, Puzzle, SkeletonBoss, Inspect and BossRecipe.
     public static partial class Microgames
     {
         // Click the purse and keep the click held while the woman looks away, until the pack is out.

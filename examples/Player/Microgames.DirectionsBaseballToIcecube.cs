@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace GamePlayer
 {
-    // Microgames played with the directions, part 1.
+    // Microgames played with the directions (the Move axes): Baseball to Icecube.
     public static partial class Microgames
     {
         // Swing (any direction) as the thrown ball reaches the plate.

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace GamePlayer
 {
-    // Microgames played with the Move axes (part 2).
+    // Microgames played with the directions (the Move axes): Logsplit to Zombiewall.
     public static partial class Microgames
     {
         // Chop down (Move Vertical -1) and raise the axe (+1) until the log splits.

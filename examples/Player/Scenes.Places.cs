@@ -363,7 +363,6 @@ namespace GamePlayer
                 return Interactable(name, null, new Vector3(x, 0, z), ("_dialogue", dialogue));
             }
 
-            // Where a warp with this message arrives: the party is put here and walks on; the calls run on arrival.
             // The bros' car, driving in from the left to stop by the party's spot.
             public static SkeleBrosCarScript Car(PlayerGroupScript party)
             {

@@ -160,7 +160,7 @@ namespace GamePlayer
             light.enabled = false;
             Transform seat = Build.Object("Seat", go.transform, -0.8f).transform;
             RestaurantTable table = Build.Add<RestaurantTable>(go,
-                ("_orderTime", 1f), ("_orderOverTime", 4f), ("_overTimeDelay", 0.5f), ("_eatTime", 1.5f), ("_cleanTime", (object)1f),
+                ("_orderTime", 1f), ("_orderOverTime", 4f), ("_overTimeDelay", 0.5f), ("_eatTime", 1.5f), ("_cleanTime", 1f),
                 ("_orderColor", Color.yellow), ("_cleanColor", Color.blue), ("_eatColor", Color.green),
                 ("_squish", go.AddComponent<Squishy3D>()),
                 ("SitPosition", seat),

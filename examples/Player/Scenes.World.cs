@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace GamePlayer
 {
-    // The story world's common parts: the party, the world's dialogue box, the interact prompt, NPCs, warps.
+    // The story world's common parts: the party, the world's dialogue box, the interact prompt, warps.
     public static partial class Scenes
     {
         public const string Basement = "Basement";
